@@ -81,6 +81,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Enum of all essential vault entity classes
         /// </summary>
+        public enum EclmStatusCalculationType { Default }
         public enum ClassIds
         {
             /// <summary>

@@ -6,8 +6,7 @@ using Autodesk.Connectivity.WebServices;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties;
-using Ixsato.EVVETIA.Common4VLT.Enums;
-using Ixsato.EVVETIA.Common4VLT.Business;
+using static Ixsato.EVVETIA.Common4VLT.Enums;
 
 namespace Ixsato.EVVETIA.Common4VLT
 {
@@ -256,7 +255,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     var catPropDefs = new Dictionary<PropertyDefinition, object>();
                     // Each user-defined property of the category is sent with a null value, so the
                     // item starts with every category property present.
-                    foreach (long propDefId in Common4VLT.Business.PropertyMaster.GetUserDefinedPropDefIdsByCategory(Connection.WebServiceManager, item.Cat.CatId))
+                    foreach (long propDefId in Common4VLT.PropertyMaster.GetUserDefinedPropDefIdsByCategory(Connection.WebServiceManager, item.Cat.CatId))
                     {
                         PropertyDefinition propDef = Connection.PropertyManager.GetPropertyDefinitionById(propDefId);
                         if (propDef != null)
@@ -338,7 +337,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     if (usrProps.Count > 0)
                     {
                         sSrcAct2Vlt = Common4VLT.Properties.Resources.CreateNewPropertyArray;
-                        var rstUsrProps = Common4VLT.Business.PropertyMaster.GetPropInstParamArray(usrProps);
+                        var rstUsrProps = Common4VLT.PropertyMaster.GetPropInstParamArray(usrProps);
                         sSrcAct2Vlt = Common4VLT.Properties.Resources.EditingAndCheckingInItemProperties;
                         // Replaces item with the revision returned by the server. Later
                         // system-property edits then apply to that object.

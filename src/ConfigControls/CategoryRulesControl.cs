@@ -1,4 +1,3 @@
-using Ixsato.EVVETIA.Common4VLT.Confighandler;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 
-using Ixsato.EVVETIA.Common4VLT.Etc;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties;
-using Enums;
+using static Ixsato.EVVETIA.Common4VLT.Enums;
 
 namespace Ixsato.EVVETIA.Common4VLT.ConfigControls;
 

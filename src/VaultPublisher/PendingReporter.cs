@@ -8,7 +8,6 @@ using Autodesk.Connectivity.JobProcessor.Extensibility;
 using Autodesk.Connectivity.WebServices;
 using Autodesk.DataManagement.Client.Framework.Vault;
 using Ixsato.EVVETIA.Common4VLT.Utilities;
-using Ixsato.EVVETIA.Common4VLT.VDF;
 using Microsoft.Data.SqlClient;
 using Connection = Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection;
 

@@ -1,4 +1,3 @@
-using EVVETIA.Common.DbConnect;
 
 namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 {
