@@ -18,18 +18,3 @@ namespace Autodesk.Connectivity.JobProcessor.Extensibility
     public interface IJob { } public interface IJobProcessorServices { } public enum JobOutcome { Success } public enum MessageType { eWarning, eError }
 }
 namespace Autodesk.Connectivity.Explorer.Extensibility { public interface IApplication { } public class CommandItemEventArgs : System.EventArgs { } }
-namespace Autodesk.DataManagement.Client.Framework { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Library { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Currency { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Results { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Folders { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Settings { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Currency { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Settings { class _ns { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections { public class Connection { } }
-namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
-{
-    public interface IEntity { } public class Folder { } public class FileIteration { } public class ChangeOrder { } public class EntityCategory { }
-}
-namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties { public class PropertyDefinition { } public enum PropertyDefinitionFilter { IncludeAll } }
