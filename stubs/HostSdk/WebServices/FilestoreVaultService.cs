@@ -1,0 +1,12 @@
+// Stand-in for the SDK's FilestoreVaultService.
+using System;
+using Autodesk.Connectivity.WebServicesTools;
+
+namespace Autodesk.Connectivity.WebServices
+{
+    public class FilestoreVaultService
+    {
+        readonly VaultServer _server;
+        internal FilestoreVaultService(VaultServer server) { _server = server; }
+    }
+}

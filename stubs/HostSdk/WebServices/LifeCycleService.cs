@@ -1,0 +1,12 @@
+// Stand-in for the SDK's LifeCycleService.
+using System;
+using Autodesk.Connectivity.WebServicesTools;
+
+namespace Autodesk.Connectivity.WebServices
+{
+    public class LifeCycleService
+    {
+        readonly VaultServer _server;
+        internal LifeCycleService(VaultServer server) { _server = server; }
+    }
+}

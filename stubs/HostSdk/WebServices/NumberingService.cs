@@ -1,0 +1,12 @@
+// Stand-in for the SDK's NumberingService.
+using System;
+using Autodesk.Connectivity.WebServicesTools;
+
+namespace Autodesk.Connectivity.WebServices
+{
+    public class NumberingService
+    {
+        readonly VaultServer _server;
+        internal NumberingService(VaultServer server) { _server = server; }
+    }
+}

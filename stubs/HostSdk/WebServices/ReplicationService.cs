@@ -1,0 +1,12 @@
+// Stand-in for the SDK's ReplicationService.
+using System;
+using Autodesk.Connectivity.WebServicesTools;
+
+namespace Autodesk.Connectivity.WebServices
+{
+    public class ReplicationService
+    {
+        readonly VaultServer _server;
+        internal ReplicationService(VaultServer server) { _server = server; }
+    }
+}
