@@ -1,2 +1,10 @@
-// Stand-in for the PDM client's extensibility types: the application, command events and selections.
-namespace Autodesk.Connectivity.Explorer.Extensibility { public interface IApplication { } public class CommandItemEventArgs : System.EventArgs { } }
+// Stand-in for the client application that hosts a plug-in.
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
+
+namespace Autodesk.Connectivity.Explorer.Extensibility
+{
+    public interface IApplication
+    {
+        Connection Connection { get; }
+    }
+}

@@ -1,5 +1,15 @@
-// Stand-in for the job processor's extensibility types: a job, the processor's services, outcomes and message types.
+// Stand-in for the job processor's job interface.
+using System.Collections.Generic;
+
 namespace Autodesk.Connectivity.JobProcessor.Extensibility
 {
-    public interface IJob { } public interface IJobProcessorServices { } public enum JobOutcome { Success } public enum MessageType { eWarning, eError }
+    public interface IJob
+    {
+        long Id { get; }
+        string VaultName { get; }
+        string JobType { get; }
+        string Description { get; }
+        int Priority { get; }
+        Dictionary<string, string> Params { get; }
+    }
 }

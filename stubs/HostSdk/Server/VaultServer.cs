@@ -34,6 +34,8 @@ namespace Autodesk.Connectivity.WebServicesTools
         }
 
         /// <summary>A server error; its code sits in Data["ErrorCode"].</summary>
+        internal static NotSupportedException Later(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
+
         internal static Exception Error(string code, string message) => new Exception(message) { Data = { ["ErrorCode"] = code } };
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the SDK's AdminService.
+// Stand-in for the SDK's AdminService: users, groups and permissions of the server.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,13 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal AdminService(VaultServer server) { _server = server; }
+
+        public User[] GetAllUsers() => throw VaultServer.Later("administration");
+        public Group[] GetAllGroups() => throw VaultServer.Later("administration");
+        public Group GetGroupByName(string groupName) => throw VaultServer.Later("administration");
+        public GroupInfo GetGroupInfoByGroupId(long groupId) => throw VaultServer.Later("administration");
+        public GroupInfo[] GetGroupInfosByGroupIds(long[] groupIds) => throw VaultServer.Later("administration");
+        public Permis[] GetPermissionsByUserId(long userId) => throw VaultServer.Later("permissions");
+        public SecurityHeader Session => throw VaultServer.Later("connection");
     }
 }

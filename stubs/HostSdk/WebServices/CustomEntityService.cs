@@ -1,4 +1,4 @@
-// Stand-in for the SDK's CustomEntityService.
+// Stand-in for the SDK's CustomEntityService: custom entities.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,8 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal CustomEntityService(VaultServer server) { _server = server; }
+
+        public CustEnt[] FindCustomEntitiesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("custom entities");
+        public CustEnt[] GetCustomEntitiesByIds(long[] customEntityIds) => throw VaultServer.Later("custom entities");
     }
 }

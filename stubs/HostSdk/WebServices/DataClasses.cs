@@ -34,4 +34,11 @@ namespace Autodesk.Connectivity.WebServices
     public class Routing { } public class SrchSort { } public class SrchCond { } public class AccessPermis { } public class ACE { }
     public class Wkgrp { } public class ItemAssoc { } public class CustEnt { } public class ContentSourceProvider { } public class CompProp { }
     public class ByteArray { } public class JobParam { } public class WebServiceCommandEventArgs : EventArgs { }
+    public class SrchStatus { } public class FileAssocParam { } public class StringArray { } public class SecurityHeader { }
+    public class PropWriteRequests { } public class PropWriteReq { } public class PropCompFail { } public class ProductRestric { } public class Product { } public class Permis { }
+    public class NumSchm { } public class KnowledgeVault { } public class ItemsAndFiles { } public class ItemNum { } public class ItemFileAssoc { }
+    public class GetPromoteOrderResults { } public class FileFolder { } public class FileAssocLite { } public class FileAssocArray { } public class FileAssoc { } public class FileArray { }
+    public class EntsAndACLs { } public class ACL { } public class CompressionHeader { } public class CatCfg { } public class PropInstParam { } public class CtntSrcPropDef { }
+    public class BOMCompAttr { } public class EntClassCtntSrcPropCfg { } public class FileTransferHeader { } public class BhvCfg { } public class Bhv { } public class BOMSchm { }
+    public static class FILE { } public static class FOLDER { }
 }

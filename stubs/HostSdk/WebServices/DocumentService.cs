@@ -54,5 +54,30 @@ namespace Autodesk.Connectivity.WebServices
             return folderIds.Select(id => _server.Folders.FirstOrDefault(f => f.Id == id)
                 ?? throw VaultServer.Error("1011", "No folder with id " + id + ".")).ToArray();
         }
+
+        public File[] GetFilesByIds(long[] fileIds) => throw VaultServer.Later("files");
+        public FileArray[] GetFilesByMasterIds(long[] fileMasterIds) => throw VaultServer.Later("files");
+        public File[] GetLatestFilesByIds(long[] fileIds) => throw VaultServer.Later("files");
+        public File[] GetLatestFilesByMasterIds(long[] fileMasterIds) => throw VaultServer.Later("files");
+        public File[] FindLatestFilesByPaths(string[] filePaths) => throw VaultServer.Later("files");
+        public File[] FindFilesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
+        public FileFolder[] FindFileFoldersBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
+        public Folder[] GetFoldersByFileMasterId(long fileMasterId) => throw VaultServer.Later("files");
+        public bool GetUniqueFileNameRequired() => throw VaultServer.Later("files");
+        public ByteArray[] GetDownloadTicketsByFileIds(long[] fileIds) => throw VaultServer.Later("files");
+        public File AddUploadedFile(long folderId, string fileName, string comment, DateTime lastWrite, FileAssocParam[] associations, BOM bom, FileClassification fileClassification, bool hidden, ByteArray uploadTicket) => throw VaultServer.Later("files");
+        public File CheckoutFile(long fileId, CheckoutFileOptions option, string machineName, string localPath, string comment, out ByteArray downloadTicket) => throw VaultServer.Later("files");
+        public File UndoCheckoutFile(long fileMasterId, out ByteArray downloadTicket) => throw VaultServer.Later("files");
+        public File CheckinUploadedFile(long fileMasterId, string comment, bool keepCheckedOut, DateTime lastWrite, FileAssocParam[] associations, BOM bom, bool copyBom, string newFileName, FileClassification fileClassification, bool hidden, ByteArray uploadTicket) => throw VaultServer.Later("files");
+        public void DeleteFileVersions(long[] fileIds) => throw VaultServer.Later("files");
+        public void DeleteFileVersionsUnconditional(long[] fileIds) => throw VaultServer.Later("files");
+        public void DeleteFilesFromFolder(long[] fileMasterIds, long folderId) => throw VaultServer.Later("files");
+        public void DeleteFilesFromFolderUnconditional(long[] fileMasterIds, long folderId) => throw VaultServer.Later("files");
+        public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
+        public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => throw VaultServer.Later("properties");
+        public BOM GetBOMByFileId(long fileId) => throw VaultServer.Later("BOMs");
+        public FileAssocLite[] GetFileAssociationLitesByIds(long[] fileIds, FileAssocAlg algorithm, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeLibraryContents, bool includeRelatedDocuments, bool includeHidden) => throw VaultServer.Later("links");
+        public FileAssocArray[] GetRevisionFileAssociationsByIds(long[] fileIds, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeRelatedDocuments, bool includeLibraryContents, bool includeHidden) => throw VaultServer.Later("links");
     }
 }

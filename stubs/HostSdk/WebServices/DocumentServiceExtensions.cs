@@ -1,4 +1,4 @@
-// Stand-in for the SDK's DocumentServiceExtensions.
+// Stand-in for the SDK's DocumentServiceExtensions: folder calls beside DocumentService.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,8 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal DocumentServiceExtensions(VaultServer server) { _server = server; }
+
+        public Folder AddFolderWithCategory(string name, long parentId, bool isLib, long catId) => throw VaultServer.Later("folders");
+        public void UpdateFolderProperties(long[] folderIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("folders");
     }
 }

@@ -2,4 +2,6 @@
 namespace Autodesk.Connectivity.WebServices
 {
     public enum BOMStructureEnum { } public enum BOMStructureOverrideEnum { } public enum FileClassification { None } public enum DataType { }
+    public enum FileAssociationTypeEnum { None } public enum ItemAssignAll { } public enum PrpgType { } public enum NumSchmType { } public enum ItemFileLnkTypOpt { }
+    public enum FileAssocAlg { } public enum CheckoutFileOptions { } public enum Compression { }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the SDK's FilestoreVaultService.
+// Stand-in for the SDK's FilestoreVaultService: the vaults of the file store.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,7 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal FilestoreVaultService(VaultServer server) { _server = server; }
+
+        public KnowledgeVault[] GetAllKnowledgeVaults() => throw VaultServer.Later("jobs");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the SDK's InformationService.
+// Stand-in for the SDK's InformationService: server information.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,8 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal InformationService(VaultServer server) { _server = server; }
+
+        public string Url => "http://" + _server.Name + "/InformationService";
+        public Product[] GetSupportedProducts() => throw VaultServer.Later("administration");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the SDK's LifeCycleService.
+// Stand-in for the SDK's LifeCycleService: lifecycle definitions.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,7 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal LifeCycleService(VaultServer server) { _server = server; }
+
+        public LfCycDef[] GetAllLifeCycleDefinitions() => throw VaultServer.Later("items");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the SDK's NumberingService.
+// Stand-in for the SDK's NumberingService: numbering schemes.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,7 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal NumberingService(VaultServer server) { _server = server; }
+
+        public NumSchm[] GetNumberingSchemes(string entityClassId, NumSchmType numSchmType) => throw VaultServer.Later("items");
     }
 }

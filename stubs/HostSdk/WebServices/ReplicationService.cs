@@ -1,4 +1,4 @@
-// Stand-in for the SDK's ReplicationService.
+// Stand-in for the SDK's ReplicationService: workgroups.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,7 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal ReplicationService(VaultServer server) { _server = server; }
+
+        public Wkgrp GetLocalWorkgroup() => throw VaultServer.Later("connection");
     }
 }

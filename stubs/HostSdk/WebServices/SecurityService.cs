@@ -1,4 +1,4 @@
-// Stand-in for the SDK's SecurityService.
+// Stand-in for the SDK's SecurityService: access control lists.
 using System;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -8,5 +8,9 @@ namespace Autodesk.Connectivity.WebServices
     {
         readonly VaultServer _server;
         internal SecurityService(VaultServer server) { _server = server; }
+
+        public bool[] CheckRolePermissions(string[] roles) => throw VaultServer.Later("permissions");
+        public EntsAndACLs GetEntACLsByEntityIds(long[] entityIds) => throw VaultServer.Later("permissions");
+        public ACL UpdateACL(long entityId, ACE[] entries, PrpgType propagation) => throw VaultServer.Later("permissions");
     }
 }
