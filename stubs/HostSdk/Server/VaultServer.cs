@@ -12,7 +12,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         public VaultServer()
         {
             Folders.Add(new Folder { Id = NewId(), Name = "$", FullName = "$", ParId = -1, CreateDate = DateTime.Now });
-            LoggedInUser = new User { Id = NewId(), Name = "Administrator", IsActive = true };
+            LoggedInUser = new User { Id = NewId(), Name = "Administrator" };
             Users.Add(LoggedInUser);
         }
 

@@ -15,6 +15,6 @@ namespace Autodesk.Connectivity.WebServices
         public GroupInfo GetGroupInfoByGroupId(long groupId) => throw VaultServer.Later("administration");
         public GroupInfo[] GetGroupInfosByGroupIds(long[] groupIds) => throw VaultServer.Later("administration");
         public Permis[] GetPermissionsByUserId(long userId) => throw VaultServer.Later("permissions");
-        public SecurityHeader Session => throw VaultServer.Later("connection");
+        public SessionInfo Session => new SessionInfo { User = _server.LoggedInUser };
     }
 }
