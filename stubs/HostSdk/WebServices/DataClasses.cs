@@ -91,6 +91,7 @@ namespace Autodesk.Connectivity.WebServices
         public ComponentTypeEnum CompTyp { get; set; }
         public BOMStructureEnum BOMStruct { get; set; }
         public double BaseQty { get; set; }
+        public string BaseUOM { get; set; }
         public long XRefId { get; set; }
         public XRefTypeEnum XRefTyp { get; set; }
     }
@@ -197,7 +198,7 @@ namespace Autodesk.Connectivity.WebServices
     public class StringArray { public string[] Items { get; set; } }
     public class ProductRestric { public string Code { get; set; } }
     public class ItemFileAssoc { public long CldFileId { get; set; } public string FileName { get; set; } }
-    public class ItemAssoc { public long ParItemID { get; set; } }
+    public class ItemAssoc { public long ParItemID { get; set; } public long CldItemID { get; set; } public bool CldHasCldren { get; set; } public bool IsIncluded { get; set; } }
     public class ItemsAndFiles { public Item[] ItemRevArray { get; set; } public int[] StatusArray { get; set; } }
     public class GetPromoteOrderResults { public long[] PrimaryArray { get; set; } public long[] NonPrimaryArray { get; set; } }
 
