@@ -1,0 +1,76 @@
+// Stand-in for the SDK framework's entity wrappers around the server's data classes.
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
+using Ws = Autodesk.Connectivity.WebServices;
+
+namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
+{
+    public interface IEntity
+    {
+        EntityClass EntityClass { get; }
+        long EntityIterationId { get; }
+        long EntityMasterId { get; }
+        string EntityName { get; }
+    }
+
+    /// <summary>An entity class by its server id (FLDR, FILE, ITEM, CO, CUSTENT, ...).</summary>
+    public class EntityClass
+    {
+        public EntityClass(string serverId) { ServerId = serverId; }
+        public string ServerId { get; }
+    }
+
+    public class EntityCategory
+    {
+        public long ID { get; internal set; }
+        public string Name { get; internal set; }
+        public string Description { get; internal set; }
+        public bool IsDefault { get; internal set; }
+        public EntityClass AssociatedEntityClass { get; internal set; }
+    }
+
+    public class EntityCategoryList : System.Collections.Generic.List<EntityCategory> { }
+
+    public abstract class Entity : IEntity
+    {
+        protected Entity(Connection connection, string classId) { VaultConnection = connection; EntityClass = new EntityClass(classId); }
+        public Connection VaultConnection { get; }
+        public EntityClass EntityClass { get; }
+        public long EntityIterationId { get; protected set; }
+        public long EntityMasterId { get; protected set; }
+        public string EntityName { get; protected set; }
+        public EntityCategory Category { get; protected set; }
+    }
+
+    public class Folder : Entity
+    {
+        public Folder(Connection connection, Ws.Folder folder) : base(connection, "FLDR")
+        {
+            EntityIterationId = EntityMasterId = folder.Id;
+            EntityName = folder.Name;
+            FullName = folder.FullName;
+            if (folder.Cat != null) Category = new EntityCategory { ID = folder.Cat.CatId, Name = folder.Cat.CatName, AssociatedEntityClass = EntityClass };
+        }
+
+        public string FullName { get; }
+    }
+
+    public class FileIteration : Entity
+    {
+        public FileIteration(Connection connection, Ws.File file) : base(connection, "FILE") => throw Areas.Files;
+    }
+
+    public class ItemRevision : Entity
+    {
+        public ItemRevision(Connection connection, Ws.Item item) : base(connection, "ITEM") => throw Areas.Items;
+    }
+
+    public class ChangeOrder : Entity
+    {
+        public ChangeOrder(Connection connection, Ws.ChangeOrder changeOrder) : base(connection, "CO") => throw Areas.Items;
+    }
+
+    public class CustomObject : Entity
+    {
+        public CustomObject(Connection connection, Ws.CustEnt custEnt) : base(connection, "CUSTENT") => throw Areas.Items;
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for the SDK framework's property definitions, their mappings and property values.
+using System.Collections.Generic;
+using Autodesk.Connectivity.WebServices;
+
+namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
+{
+    [System.Flags]
+    public enum PropertyDefinitionFilter { IncludeSystem = 1, IncludeUserDefined = 2, IncludeContentSource = 4, IncludeAll = 7 }
+
+    public enum MappingDirection { Read, Write, ReadAndWrite }
+
+    public class PropertyDefinition
+    {
+        public enum PropertyDataType { String, Numeric, Boolean, DateTime, Image, Bool = Boolean, Date = DateTime }
+
+        public class EnumeratedValue
+        {
+            public EnumeratedValue(object value) { Value = value; }
+            public object Value { get; }
+        }
+
+        public long Id { get; internal set; }
+        public string SystemName { get; internal set; }
+        public string DisplayName { get; internal set; }
+        public PropertyDataType DataType { get; internal set; }
+        public object DefaultValue { get; internal set; }
+        public List<EnumeratedValue> ValueList { get; } = new List<EnumeratedValue>();
+        public bool HasListValues => ValueList.Count > 0;
+        public PropertyMappings Mappings { get; } = new PropertyMappings();
+
+        public override bool Equals(object obj) => obj is PropertyDefinition p && p.Id == Id;
+        public override int GetHashCode() => Id.GetHashCode();
+        public override string ToString() => DisplayName;
+    }
+
+    /// <summary>Property definitions keyed by system name.</summary>
+    public class PropertyDefinitionDictionary : Dictionary<string, PropertyDefinition>
+    {
+        public static class PropertySystemNames
+        {
+            public const string ItemMasterNumber = "Number";
+            public const string ItemMasterTitle = "Title";
+            public const string ItemDescription = "Description";
+            public const string ItemCreationMode = "CreationMode";
+            public const string Category = "CategoryName";
+            public const string ItemRevision = "RevisionNumber";
+            public const string ItemUnitsOfMeasure = "Units";
+            public const string Class = "ClassName";
+        }
+    }
+
+    public static class PropertyDefinitionNames { public const string Name = "Name"; }
+
+    public static class SystemPropertyDefinitionIds { public const string MapFileNumbering = "MapFileNumbering"; }
+
+    public class PropertyMappings
+    {
+        public bool HasMappings => throw Areas.Properties;
+        public IEnumerable<ContentSourcePropertyMapping> GetContentSourcePropertyMappings(string entityClassId, string contentSourceSystemName) => throw Areas.Properties;
+    }
+
+    public class ContentSourcePropertyDefinition
+    {
+        public ContentSourceProvider Provider { get; internal set; }
+        public string Moniker { get; internal set; }
+    }
+
+    public class ContentSourcePropertyMapping
+    {
+        public string EntityClassId { get; internal set; }
+        public ContentSourcePropertyDefinition ContentPropertyDefinition { get; internal set; }
+        public MappingDirection MappingDirection { get; internal set; }
+        public int ReadPriority { get; internal set; }
+        public int WritePriority { get; internal set; }
+        public bool IsWriteMapping => MappingDirection != MappingDirection.Read;
+    }
+
+    public class PropertyValue
+    {
+        public PropertyValue(object value) { Value = value; }
+        public object Value { get; }
+    }
+
+    public class PropertyValues
+    {
+        public Dictionary<PropertyDefinition, PropertyValue> GetValues(Entities.IEntity entity) => throw Areas.Properties;
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the SDK framework's settings and results of its manager calls.
+using System.Collections.Generic;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
+
+namespace Autodesk.DataManagement.Client.Framework.Vault.Settings
+{
+    public class AcquireFilesSettings
+    {
+        public enum AcquisitionOption { Download, Checkout }
+
+        public AcquireFilesSettings(Connection connection, bool cancellable) { Connection = connection; }
+
+        public Connection Connection { get; }
+        public AcquisitionOption DefaultAcquisitionOption { get; set; }
+        internal Dictionary<FileIteration, AcquisitionOption> Files { get; } = new Dictionary<FileIteration, AcquisitionOption>();
+
+        public void AddFileToAcquire(FileIteration file, AcquisitionOption option) => Files[file] = option;
+    }
+}
+
+namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Settings
+{
+    public class PropertyValueSettings { }
+}
+
+namespace Autodesk.DataManagement.Client.Framework.Vault.Results
+{
+    public class FileAcquisitionResult
+    {
+        public FileIteration NewFileIteration { get; internal set; }
+    }
+
+    public class AcquireFilesResults
+    {
+        public bool IsCancelled { get; internal set; }
+        public List<FileAcquisitionResult> FileResults { get; } = new List<FileAcquisitionResult>();
+    }
+}
