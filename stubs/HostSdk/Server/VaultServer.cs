@@ -12,7 +12,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         public VaultServer()
         {
             Folders.Add(new Folder { Id = NewId(), Name = "$", FullName = "$", ParId = -1, CreateDate = DateTime.Now });
-            LoggedInUser = new User { Id = NewId(), Name = "Administrator", IsActive = true };
+            LoggedInUser = new User { Id = NewId(), Name = "Administrator" };
             Users.Add(LoggedInUser);
         }
 
@@ -34,6 +34,8 @@ namespace Autodesk.Connectivity.WebServicesTools
         }
 
         /// <summary>A server error; its code sits in Data["ErrorCode"].</summary>
+        internal static NotSupportedException Later(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
+
         internal static Exception Error(string code, string message) => new Exception(message) { Data = { ["ErrorCode"] = code } };
     }
 }
