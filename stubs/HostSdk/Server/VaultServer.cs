@@ -28,6 +28,8 @@ namespace Autodesk.Connectivity.WebServicesTools
         /// <summary>A new id for an entity stored on this server (seeds use it too).</summary>
         public long NewId() => ++_lastId;
 
+        internal string Url(string service) => "http://" + Name + "/" + Vault + "/" + service;
+
         internal void Check()
         {
             if (!IsReachable) throw Error("300", "The server session has ended.");

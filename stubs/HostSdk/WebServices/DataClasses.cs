@@ -1,5 +1,6 @@
 // Stand-in for the SDK's data classes that the services take and return.
 using System;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties;
 
 namespace Autodesk.Connectivity.WebServices
 {
@@ -162,7 +163,7 @@ namespace Autodesk.Connectivity.WebServices
         public AllowedMappingDirection MapDirection { get; set; }
     }
 
-    public class ContentSourceProvider { public long Id { get; set; } public string SystemName { get; set; } }
+    public class ContentSourceProvider { public long Id { get; set; } public string SystemName { get; set; } public string[] WriteSources { get; set; } }
     public class PropInst { public long EntityId { get; set; } public long PropDefId { get; set; } public object Val { get; set; } }
     public class PropInstParam { public long PropDefId { get; set; } public object Val { get; set; } }
     public class PropInstParamArray { public PropInstParam[] Items { get; set; } }
@@ -232,7 +233,7 @@ namespace Autodesk.Connectivity.WebServices
     public class GroupInfo { public Group Group { get; set; } public User[] Users { get; set; } public Group[] Groups { get; set; } }
     public class SessionInfo { public User User { get; set; } }
     public class Permis { public long Id { get; set; } }
-    public class Product { public bool IsProfessionalEdition { get; set; } }
+    public class Product { public bool IsProfessionalEdition { get; set; } public bool IsWorkgroupEdition { get; set; } }
     public class Wkgrp { public long Id { get; set; } public string Label { get; set; } public string Descr { get; set; } public string DbServer { get; set; } }
     public class ACE { public long UserGrpId { get; set; } public AccessPermis[] PermisArray { get; set; } }
     public class AccessPermis { public long Id { get; set; } public bool Val { get; set; } }

@@ -10,6 +10,8 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal DocumentService(VaultServer server) { _server = server; }
 
+        public string Url => _server.Url(nameof(DocumentService));
+
         public Folder GetFolderRoot()
         {
             _server.Check();

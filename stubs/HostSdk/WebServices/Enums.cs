@@ -17,7 +17,6 @@ namespace Autodesk.Connectivity.WebServices
     public enum XRefTypeEnum { kXRefTypeNormal }
     public enum SchemeTypeEnum { kPrimaryBOMSchemeType }
     public enum AllowedMappingDirection { Read, Write, ReadAndWrite }
-    public enum MappingDirection { Read, Write }
     public enum PropertySearchType { SingleProperty }
     public enum SearchOperator { Equals }
     public enum SearchRuleType { Must }

@@ -10,6 +10,7 @@ namespace Autodesk.Connectivity.WebServices
         internal FilestoreService(VaultServer server) { _server = server; }
 
         public CompressionHeader CompressionHeaderValue { get; set; }
+        public FileTransferHeader FileTransferHeaderValue { get; set; }
         public long GetMaximumPartSize() => throw VaultServer.Later("files");
         public System.IO.Stream DownloadFilePart(byte[] downloadTicket, long firstByte, long lastByte, bool allowSync) => throw VaultServer.Later("files");
         public byte[] UploadFilePart(System.IO.Stream filePart) => throw VaultServer.Later("files");

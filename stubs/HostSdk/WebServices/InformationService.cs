@@ -9,7 +9,7 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal InformationService(VaultServer server) { _server = server; }
 
-        public string Url => "http://" + _server.Name + "/InformationService";
+        public string Url => _server.Url(nameof(InformationService));
         public Product[] GetSupportedProducts() => throw VaultServer.Later("administration");
     }
 }
