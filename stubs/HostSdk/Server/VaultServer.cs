@@ -32,12 +32,12 @@ namespace Autodesk.Connectivity.WebServicesTools
 
         internal void Check()
         {
-            if (!IsReachable) throw Error("300", "The server session has ended.");
+            if (!IsReachable) throw Error("The server session has ended.");
         }
 
-        /// <summary>A server error; its code sits in Data["ErrorCode"].</summary>
         internal static NotSupportedException Later(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
 
-        internal static Exception Error(string code, string message) => new Exception(message) { Data = { ["ErrorCode"] = code } };
+        /// <summary>A server error; a code that callers tell apart sits in Data["ErrorCode"].</summary>
+        internal static Exception Error(string message, string code = null) => new Exception(message) { Data = { ["ErrorCode"] = code } };
     }
 }

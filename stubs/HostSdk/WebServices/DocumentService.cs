@@ -23,7 +23,7 @@ namespace Autodesk.Connectivity.WebServices
             _server.Check();
             string p = path?.TrimEnd('/');
             return _server.Folders.FirstOrDefault(f => string.Equals(f.FullName, p, StringComparison.OrdinalIgnoreCase))
-                ?? throw VaultServer.Error("1011", "The folder " + path + " does not exist.");
+                ?? throw VaultServer.Error("The folder " + path + " does not exist.");
         }
 
         public Folder AddFolder(string name, long parentId, bool isLib)
@@ -32,7 +32,7 @@ namespace Autodesk.Connectivity.WebServices
             Folder parent = GetFoldersByIds(new[] { parentId })[0];
             string fullName = parent.FullName + "/" + name;
             if (_server.Folders.Any(f => string.Equals(f.FullName, fullName, StringComparison.OrdinalIgnoreCase)))
-                throw VaultServer.Error("1011", "The folder " + fullName + " already exists.");
+                throw VaultServer.Error("The folder " + fullName + " already exists.");
             var folder = new Folder
             {
                 Id = _server.NewId(), Name = name, FullName = fullName, ParId = parentId, IsLib = isLib,
@@ -54,7 +54,7 @@ namespace Autodesk.Connectivity.WebServices
         {
             _server.Check();
             return folderIds.Select(id => _server.Folders.FirstOrDefault(f => f.Id == id)
-                ?? throw VaultServer.Error("1011", "No folder with id " + id + ".")).ToArray();
+                ?? throw VaultServer.Error("No folder with id " + id + ".")).ToArray();
         }
 
         public File[] GetFilesByIds(long[] fileIds) => throw VaultServer.Later("files");
