@@ -11,5 +11,5 @@ namespace Autodesk.Connectivity.JobProcessor.Extensibility
 
     public enum JobOutcome { Success, Failure }
 
-    public enum MessageType { eInformation, eWarning, eError }
+    public enum MessageType { eWarning, eError }
 }

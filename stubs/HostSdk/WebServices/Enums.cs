@@ -6,8 +6,8 @@ namespace Autodesk.Connectivity.WebServices
     public enum DataType { String, Numeric, Bool, DateTime }
     public enum PropertyTypeEnum { STRING }
     public enum FileClassification { None }
-    public enum DesignVisualizationAttachmentStatus { None, Attachment, Syncronized }
-    [Flags] public enum FileAssociationTypeEnum { None = 0, Attachment = 1, Dependency = 2, All = 3 }
+    public enum DesignVisualizationAttachmentStatus { Attachment, Syncronized }
+    [Flags] public enum FileAssociationTypeEnum { None = 0, Dependency = 1, All = -1 }
     public enum FileAssocAlg { Actual, LatestConsumable }
     public enum CheckoutFileOptions { None, Master }
     public enum Compression { None }
