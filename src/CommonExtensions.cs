@@ -45,6 +45,10 @@ namespace Ixsato.EVVETIA.Common4VLT
             return me != null && me.Count() > 0;
         }
 
+        public static bool CurrencyIsNullOrEmpty<T>(this System.Collections.Generic.IEnumerable<T> me) => me.IsNullOrEmpty();
+
+        public static bool CurrencyIsNotNullNorEmpty<T>(this System.Collections.Generic.IEnumerable<T> me) => me.HasItems();
+
         /// <summary>
         /// Returns ToString() if not null, otherwise empty string.
         /// </summary>

@@ -93,7 +93,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             // IsNotEqual and IsEmpty.
             if (valueOnServer == null) { return ruleIsOk; }
             // Data types not listed here leave the rule false.
-            switch (conditionRule.DataType)
+            switch (conditionRule.DataType.ParseEnum<PropertyDefinition.PropertyDataType>())
             {
                 case PropertyDefinition.PropertyDataType.String:
                     ruleIsOk = ConditionIsOk_String(conditionRule, valueOnServer);
@@ -116,7 +116,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool returnValue = false;
             try
             {
-                var Condition = (Enums.BOL_Condition)e.Condition;
+                var Condition = e.Condition.ParseEnum<Enums.BOL_Condition>();
                 bool ruleValue = Convert.ToBoolean(e.Value);
                 bool serverValue = Convert.ToBoolean(valueOnServer);
                 switch (Condition)
@@ -142,7 +142,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool returnValue = false;
             try
             {
-                var Condition = (Enums.DT_Condition)e.Condition;
+                var Condition = e.Condition.ParseEnum<Enums.DT_Condition>();
                 // Both values are parsed with the current culture; Equals compares exact ticks, so
                 // a stored time of day fails an Is rule that gives only a date.
                 DateTime ruleValue = Convert.ToDateTime(e.Value.ToLower());
@@ -181,7 +181,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool returnValue = false;
             try
             {
-                var Condition = (Enums.NRC_Condition)e.Condition;
+                var Condition = e.Condition.ParseEnum<Enums.NRC_Condition>();
                 // Commas become dots before invariant parsing, so "1,5" and "1.5" both give 1.5; a
                 // value with thousands separators, such as "1,000.5", does not parse and throws.
                 double serverValue = Convert.ToDouble(valueOnServer.ToString().Replace(',', '.'), CultureInfo.InvariantCulture);
@@ -222,7 +222,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool returnValue = false;
             try
             {
-                var Condition = (Enums.STR_Condition)e.Condition;
+                var Condition = e.Condition.ParseEnum<Enums.STR_Condition>();
                 // Both sides are upper-cased with the current culture, so all string comparisons
                 // ignore case.
                 string ruleValue = e.Value.ToUpper();

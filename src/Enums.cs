@@ -81,7 +81,6 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Enum of all essential vault entity classes
         /// </summary>
-        public enum EclmStatusCalculationType { Default }
         public enum ClassIds
         {
             /// <summary>
@@ -136,6 +135,36 @@ namespace Ixsato.EVVETIA.Common4VLT
             Professional,
         }
 
+
+        /// <summary>
+        /// Status calculation type; Default shows the standard label
+        /// </summary>
+        public enum EclmStatusCalculationType { Default }
+
+        /// <summary>
+        /// Condition functions for string and list-valued properties (FuncStrings, FuncEnumerated)
+        /// </summary>
+        public enum STR_Condition { Contains, NotContains, Start, NotStart, End, NotEnd, IsEmpty, NotEmpty, IsEqual, IsNotEqual }
+
+        /// <summary>
+        /// Condition functions for numeric properties (FuncNumerics)
+        /// </summary>
+        public enum NRC_Condition { Equal, NotEqual, GreaterThan, LowerThan, GreaterEqual, LowerEqual }
+
+        /// <summary>
+        /// Condition functions for date properties (FuncDates)
+        /// </summary>
+        public enum DT_Condition { Is, IsNot, IsGreaterThan, IsLessThan, IsGreaterThanOrEqualTo, IsLessThanOrEqualTo }
+
+        /// <summary>
+        /// Condition functions for boolean properties (FuncBools)
+        /// </summary>
+        public enum BOL_Condition { Is }
+
+        /// <summary>
+        /// File types offered as enumerated condition values; None is never offered
+        /// </summary>
+        public enum FileType { None, Part, Assembly, Drawing, Presentation }
 
         /// <summary>
         /// Commandpart result type

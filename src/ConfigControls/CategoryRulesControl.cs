@@ -640,5 +640,27 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		/// </summary>
 		public List<CategoryRule> CategoryRules { get; set; }
 	}
+
+	/// <summary>
+	/// A category that a rule applies to when Checked.
+	/// </summary>
+	[Serializable]
+	public class CategoryRule
+	{
+		[System.Xml.Serialization.XmlAttribute]
+		public bool Checked { get; set; }
+
+		[System.Xml.Serialization.XmlAttribute]
+		public ClassIds EntityClassId { get; set; }
+
+		[System.Xml.Serialization.XmlAttribute]
+		public long CategoryId { get; set; }
+
+		[System.Xml.Serialization.XmlAttribute]
+		public string DisplayName { get; set; }
+
+		[System.Xml.Serialization.XmlAttribute]
+		public string Description { get; set; }
+	}
 	#endregion
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
@@ -105,7 +106,7 @@ public class ConditionRulesControl : BaseConfigControl
     private static List<string> GetFuncsForString()
     {
         List<string> funcs = new();
-        foreach (FuncStrings val in Enum.GetValues(typeof(FuncStrings)))
+        foreach (STR_Condition val in Enum.GetValues(typeof(STR_Condition)))
         {
             funcs.Add(val.ToString());
         }
@@ -116,7 +117,7 @@ public class ConditionRulesControl : BaseConfigControl
     private static List<string> GetFuncsForNumeric()
     {
         List<string> funcs = new();
-        foreach (FuncNumerics val in Enum.GetValues(typeof(FuncNumerics)))
+        foreach (NRC_Condition val in Enum.GetValues(typeof(NRC_Condition)))
         {
             funcs.Add(val.ToString());
         }
@@ -127,7 +128,7 @@ public class ConditionRulesControl : BaseConfigControl
     private static List<string> GetFuncsForDateTime()
     {
         List<string> funcs = new();
-        foreach (FuncDates val in Enum.GetValues(typeof(FuncDates)))
+        foreach (DT_Condition val in Enum.GetValues(typeof(DT_Condition)))
         {
             funcs.Add(val.ToString());
         }
@@ -138,7 +139,7 @@ public class ConditionRulesControl : BaseConfigControl
     private static List<string> GetFuncsForBoolean()
     {
         List<string> funcs = new();
-        foreach (FuncBools val in Enum.GetValues(typeof(FuncBools)))
+        foreach (BOL_Condition val in Enum.GetValues(typeof(BOL_Condition)))
         {
             funcs.Add(val.ToString());
         }
@@ -150,7 +151,7 @@ public class ConditionRulesControl : BaseConfigControl
     private static List<string> GetFuncsForEnumerated()
     {
         List<string> enums = new();
-        foreach (FuncEnumerated enumVal in Enum.GetValues(typeof(FuncEnumerated)))
+        foreach (STR_Condition enumVal in Enum.GetValues(typeof(STR_Condition)))
         {
             enums.Add(enumVal.ToString());
         }

@@ -107,5 +107,23 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
             return $"{EntityClassId}: {DisplayName} ({DataType}): \"{Condition}: {Value}\"\r\n";
         }
     }
+
+    /// <summary>
+    /// An enum value offered in a combo box, shown by its name.
+    /// </summary>
+    public class ComboValue
+    {
+        public Enum Value { get; private set; }
+
+        public void Initialize(Enum value)
+        {
+            Value = value;
+        }
+
+        public override string ToString()
+        {
+            return Value?.ToString() ?? string.Empty;
+        }
+    }
     #endregion
 }

@@ -6,9 +6,9 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 	/// <summary>
 	/// Lenient conversions that never fail on null or empty input and return false or zero instead.
 	/// </summary>
-	public class Conversions
+	public static class Conversions
 	{
-		public static bool ToBool(object value)
+		public static bool ToBool(this object value)
 		{
 			if (value == null)
 			{ return false; }
@@ -52,7 +52,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			return int.TryParse(vl, out result) && result > 0;
 		}
 
-		public static int ToInt(object value)
+		public static int ToInt(this object value)
 		{
 			long lv =  ToLong(value);
 
@@ -67,7 +67,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 		/// Reads an optional leading minus and then digits up to the first non-digit, so "12abc"
 		/// gives 12, "-7.9" gives -7 and "abc" gives 0.
 		/// </summary>
-		public static long ToLong(object value)
+		public static long ToLong(this object value)
 		{
 			if (value == null)
 			{ return 0; }
@@ -106,7 +106,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 		/// current culture's decimal separator, and stops at the next separator or any other
 		/// character. "1,5x" gives 1.5 and "-2.3.4" gives -2.3.
 		/// </summary>
-		public static double ToDouble(object value)
+		public static double ToDouble(this object value)
 		{
 			if (value == null)
 			{ return 0; }
@@ -246,7 +246,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			return retVal;
 		}
 
-		public static string StringEncode(string sIn)
+		public static string StringEncode(this string sIn)
 		{
 			string r = general.CStr_Empty;
 
@@ -269,7 +269,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			return r;
 		}
 
-		public static string StringDecode(string sIn)
+		public static string StringDecode(this string sIn)
 		{
 			string r = general.CStr_Empty;
 
