@@ -142,22 +142,22 @@ namespace Ixsato.EVVETIA.Common4VLT
         public enum EclmStatusCalculationType { Default }
 
         /// <summary>
-        /// Condition functions for string and list-valued properties (FuncStrings, FuncEnumerated)
+        /// Condition functions for string and list-valued properties
         /// </summary>
         public enum STR_Condition { Contains, NotContains, Start, NotStart, End, NotEnd, IsEmpty, NotEmpty, IsEqual, IsNotEqual }
 
         /// <summary>
-        /// Condition functions for numeric properties (FuncNumerics)
+        /// Condition functions for numeric properties
         /// </summary>
         public enum NRC_Condition { Equal, NotEqual, GreaterThan, LowerThan, GreaterEqual, LowerEqual }
 
         /// <summary>
-        /// Condition functions for date properties (FuncDates)
+        /// Condition functions for date properties
         /// </summary>
         public enum DT_Condition { Is, IsNot, IsGreaterThan, IsLessThan, IsGreaterThanOrEqualTo, IsLessThanOrEqualTo }
 
         /// <summary>
-        /// Condition functions for boolean properties (FuncBools)
+        /// Condition functions for boolean properties
         /// </summary>
         public enum BOL_Condition { Is }
 
