@@ -1,7 +1,7 @@
 namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 {
 	/// <summary>Names and texts of the settings pages.</summary>
-	public static class RibbonOptions
+	internal static class RibbonOptions
 	{
 		public const string ConditionRules = "Condition rules";
 	}
