@@ -1,0 +1,43 @@
+// Stand-in for the PDM server: the in-memory state that every service, manager clone and connection on it shares.
+using System;
+using System.Collections.Generic;
+using Autodesk.Connectivity.WebServices;
+
+namespace Autodesk.Connectivity.WebServicesTools
+{
+    public class VaultServer
+    {
+        long _lastId;
+
+        public VaultServer()
+        {
+            Folders.Add(new Folder { Id = NewId(), Name = "$", FullName = "$", ParId = -1, CreateDate = DateTime.Now });
+            LoggedInUser = new User { Id = NewId(), Name = "Administrator" };
+            Users.Add(LoggedInUser);
+        }
+
+        public string Name { get; set; } = "localhost";
+        public string Vault { get; set; } = "Vault";
+        public bool IsReachable { get; set; } = true;
+        public User LoggedInUser { get; set; }
+        public long LoggedInUserId => LoggedInUser.Id;
+        public string LoggedInUserName => LoggedInUser.Name;
+        public List<Folder> Folders { get; } = new List<Folder>();
+        public List<User> Users { get; } = new List<User>();
+
+        /// <summary>A new id for an entity stored on this server (seeds use it too).</summary>
+        public long NewId() => ++_lastId;
+
+        internal string Url(string service) => "http://" + Name + "/" + Vault + "/" + service;
+
+        internal void Check()
+        {
+            if (!IsReachable) throw Error("The server session has ended.");
+        }
+
+        internal static NotSupportedException Later(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
+
+        /// <summary>A server error; a code that callers tell apart sits in Data["ErrorCode"].</summary>
+        internal static Exception Error(string message, string code = null) => new Exception(message) { Data = { ["ErrorCode"] = code } };
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the SDK's ReplicationService: workgroups.
+using System;
+using Autodesk.Connectivity.WebServicesTools;
+
+namespace Autodesk.Connectivity.WebServices
+{
+    public class ReplicationService
+    {
+        readonly VaultServer _server;
+        internal ReplicationService(VaultServer server) { _server = server; }
+
+        public Wkgrp GetLocalWorkgroup() => throw VaultServer.Later("connection");
+    }
+}
