@@ -41,7 +41,7 @@ public class PropertyMaster
             // The first attempt reads the bytes as a metafile starting at offset 12. If that
             // throws, the whole stream is tried again from offset 0 as an ordinary image.
             stream.Seek(12, SeekOrigin.Begin);
-            thumbnailImage = new Metafile(stream).GetThumbnailImage(width, height, Callback, nint.Zero);
+            thumbnailImage = new Metafile(stream).GetThumbnailImage(width, height, Callback, IntPtr.Zero);
         }
         catch
         {
