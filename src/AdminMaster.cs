@@ -63,7 +63,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 return userX.Name;
             }
-            return VaultCommon.Properties.Resources.Gen_UnknownUser;
+            return Properties.Resources.Gen_UnknownUser;
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             StringBuilder strBld = new StringBuilder();
             // Yields "Namespace.Type" + separator + method name, for example "Ixsato.X.Foo" then
             // the resource text then "Run".
-            if (null != currentMethod) strBld.Append(currentMethod.DeclaringType.FullName + VaultCommon.Properties.Resources.Gen_ExceptionIn + currentMethod.Name);
+            if (null != currentMethod) strBld.Append(currentMethod.DeclaringType.FullName + Properties.Resources.Gen_ExceptionIn + currentMethod.Name);
             if (stage != null)
                 strBld.Append((strBld.Length > 0 ? "\r\n" : "") + stage);
 

@@ -51,6 +51,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Created.
+        /// </summary>
+        public static string _Created {
+            get {
+                return ResourceManager.GetString("_Created", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to © Ixsato Systems s.r.o..
         /// </summary>
         public static string About_Copyright {
@@ -114,6 +123,24 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Adding the number &apos;{0}&apos; to the item {1} with the numbering scheme &apos;{2}&apos;.
+        /// </summary>
+        public static string AddItemNumber {
+            get {
+                return ResourceManager.GetString("AddItemNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the property Item Master GUID.
+        /// </summary>
+        public static string AddPropertyItemMasterGUID {
+            get {
+                return ResourceManager.GetString("AddPropertyItemMasterGUID", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to You may not have administrator privileges on the Vault server, so this operation may fail.
         /// </summary>
         public static string AdministratorWarning {
@@ -128,6 +155,665 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         public static string Another {
             get {
                 return ResourceManager.GetString("Another", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Assigning the item number.
+        /// </summary>
+        public static string AssignItemNumber {
+            get {
+                return ResourceManager.GetString("AssignItemNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calling the Vault property service.
+        /// </summary>
+        public static string CallingVaultPropertyService {
+            get {
+                return ResourceManager.GetString("CallingVaultPropertyService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find a property definition with the given display name..
+        /// </summary>
+        public static string CannotFindPropDefWithDispname {
+            get {
+                return ResourceManager.GetString("CannotFindPropDefWithDispname", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Category not found.
+        /// </summary>
+        public static string CategoryNotFound {
+            get {
+                return ResourceManager.GetString("CategoryNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change order id could not be found.
+        /// </summary>
+        public static string ChangeOrderIdCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("ChangeOrderIdCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changing system properties.
+        /// </summary>
+        public static string ChangingSystemProperties {
+            get {
+                return ResourceManager.GetString("ChangingSystemProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the properties of the category {0}.
+        /// </summary>
+        public static string CheckCatProp {
+            get {
+                return ResourceManager.GetString("CheckCatProp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the arguments.
+        /// </summary>
+        public static string CheckingArguments {
+            get {
+                return ResourceManager.GetString("CheckingArguments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the array size.
+        /// </summary>
+        public static string CheckingArraySize {
+            get {
+                return ResourceManager.GetString("CheckingArraySize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking changed system properties.
+        /// </summary>
+        public static string CheckingChangedSystemProperties {
+            get {
+                return ResourceManager.GetString("CheckingChangedSystemProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the default property values.
+        /// </summary>
+        public static string CheckingDefaultPropValues {
+            get {
+                return ResourceManager.GetString("CheckingDefaultPropValues", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the item-file association.
+        /// </summary>
+        public static string CheckItemFileAssociation {
+            get {
+                return ResourceManager.GetString("CheckItemFileAssociation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Clearing unchanged properties.
+        /// </summary>
+        public static string ClearingUnchangedProperties {
+            get {
+                return ResourceManager.GetString("ClearingUnchangedProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Committing the item number {0}.
+        /// </summary>
+        public static string CommitItemNumber {
+            get {
+                return ResourceManager.GetString("CommitItemNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Converting property instances to property definitions.
+        /// </summary>
+        public static string ConvertingPropInstsToPropDef {
+            get {
+                return ResourceManager.GetString("ConvertingPropInstsToPropDef", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the item.
+        /// </summary>
+        public static string CreateItem {
+            get {
+                return ResourceManager.GetString("CreateItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating a new property array.
+        /// </summary>
+        public static string CreateNewPropertyArray {
+            get {
+                return ResourceManager.GetString("CreateNewPropertyArray", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating search conditions for custom entities.
+        /// </summary>
+        public static string CreateSearchConditionsForCustomEnties {
+            get {
+                return ResourceManager.GetString("CreateSearchConditionsForCustomEnties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating a new change order.
+        /// </summary>
+        public static string CreatingANewChangeOrder {
+            get {
+                return ResourceManager.GetString("CreatingANewChangeOrder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the data object item.
+        /// </summary>
+        public static string CreatingDataObjectItem {
+            get {
+                return ResourceManager.GetString("CreatingDataObjectItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creating the item in Vault: .
+        /// </summary>
+        public static string CreatingItemInVault {
+            get {
+                return ResourceManager.GetString("CreatingItemInVault", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Custom entity id could not be found.
+        /// </summary>
+        public static string CustomEntityIdCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("CustomEntityIdCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The job parameters do not contain the parameter .
+        /// </summary>
+        public static string DictionaryDoesNotContain {
+            get {
+                return ResourceManager.GetString("DictionaryDoesNotContain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DWF.
+        /// </summary>
+        public static string DWF {
+            get {
+                return ResourceManager.GetString("DWF", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Editing and checking in the item properties.
+        /// </summary>
+        public static string EditingAndCheckingInItemProperties {
+            get {
+                return ResourceManager.GetString("EditingAndCheckingInItemProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to .
+        /// </summary>
+        public static string EmptyString {
+            get {
+                return ResourceManager.GetString("EmptyString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        public static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to : the file does not exist..
+        /// </summary>
+        public static string Error_FileDoesNotExist {
+            get {
+                return ResourceManager.GetString("Error_FileDoesNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error collecting all registered job types by.
+        /// </summary>
+        public static string ErrorCollectingAllRegisteredJobTypesBy {
+            get {
+                return ResourceManager.GetString("ErrorCollectingAllRegisteredJobTypesBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error while getting properties ({0}): {1}.
+        /// </summary>
+        public static string ErrorWhileGetProperties {
+            get {
+                return ResourceManager.GetString("ErrorWhileGetProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Evaluating the requested property changes.
+        /// </summary>
+        public static string EvaluatingRequestedPropertiesChanges {
+            get {
+                return ResourceManager.GetString("EvaluatingRequestedPropertiesChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Evaluating the user-defined property changes.
+        /// </summary>
+        public static string EvaluatingUDPropertiesChanges {
+            get {
+                return ResourceManager.GetString("EvaluatingUDPropertiesChanges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File id could not be found.
+        /// </summary>
+        public static string FileIdCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("FileIdCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder id could not be found.
+        /// </summary>
+        public static string FolderIdCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("FolderIdCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  for .
+        /// </summary>
+        public static string For {
+            get {
+                return ResourceManager.GetString("For", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CIStatusRestricted.
+        /// </summary>
+        public static string Function_CIStatusRestricted {
+            get {
+                return ResourceManager.GetString("Function_CIStatusRestricted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CustomerIsStatusRestricted.
+        /// </summary>
+        public static string Function_CustomerIsStatusRestricted {
+            get {
+                return ResourceManager.GetString("Function_CustomerIsStatusRestricted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CustomerIsValid.
+        /// </summary>
+        public static string Function_CustomerIsValid {
+            get {
+                return ResourceManager.GetString("Function_CustomerIsValid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DLLLoad.
+        /// </summary>
+        public static string Function_DLLLoad {
+            get {
+                return ResourceManager.GetString("Function_DLLLoad", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to : exception in .
+        /// </summary>
+        public static string Gen_ExceptionIn {
+            get {
+                return ResourceManager.GetString("Gen_ExceptionIn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown user.
+        /// </summary>
+        public static string Gen_UnknownUser {
+            get {
+                return ResourceManager.GetString("Gen_UnknownUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the content source id.
+        /// </summary>
+        public static string Getcontentsourceid {
+            get {
+                return ResourceManager.GetString("Getcontentsourceid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the content source property definition.
+        /// </summary>
+        public static string GetContentSourcePropertyDefinition {
+            get {
+                return ResourceManager.GetString("GetContentSourcePropertyDefinition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the content source property definitions.
+        /// </summary>
+        public static string GetContentSourcePropertyDefinitions {
+            get {
+                return ResourceManager.GetString("GetContentSourcePropertyDefinitions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the item component details.
+        /// </summary>
+        public static string GetItemComponentDetails {
+            get {
+                return ResourceManager.GetString("GetItemComponentDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the item components.
+        /// </summary>
+        public static string GetItemComponents {
+            get {
+                return ResourceManager.GetString("GetItemComponents", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the primary file link property.
+        /// </summary>
+        public static string GetPrimaryFileLinkProperty {
+            get {
+                return ResourceManager.GetString("GetPrimaryFileLinkProperty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting an editable version of the change order {0}.
+        /// </summary>
+        public static string GettingAnEditableVersionOfThe0ChangeOrder {
+            get {
+                return ResourceManager.GetString("GettingAnEditableVersionOfThe0ChangeOrder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Getting the latest property values.
+        /// </summary>
+        public static string GettingLatestPropVals {
+            get {
+                return ResourceManager.GetString("GettingLatestPropVals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Incorrect size of the default property values..
+        /// </summary>
+        public static string IncorrentSizeOfDefaultPropVals {
+            get {
+                return ResourceManager.GetString("IncorrentSizeOfDefaultPropVals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initializing the item {0}.
+        /// </summary>
+        public static string InitItem {
+            get {
+                return ResourceManager.GetString("InitItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The input array childIds must not be null..
+        /// </summary>
+        public static string InputArrayChildIdsNotNull {
+            get {
+                return ResourceManager.GetString("InputArrayChildIdsNotNull", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The input array propDefIds must not be null..
+        /// </summary>
+        public static string InputArrayPropDefIdsNotNull {
+            get {
+                return ResourceManager.GetString("InputArrayPropDefIdsNotNull", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The input array propDispNames must not be null..
+        /// </summary>
+        public static string InputArrayPropDispNamesNotNull {
+            get {
+                return ResourceManager.GetString("InputArrayPropDispNamesNotNull", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Selection (label, id, type):
+        ///.
+        /// </summary>
+        public static string Internals_Format {
+            get {
+                return ResourceManager.GetString("Internals_Format", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}, {1}, {2}
+        ///.
+        /// </summary>
+        public static string Internals_ItemInfo {
+            get {
+                return ResourceManager.GetString("Internals_ItemInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to mainSplitContainer.
+        /// </summary>
+        public static string Internals_Name_MainSplitContainer {
+            get {
+                return ResourceManager.GetString("Internals_Name_MainSplitContainer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to mainTextBox.
+        /// </summary>
+        public static string Internals_Name_MainTextBox {
+            get {
+                return ResourceManager.GetString("Internals_Name_MainTextBox", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to okButton.
+        /// </summary>
+        public static string Internals_Name_OkButton {
+            get {
+                return ResourceManager.GetString("Internals_Name_OkButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change orders (id, number, state id):
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_ChangeOrder {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_ChangeOrder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files (master id, id, name):
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_File {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File {0} (master id {1})
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_FileVersion_Format {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_FileVersion_Format", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versions (id, version number, version name):
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_FileVersion_Info {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_FileVersion_Info", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}, {1}
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_Folder_FolderInfo_Format {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_Folder_FolderInfo_Format", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent folder id: {0}
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_Folder_Format {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_Folder_Format", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folders (name, id):
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_Folder_Info {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_Folder_Info", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Items (master id, id, lifecycle state id, number):
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_Item {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_Item", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}, {1}, {2}, {3}
+        ///.
+        /// </summary>
+        public static string Internals_SelectionTypeId_Item_Info {
+            get {
+                return ResourceManager.GetString("Internals_SelectionTypeId_Item_Info", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Internals.
+        /// </summary>
+        public static string Internals_Text {
+            get {
+                return ResourceManager.GetString("Internals_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item id could not be found.
+        /// </summary>
+        public static string ItemIdCouldNotBeFound {
+            get {
+                return ResourceManager.GetString("ItemIdCouldNotBeFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item number .
+        /// </summary>
+        public static string ItemNumber {
+            get {
+                return ResourceManager.GetString("ItemNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item property data is not available..
+        /// </summary>
+        public static string ItemPropDataNotAvailable {
+            get {
+                return ResourceManager.GetString("ItemPropDataNotAvailable", resourceCulture);
             }
         }
         
@@ -432,6 +1118,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Job progress:.
+        /// </summary>
+        public static string JobProgress {
+            get {
+                return ResourceManager.GetString("JobProgress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Job queue is disabled..
         /// </summary>
         public static string JobQueueDisabled {
@@ -450,6 +1145,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Job start:.
+        /// </summary>
+        public static string JobStart {
+            get {
+                return ResourceManager.GetString("JobStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The mapped item numbering scheme in the source item&apos;s category &apos;{0}&apos; could not be found..
         /// </summary>
         public static string MappedNumberingSchemeNotFound {
@@ -459,11 +1163,128 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Administrator.
+        /// </summary>
+        public static string MinAdminSecurityGroupForTimeStampOption {
+            get {
+                return ResourceManager.GetString("MinAdminSecurityGroupForTimeStampOption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The count of names must equal the count of values..
+        /// </summary>
+        public static string NameCountMustEqualValueCount {
+            get {
+                return ResourceManager.GetString("NameCountMustEqualValueCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to New Folder.
         /// </summary>
         public static string NewFolder {
             get {
                 return ResourceManager.GetString("NewFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Neznámý Id cílové mj: {0}.
+        /// </summary>
+        public static string NeznámýIdCílovéhomjv00VLT {
+            get {
+                return ResourceManager.GetString("NeznámýIdCílovéhomjv00VLT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Neznámý Id zdrojové mj: {0}.
+        /// </summary>
+        public static string NeznámýIdZdrojovéhomjv04VLT {
+            get {
+                return ResourceManager.GetString("NeznámýIdZdrojovéhomjv04VLT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No action yet.
+        /// </summary>
+        public static string NoActionYet {
+            get {
+                return ResourceManager.GetString("NoActionYet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not defined.
+        /// </summary>
+        public static string NotDefined {
+            get {
+                return ResourceManager.GetString("NotDefined", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not handled.
+        /// </summary>
+        public static string NotHandled_ {
+            get {
+                return ResourceManager.GetString("NotHandled_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not specified.
+        /// </summary>
+        public static string NotSpecified {
+            get {
+                return ResourceManager.GetString("NotSpecified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        public static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Only unique parameter names are allowed: .
+        /// </summary>
+        public static string OnlyUniqueParameterNames {
+            get {
+                return ResourceManager.GetString("OnlyUniqueParameterNames", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Product restrictions error. .
+        /// </summary>
+        public static string ProductRestrictionsError {
+            get {
+                return ResourceManager.GetString("ProductRestrictionsError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Promotion failed ({0}): {1}.
+        /// </summary>
+        public static string PromotionFailed {
+            get {
+                return ResourceManager.GetString("PromotionFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The property display names must have the same count as the default property values..
+        /// </summary>
+        public static string PropDispNamesMustHaveEqualCountAsDefaultPropVals {
+            get {
+                return ResourceManager.GetString("PropDispNamesMustHaveEqualCountAsDefaultPropVals", resourceCulture);
             }
         }
         
@@ -482,6 +1303,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         public static string ReadingVaultFolders {
             get {
                 return ResourceManager.GetString("ReadingVaultFolders", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Removing the property.
+        /// </summary>
+        public static string RemoveProperty {
+            get {
+                return ResourceManager.GetString("RemoveProperty", resourceCulture);
             }
         }
         
@@ -513,6 +1343,24 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Restrictions.Connection.
+        /// </summary>
+        public static string Restrictions_TypeName {
+            get {
+                return ResourceManager.GetString("Restrictions_TypeName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restrictions.dll.
+        /// </summary>
+        public static string RestrictionsDLL {
+            get {
+                return ResourceManager.GetString("RestrictionsDLL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Description.
         /// </summary>
         public static string RestrictionsResultForm_DgvColumn_Description {
@@ -527,6 +1375,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         public static string RestrictionsResultForm_DgvColumn_Item {
             get {
                 return ResourceManager.GetString("RestrictionsResultForm_DgvColumn_Item", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text files.
+        /// </summary>
+        public static string RestrictionsResultForm_FileFilter {
+            get {
+                return ResourceManager.GetString("RestrictionsResultForm_FileFilter", resourceCulture);
             }
         }
         
@@ -561,11 +1418,101 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Saving the default value to the result.
+        /// </summary>
+        public static string SavingDefaultValueToResult {
+            get {
+                return ResourceManager.GetString("SavingDefaultValueToResult", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Searching for the requested category.
+        /// </summary>
+        public static string SearchForRequestedCategory {
+            get {
+                return ResourceManager.GetString("SearchForRequestedCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Searching the property value.
+        /// </summary>
+        public static string SearchingPropertyValue {
+            get {
+                return ResourceManager.GetString("SearchingPropertyValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to See the configuration.
+        /// </summary>
+        public static string SeeConfiguration {
+            get {
+                return ResourceManager.GetString("SeeConfiguration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Setting the property values of the category {0}.
+        /// </summary>
+        public static string SetCatPropValue {
+            get {
+                return ResourceManager.GetString("SetCatPropValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Setting the new category.
+        /// </summary>
+        public static string SetNewCategory {
+            get {
+                return ResourceManager.GetString("SetNewCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Setting the property values.
+        /// </summary>
+        public static string SetPropertyValue {
+            get {
+                return ResourceManager.GetString("SetPropertyValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Taking the change order with number {0}.
+        /// </summary>
+        public static string TakingChangeOrderWithNumber0 {
+            get {
+                return ResourceManager.GetString("TakingChangeOrderWithNumber0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Taking the number from the default numbering scheme.
+        /// </summary>
+        public static string TakingTheNumberFromTheDefaultNumberingScheme {
+            get {
+                return ResourceManager.GetString("TakingTheNumberFromTheDefaultNumberingScheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to &apos;TargetFolder&apos; does not exist..
         /// </summary>
         public static string TargetFolderDoesNotExist {
             get {
                 return ResourceManager.GetString("TargetFolderDoesNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The change order {0} is locked by another user..
+        /// </summary>
+        public static string TheChangeOrder0IsLockedByAnotherUser {
+            get {
+                return ResourceManager.GetString("TheChangeOrder0IsLockedByAnotherUser", resourceCulture);
             }
         }
         
@@ -615,11 +1562,38 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The name of the new folder .
+        /// </summary>
+        public static string TheNameOfNewFolder {
+            get {
+                return ResourceManager.GetString("TheNameOfNewFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The property &apos;{0}&apos; is not writable for the item number due to the Vault mapping direction..
         /// </summary>
         public static string ThePropertyNotWritableForTheItemNumberDueToTheVaultMappingDirection {
             get {
                 return ResourceManager.GetString("ThePropertyNotWritableForTheItemNumberDueToTheVaultMappingDirection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to yyyyMMddHHmmss.
+        /// </summary>
+        public static string TimeStampFormat {
+            get {
+                return ResourceManager.GetString("TimeStampFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The time stamp&apos;s time-to-action mode is unknown..
+        /// </summary>
+        public static string TimeStampTimeToActionModeIsUnknown {
+            get {
+                return ResourceManager.GetString("TimeStampTimeToActionModeIsUnknown", resourceCulture);
             }
         }
         
@@ -651,12 +1625,30 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to  (the TryParse method might be better).
+        /// </summary>
+        public static string TryParseMethodMightBeBetter {
+            get {
+                return ResourceManager.GetString("TryParseMethodMightBeBetter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized System.Drawing.Icon similar to (Icon).
         /// </summary>
         public static System.Drawing.Icon UncheckAllEntities {
             get {
                 object obj = ResourceManager.GetObject("UncheckAllEntities", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Undoing the checkout of the uncommitted item.
+        /// </summary>
+        public static string UndoCheckoutUncommittedItem {
+            get {
+                return ResourceManager.GetString("UndoCheckoutUncommittedItem", resourceCulture);
             }
         }
         
@@ -679,6 +1671,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Unsupported SaveAs value: .
+        /// </summary>
+        public static string UnsupportedSaveAsEnum {
+            get {
+                return ResourceManager.GetString("UnsupportedSaveAsEnum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to UOM with the Name &apos;{0}&apos; has not found..
         /// </summary>
         public static string UOMNotFoundByName {
@@ -688,11 +1689,29 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Updated the item {0}.
+        /// </summary>
+        public static string UpdatedItem {
+            get {
+                return ResourceManager.GetString("UpdatedItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Update properties.
         /// </summary>
         public static string UpdateProperties {
             get {
                 return ResourceManager.GetString("UpdateProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Updating the uncommitted item.
+        /// </summary>
+        public static string UpdateUncommittedItem {
+            get {
+                return ResourceManager.GetString("UpdateUncommittedItem", resourceCulture);
             }
         }
         
@@ -742,6 +1761,24 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to  has no administrator privileges..
+        /// </summary>
+        public static string UserHasntAdminPrivileges {
+            get {
+                return ResourceManager.GetString("UserHasntAdminPrivileges", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Checking the administrator permission failed: .
+        /// </summary>
+        public static string UserIsAdministrator_Exception {
+            get {
+                return ResourceManager.GetString("UserIsAdministrator_Exception", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Vault connection was not provided to the plugin views.
         /// </summary>
         public static string VaultConnectionWasNotProvidedToThePlugin {
@@ -749,5 +1786,23 @@ namespace Ixsato.EVVETIA.Common4VLT.Properties {
                 return ResourceManager.GetString("VaultConnectionWasNotProvidedToThePlugin", resourceCulture);
             }
         }
+        /// <summary>
+        ///   Looks up a localized string similar to $/ASC.TimeStamp.txt.
+        /// </summary>
+        public static string VaultTimeStampFullFileName {
+            get {
+                return ResourceManager.GetString("VaultTimeStampFullFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ASC.TimeStamp.
+        /// </summary>
+        public static string VaultTimeStampOptionName {
+            get {
+                return ResourceManager.GetString("VaultTimeStampOptionName", resourceCulture);
+            }
+        }
+        
     }
 }

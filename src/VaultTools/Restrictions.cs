@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Ixsato.EVVETIA.Common4VLT.Properties;
 
 namespace Ixsato.EVVETIA.Common4VLT.VaultTools
 {
