@@ -108,17 +108,17 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// Vrati text dane vyjimky
         /// </summary>
         /// <param name="ex"></param>
-        /// <param name="stage"></param>
-        /// <param name="currentMethod"></param>
+        /// <param name="step"></param>
+        /// <param name="method"></param>
         /// <returns></returns>
-        public static string GetExceptionMessage(Exception ex, string stage = null, System.Reflection.MethodBase currentMethod = null)
+        public static string GetExceptionMessage(Exception ex, string step = null, System.Reflection.MethodBase method = null)
         {
             StringBuilder strBld = new StringBuilder();
             // Yields "Namespace.Type" + separator + method name, for example "Ixsato.X.Foo" then
             // the resource text then "Run".
-            if (null != currentMethod) strBld.Append(currentMethod.DeclaringType.FullName + Properties.Resources.Gen_ExceptionIn + currentMethod.Name);
-            if (stage != null)
-                strBld.Append((strBld.Length > 0 ? "\r\n" : "") + stage);
+            if (null != method) strBld.Append(method.DeclaringType.FullName + Properties.Resources.Gen_ExceptionIn + method.Name);
+            if (step != null)
+                strBld.Append((strBld.Length > 0 ? "\r\n" : "") + step);
 
             // The dashed divider is added only when a method or stage header was written, so a
             // bare exception starts directly with its message.
@@ -140,7 +140,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 // Recurses down the InnerException chain with the same stage and method, so each
                 // level repeats the header inside its own block.
-                strBld.AppendFormat("\r\n\r\n*************InnerException:\r\n{0}", GetExceptionMessage(ex.InnerException, stage, currentMethod));
+                strBld.AppendFormat("\r\n\r\n*************InnerException:\r\n{0}", GetExceptionMessage(ex.InnerException, step, method));
             }
             return strBld.ToString();
         }
