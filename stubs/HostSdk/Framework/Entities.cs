@@ -45,18 +45,22 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
     {
         public Folder(Connection connection, Ws.Folder folder) : base(connection, "FLDR")
         {
-            EntityIterationId = EntityMasterId = folder.Id;
+            Id = EntityIterationId = EntityMasterId = folder.Id;
             EntityName = folder.Name;
             FullName = folder.FullName;
             if (folder.Cat != null) Category = new EntityCategory { ID = folder.Cat.CatId, Name = folder.Cat.CatName, AssociatedEntityClass = EntityClass };
         }
 
+        public long Id { get; }
         public string FullName { get; }
     }
 
     public class FileIteration : Entity
     {
         public FileIteration(Connection connection, Ws.File file) : base(connection, "FILE") => throw Areas.Files;
+
+        public bool IsCheckedOut { get; }
+        public long CheckedOutUserId { get; }
     }
 
     public class ItemRevision : Entity

@@ -7,11 +7,13 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
     [System.Flags]
     public enum PropertyDefinitionFilter { IncludeSystem = 1, IncludeUserDefined = 2, IncludeContentSource = 4, IncludeAll = 7 }
 
-    public enum MappingDirection { Read, Write, ReadAndWrite }
-
     public class PropertyDefinition
     {
-        public enum PropertyDataType { String, Numeric, Boolean, DateTime, Image, Bool = Boolean, Date = DateTime }
+        /// <summary>The data type names that DataType holds.</summary>
+        public static class PropertyDataType
+        {
+            public const string String = "String", Numeric = "Numeric", Boolean = "Boolean", Bool = Boolean, DateTime = "DateTime", Date = DateTime;
+        }
 
         public class EnumeratedValue
         {
@@ -22,7 +24,8 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
         public long Id { get; internal set; }
         public string SystemName { get; internal set; }
         public string DisplayName { get; internal set; }
-        public PropertyDataType DataType { get; internal set; }
+        public bool IsSystem { get; internal set; }
+        public string DataType { get; internal set; }
         public object DefaultValue { get; internal set; }
         public List<EnumeratedValue> ValueList { get; } = new List<EnumeratedValue>();
         public bool HasListValues => ValueList.Count > 0;
@@ -72,7 +75,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
         public MappingDirection MappingDirection { get; internal set; }
         public int ReadPriority { get; internal set; }
         public int WritePriority { get; internal set; }
-        public bool IsWriteMapping => MappingDirection != MappingDirection.Read;
+        public bool IsWriteMapping => MappingDirection == MappingDirection.Write;
     }
 
     public class PropertyValue
