@@ -15,19 +15,17 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
             Vault = vault;
             UserID = userId;
             Server = server;
-            AuthenticationFlags = authFlags;
             FolderManager = new FolderManager(this);
-            FileManager = new FileManager(this);
-            PropertyManager = new PropertyManager(this);
-            CategoryManager = new CategoryManager(this);
-            ConfigurationManager = new ConfigurationManager(this);
+            FileManager = new FileManager();
+            PropertyManager = new PropertyManager();
+            CategoryManager = new CategoryManager();
+            ConfigurationManager = new ConfigurationManager();
         }
 
         public WebServiceManager WebServiceManager { get; }
         public string Vault { get; }
         public long UserID { get; }
         public string Server { get; }
-        public AuthenticationFlags AuthenticationFlags { get; }
         public string UserName => WebServiceManager.StandInServer.Users.FirstOrDefault(u => u.Id == UserID)?.Name;
         public bool IsConnected => WebServiceManager.StandInServer.IsReachable;
         public FolderManager FolderManager { get; }

@@ -15,9 +15,6 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 {
     public class FileManager
     {
-        readonly Connection _connection;
-        internal FileManager(Connection connection) { _connection = connection; }
-
         public FileIteration AddFile(Folder parent, string fileName, string comment, DateTime lastWrite, IEnumerable<FileAssocParam> associations, BOM bom, FileClassification classification, bool hidden, Stream stream) => throw Areas.Files;
         public AcquireFilesResults AcquireFiles(AcquireFilesSettings settings) => throw Areas.Files;
         public FileIteration CheckinFile(FileIteration file, string comment, bool keepCheckedOut, IEnumerable<FileAssocParam> associations, BOM bom, bool copyBom, string newFileName, FileClassification classification, bool hidden, FilePathAbsolute filePath) => throw Areas.Files;
@@ -26,9 +23,6 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 
     public class PropertyManager
     {
-        readonly Connection _connection;
-        internal PropertyManager(Connection connection) { _connection = connection; }
-
         public PropertyDefinition GetPropertyDefinitionBySystemName(string systemName) => throw Areas.Properties;
         public PropertyDefinition GetPropertyDefinitionById(long id) => throw Areas.Properties;
         public PropertyDefinitionDictionary GetPropertyDefinitions(string entityClassId, EntityCategory category, PropertyDefinitionFilter filter) => throw Areas.Properties;
@@ -38,18 +32,12 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 
     public class CategoryManager
     {
-        readonly Connection _connection;
-        internal CategoryManager(Connection connection) { _connection = connection; }
-
         public EntityCategory FindCategory(long id) => throw Areas.Properties;
         public EntityCategoryList GetAvailableCategories(string entityClassId) => throw Areas.Properties;
     }
 
     public class ConfigurationManager
     {
-        readonly Connection _connection;
-        internal ConfigurationManager(Connection connection) { _connection = connection; }
-
         public ContentSourceProvider GetContentSourceProvider(long id) => throw Areas.Properties;
         public ContentSourceProvider[] GetContentSourceProviders() => throw Areas.Properties;
     }

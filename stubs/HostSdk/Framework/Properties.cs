@@ -7,6 +7,8 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
     [System.Flags]
     public enum PropertyDefinitionFilter { IncludeSystem = 1, IncludeUserDefined = 2, IncludeContentSource = 4, IncludeAll = 7 }
 
+    public enum MappingDirection { Read, Write }
+
     public class PropertyDefinition
     {
         /// <summary>The data type names that DataType holds.</summary>

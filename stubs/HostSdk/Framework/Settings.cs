@@ -7,15 +7,13 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Settings
 {
     public class AcquireFilesSettings
     {
-        public enum AcquisitionOption { Download, Checkout }
+        public enum AcquisitionOption { Checkout }
 
-        public AcquireFilesSettings(Connection connection, bool cancellable) { Connection = connection; }
+        public AcquireFilesSettings(Connection connection, bool cancellable) { }
 
-        public Connection Connection { get; }
         public AcquisitionOption DefaultAcquisitionOption { get; set; }
-        internal Dictionary<FileIteration, AcquisitionOption> Files { get; } = new Dictionary<FileIteration, AcquisitionOption>();
 
-        public void AddFileToAcquire(FileIteration file, AcquisitionOption option) => Files[file] = option;
+        public void AddFileToAcquire(FileIteration file, AcquisitionOption option) => throw Areas.Files;
     }
 }
 
