@@ -11,11 +11,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
 
     public class PropertyDefinition
     {
-        /// <summary>The data type names that DataType holds.</summary>
-        public static class PropertyDataType
-        {
-            public const string String = "String", Numeric = "Numeric", Boolean = "Boolean", Bool = Boolean, DateTime = "DateTime", Date = DateTime;
-        }
+        public enum PropertyDataType { String, Numeric, Boolean, Bool = Boolean, DateTime, Date = DateTime }
 
         public class EnumeratedValue
         {
@@ -27,7 +23,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
         public string SystemName { get; internal set; }
         public string DisplayName { get; internal set; }
         public bool IsSystem { get; internal set; }
-        public string DataType { get; internal set; }
+        public PropertyDataType DataType { get; internal set; }
         public object DefaultValue { get; internal set; }
         public List<EnumeratedValue> ValueList { get; } = new List<EnumeratedValue>();
         public bool HasListValues => ValueList.Count > 0;
