@@ -5,7 +5,7 @@ using Autodesk.Connectivity.WebServices;
 
 namespace Autodesk.Connectivity.WebServicesTools
 {
-    public class VaultServer
+    public partial class VaultServer
     {
         long _lastId;
 
