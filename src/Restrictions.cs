@@ -97,7 +97,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // Without a parent form the dialog is shown with no explicit owner.
                     if (parentForm is null)
                     {
-                        if (restrictionsResultForm.ShowDialog() == DialogResult.OK)
+                        if (restrictionsResultForm.ShowDialog() == DialogResult.Ignore)
                         {
                             // Confirming the dialog clears the list, so the caller sees no
                             // restrictions and goes on; any other result keeps them all.
@@ -106,7 +106,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     }
                     else
                     {
-                        if (restrictionsResultForm.ShowDialog(parentForm) == DialogResult.OK)
+                        if (restrictionsResultForm.ShowDialog(parentForm) == DialogResult.Ignore)
                         {
                             restrList.Clear();
                         }

@@ -121,7 +121,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			if (!preferedSelectedPath.Contains(treeNode.FullPath))
 				return;
 			this.getSubFolderFolder(treeNode, folder, preferedSelectedPath);
-			if (treeNode.FullPath == preferedSelectedPath.Replace("$", ""))
+			if (treeNode.FullPath == preferedSelectedPath)
 				this.treeVault.SelectedNode = treeNode;
 			else
 				treeNode.Expand();

@@ -128,7 +128,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
           directories.Add(SubFolder);
 
         // append the file name at the end of the folder(s)
-        directories.Add($"{(this.UseDateForFullFileName ? $"{this.FileName}_{DateTime.Now}.{this.FileExtension}" : $"{this.FileName}.{this.FileExtension}")}");
+        directories.Add($"{(this.UseDateForFullFileName ? $"{this.FileName}_{DateTime.Now:yyyy-MM-dd}.{this.FileExtension}" : $"{this.FileName}.{this.FileExtension}")}");
 
         string fullFileName = System.IO.Path.Combine(directories.ToArray());
 

@@ -23,5 +23,5 @@ namespace Autodesk.Connectivity.Explorer.Extensibility
         SelectionTypeId TypeId { get; }
     }
 
-    public enum SelectionTypeId { File, FileVersion, Folder, Item, ChangeOrder }
+    public enum SelectionTypeId { File, FileVersion, Folder, Item, ChangeOrder, CustomObject }
 }

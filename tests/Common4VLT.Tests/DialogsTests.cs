@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ixsato.EVVETIA.Common4VLT;
+using Ixsato.EVVETIA.Common4VLT.Forms;
+using Ixsato.EVVETIA.Common4VLT.Properties;
+using Xunit;
+
+[assembly: AssemblyDescription("Tests of the common library")]
+[assembly: AssemblyCopyright("(c) Test")]
+
+namespace Common4VLT.Tests
+{
+    /// <summary>The dialogs, shown and driven as a user drives them (one class: forms stay on one thread).</summary>
+    public class DialogsTests
+    {
+        /// <summary>Runs act on the next visible form of type T, e.g. inside a modal ShowDialog.</summary>
+        internal static void WhenShown<T>(Action<T> act, Func<T, bool> which = null) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (which == null || which(f)));
+                if (form == null) return;
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        static T Shown<T>(T form) where T : Form
+        {
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        [Fact]
+        public void AboutBoxShowsTheProductAssembly()
+        {
+            var product = typeof(DialogsTests).Assembly;
+            using (var box = Shown(new AboutBox(product, "http://help.example")))
+            {
+                var texts = All(box).OfType<Label>().Select(l => l.Text).ToList();
+                Assert.Contains("Common4VLT.Tests", texts);
+                Assert.Contains("Tests of the common library", texts);
+                Assert.Contains("(c) Test", texts);
+                Assert.Contains("Common4VLT.Tests.dll", texts);
+                Assert.Contains(All(box).OfType<LinkLabel>(), l => l.Text.Length > 0);
+                Assert.Equal(Resources.About_TitleTextDefault, box.Text);
+                Assert.NotNull(box.Logo);
+                Assert.True(All(box).Single(c => c.Name == "btnHelp").Visible);
+            }
+            using (var box = new AboutBox(product) { TitleText = "About it" })
+            {
+                Shown(box);
+                Assert.Equal("About it", box.Text);
+                Assert.False(All(box).Single(c => c.Name == "btnHelp").Visible);
+            }
+        }
+
+        [Fact]
+        public void ProgressFormShowsPercentTotalAndNoBar()
+        {
+            using (var form = Shown(new ProgressForm("Copying", "App")))
+            {
+                var bar = form.Controls.OfType<ProgressBar>().Single();
+                form._ShowAdditionalInfo("first", 40);
+                Assert.Equal(("first", true, 40), (form.Controls["labelAdditionalInfo"].Text, bar.Visible, bar.Value));
+                form._ShowAdditionalInfo("second", 8, 2);
+                Assert.Equal(25, bar.Value);
+                form._ShowAdditionalInfo("third", 3, 5);
+                Assert.Equal(100, bar.Value);
+                form._ShowAdditionalInfo("done");
+                Assert.False(bar.Visible);
+                Assert.Equal("Copying", form.Controls["labelInfo"].Text);
+            }
+        }
+
+        [Fact]
+        public void ResultFormTintsRowsByState()
+        {
+            var items = new[] { new ResultItem("A", " fine "), new ResultItem("B", "warn", Enums.Result.Warning), new ResultItem("C", "bad", Enums.Result.Error) };
+            using (var form = new ResultForm(items, "Title") { FormCaption = "Checked", EntityNameColumnHeaderText = "File", ResultColumnHeaderText = "Outcome", RowBackColorResultOk = Color.Honeydew })
+            {
+                Shown(form);
+                var grid = (DataGridView)form.Controls["dgvResults"];
+                Assert.Equal(("Checked", "File", "Outcome"), (form.Text, grid.Columns[0].HeaderText, grid.Columns[1].HeaderText));
+                Assert.Equal(new[] { Color.Honeydew, Color.LightYellow, Color.LightPink }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.DefaultCellStyle.BackColor));
+                Assert.Equal("fine", grid.Rows[0].Cells[1].Value);
+                ((Button)form.Controls["btnClose"]).PerformClick();
+                Assert.False(form.Visible);
+            }
+        }
+
+        [Fact]
+        public void RestrictionsJoinAndAnAdministratorMayIgnoreThem()
+        {
+            var list = new Dictionary<string, string>();
+            Restrictions.AddToResultList(ref list, "F1", "locked");
+            Restrictions.AddToResultList(ref list, new KeyValuePair<string, string>("F1", "no rights"));
+            Restrictions.AddToResultList(ref list, new Dictionary<string, string> { { "F1", "locked" }, { "F2", "checked out" } });
+            Assert.Equal("locked; no rights", list["F1"]);
+            Assert.Equal("checked out", list["F2"]);
+
+            Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list).Count);
+
+            string shownText = null;
+            WhenShown<RestrictionsResultForm>(f => { shownText = f.Text; f.CancelButton.PerformClick(); });
+            Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list, true, "Check").Count);
+            Assert.Equal("Check", shownText);
+
+            WhenShown<RestrictionsResultForm>(f =>
+            {
+                var menu = (ContextMenuStrip)typeof(RestrictionsResultForm).GetField("_dataGridTextContextMenuStrip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                menu.Items[0].PerformClick();
+                f.AcceptButton.PerformClick();
+            });
+            using (var owner = Shown(new Form()))
+                Assert.Empty(Restrictions.GetAdminDialogResultRestrictions(list, true, parentForm: owner));
+            Assert.Equal("F1\tlocked; no rights\r\nF2\tchecked out\r\n".Replace("\r\n", Environment.NewLine), Clipboard.GetText());
+        }
+    }
+}
