@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Ixsato.EVVETIA.Common4VLT;
 using Ixsato.EVVETIA.Common4VLT.Forms;
 using Ixsato.EVVETIA.Common4VLT.Properties;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
 using Xunit;
 
 [assembly: AssemblyDescription("Tests of the common library")]
@@ -111,7 +112,8 @@ namespace Common4VLT.Tests
 
             Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list).Count);
 
-            string shownText = null;
+            string shownText = null, file = Path.Combine(Path.GetTempPath(), "restrictions.txt");
+            File.Delete(file);
             WhenShown<RestrictionsResultForm>(f => { shownText = f.Text; f.CancelButton.PerformClick(); });
             Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list, true, "Check").Count);
             Assert.Equal("Check", shownText);
@@ -120,11 +122,32 @@ namespace Common4VLT.Tests
             {
                 var menu = (ContextMenuStrip)typeof(RestrictionsResultForm).GetField("_dataGridTextContextMenuStrip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
                 menu.Items[0].PerformClick();
+                WhenShown<Form>(d => { d.Controls.OfType<ComboBox>().First(c => c.Text == "").Text = file; d.AcceptButton.PerformClick(); }, d => d.Text == "Save As");
+                menu.Items[1].PerformClick();
                 f.AcceptButton.PerformClick();
             });
             using (var owner = Shown(new Form()))
                 Assert.Empty(Restrictions.GetAdminDialogResultRestrictions(list, true, parentForm: owner));
-            Assert.Equal("F1\tlocked; no rights\r\nF2\tchecked out\r\n".Replace("\r\n", Environment.NewLine), Clipboard.GetText());
+            string grid = "F1\tlocked; no rights" + Environment.NewLine + "F2\tchecked out" + Environment.NewLine;
+            Assert.Equal(grid, Clipboard.GetText());
+            Assert.Equal(grid, File.ReadAllText(file, System.Text.Encoding.UTF8));
+        }
+
+        [Fact]
+        public void StaticRestrictionsComeFromTheClientDll()
+        {
+            var cn = TestServer.Connect();
+            var entities = new[] { "Drawings", "Locked parts" }.Select(n => (IEntity)new Folder(cn, FolderMaster.FolderAvailable(cn, "$/P/" + n))).ToList();
+            string dll = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Resources.RestrictionsDLL);
+            File.Delete(dll);
+            var error = Assert.Single(Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities));
+            Assert.Equal((Resources.Error, Enums.Result.Error), (error.EntitityName, error.ResultState));
+            Assert.Contains(dll, error.ResultMessage);
+
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.RestrictionsDLL), dll);
+            var items = Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities).ToList();
+            Assert.Equal(new[] { "Drawings", "Locked parts" }, items.Select(i => i.EntitityName));
+            Assert.Equal(new[] { Enums.Result.OK, Enums.Result.Error }, items.Select(i => i.ResultState).ToArray());
         }
     }
 }
