@@ -57,7 +57,15 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
 
     public class FileIteration : Entity
     {
-        public FileIteration(Connection connection, Ws.File file) : base(connection, "FILE") => throw Areas.Files;
+        public FileIteration(Connection connection, Ws.File file) : base(connection, "FILE")
+        {
+            EntityIterationId = file.Id;
+            EntityMasterId = file.MasterId;
+            EntityName = file.Name;
+            IsCheckedOut = file.CheckedOut;
+            CheckedOutUserId = file.CkOutUserId;
+            if (file.Cat != null) Category = new EntityCategory { ID = file.Cat.CatId, Name = file.Cat.CatName, AssociatedEntityClass = EntityClass };
+        }
 
         public bool IsCheckedOut { get; }
         public long CheckedOutUserId { get; }

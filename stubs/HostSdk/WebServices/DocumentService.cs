@@ -57,24 +57,115 @@ namespace Autodesk.Connectivity.WebServices
                 ?? throw VaultServer.Error("No folder with id " + id + ".")).ToArray();
         }
 
-        public File[] GetFilesByIds(long[] fileIds) => throw VaultServer.Later("files");
-        public FileArray[] GetFilesByMasterIds(long[] fileMasterIds) => throw VaultServer.Later("files");
-        public File[] GetLatestFilesByIds(long[] fileIds) => throw VaultServer.Later("files");
-        public File[] GetLatestFilesByMasterIds(long[] fileMasterIds) => throw VaultServer.Later("files");
-        public File[] FindLatestFilesByPaths(string[] filePaths) => throw VaultServer.Later("files");
+        public File[] GetFilesByIds(long[] fileIds)
+        {
+            _server.Check();
+            return fileIds.Select(_server.FileById).ToArray();
+        }
+
+        public FileArray[] GetFilesByMasterIds(long[] fileMasterIds)
+        {
+            _server.Check();
+            return fileMasterIds.Select(m => new FileArray { Files = _server.Files.Where(f => f.MasterId == m).OrderBy(f => f.VerNum).ToArray() }).ToArray();
+        }
+
+        public File[] GetLatestFilesByIds(long[] fileIds) => GetLatestFilesByMasterIds(GetFilesByIds(fileIds).Select(f => f.MasterId).ToArray());
+
+        public File[] GetLatestFilesByMasterIds(long[] fileMasterIds)
+        {
+            _server.Check();
+            return fileMasterIds.Select(_server.LatestFile).ToArray();
+        }
+
+        /// <summary>The latest version at each path; a missing path gives a file with Id -1.</summary>
+        public File[] FindLatestFilesByPaths(string[] filePaths)
+        {
+            _server.Check();
+            return filePaths.Select(p => _server.Files.Where(f => string.Equals(_server.FilePath(f), p, StringComparison.OrdinalIgnoreCase))
+                .OrderByDescending(f => f.VerNum).FirstOrDefault() ?? new File { Id = -1, MasterId = -1 }).ToArray();
+        }
+
         public File[] FindFilesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
         public FileFolder[] FindFileFoldersBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
-        public Folder[] GetFoldersByFileMasterId(long fileMasterId) => throw VaultServer.Later("files");
-        public bool GetUniqueFileNameRequired() => throw VaultServer.Later("files");
-        public ByteArray[] GetDownloadTicketsByFileIds(long[] fileIds) => throw VaultServer.Later("files");
-        public File AddUploadedFile(long folderId, string fileName, string comment, DateTime lastWrite, FileAssocParam[] associations, BOM bom, FileClassification fileClassification, bool hidden, ByteArray uploadTicket) => throw VaultServer.Later("files");
-        public File CheckoutFile(long fileId, CheckoutFileOptions option, string machineName, string localPath, string comment, out ByteArray downloadTicket) => throw VaultServer.Later("files");
-        public File UndoCheckoutFile(long fileMasterId, out ByteArray downloadTicket) => throw VaultServer.Later("files");
-        public File CheckinUploadedFile(long fileMasterId, string comment, bool keepCheckedOut, DateTime lastWrite, FileAssocParam[] associations, BOM bom, bool copyBom, string newFileName, FileClassification fileClassification, bool hidden, ByteArray uploadTicket) => throw VaultServer.Later("files");
-        public void DeleteFileVersions(long[] fileIds) => throw VaultServer.Later("files");
-        public void DeleteFileVersionsUnconditional(long[] fileIds) => throw VaultServer.Later("files");
-        public void DeleteFilesFromFolder(long[] fileMasterIds, long folderId) => throw VaultServer.Later("files");
-        public void DeleteFilesFromFolderUnconditional(long[] fileMasterIds, long folderId) => throw VaultServer.Later("files");
+        public Folder[] GetFoldersByFileMasterId(long fileMasterId) => GetFoldersByIds(new[] { _server.LatestFile(fileMasterId).FolderId });
+        public bool GetUniqueFileNameRequired() { _server.Check(); return _server.UniqueFileNameRequired; }
+
+        public ByteArray[] GetDownloadTicketsByFileIds(long[] fileIds) => GetFilesByIds(fileIds).Select(f => new ByteArray { Bytes = VaultServer.Ticket(f.Id) }).ToArray();
+
+        public File AddUploadedFile(long folderId, string fileName, string comment, DateTime lastWrite, FileAssocParam[] associations, BOM bom, FileClassification fileClassification, bool hidden, ByteArray uploadTicket)
+        {
+            string path = GetFoldersByIds(new[] { folderId })[0].FullName + "/" + fileName;
+            if (_server.Files.Any(f => string.Equals(f.Name, fileName, StringComparison.OrdinalIgnoreCase) && (_server.UniqueFileNameRequired || f.FolderId == folderId)))
+                throw VaultServer.Error("The file name " + fileName + " is already used: " + path);
+            FileContent content = _server.Content(uploadTicket.Bytes).Copy();
+            content.Bom = bom;
+            return _server.AddVersion(null, folderId, fileName, lastWrite, fileClassification, hidden, content, associations);
+        }
+
+        public File CheckoutFile(long fileId, CheckoutFileOptions option, string machineName, string localPath, string comment, out ByteArray downloadTicket)
+        {
+            _server.Check();
+            File file = _server.LatestFile(_server.FileById(fileId).MasterId);
+            if (file.CheckedOut) throw VaultServer.Error("The file " + file.Name + " is already checked out.");
+            file.CheckedOut = true;
+            file.CkOutUserId = _server.LoggedInUserId;
+            file.CkOutMach = machineName;
+            downloadTicket = new ByteArray { Bytes = VaultServer.Ticket(file.Id) };
+            return file;
+        }
+
+        public File UndoCheckoutFile(long fileMasterId, out ByteArray downloadTicket)
+        {
+            _server.Check();
+            File file = _server.LatestFile(fileMasterId);
+            file.CheckedOut = false;
+            file.CkOutUserId = 0;
+            file.CkOutMach = null;
+            downloadTicket = new ByteArray { Bytes = VaultServer.Ticket(file.Id) };
+            return file;
+        }
+
+        /// <summary>A new version; without an upload ticket it keeps the content of the checked-out version.</summary>
+        public File CheckinUploadedFile(long fileMasterId, string comment, bool keepCheckedOut, DateTime lastWrite, FileAssocParam[] associations, BOM bom, bool copyBom, string newFileName, FileClassification fileClassification, bool hidden, ByteArray uploadTicket)
+        {
+            _server.Check();
+            File prev = _server.LatestFile(fileMasterId);
+            if (!prev.CheckedOut || prev.CkOutUserId != _server.LoggedInUserId) throw VaultServer.Error("The file " + prev.Name + " is not checked out to you.");
+            FileContent old = _server.FileContents[prev.Id];
+            FileContent content = uploadTicket?.Bytes == null ? old.Copy() : _server.Content(uploadTicket.Bytes).Copy();
+            content.Bom = bom ?? (copyBom ? content.Bom ?? old.Bom : null);
+            File file = _server.AddVersion(prev, prev.FolderId, newFileName ?? prev.Name, lastWrite, fileClassification, hidden, content, associations);
+            if (keepCheckedOut) { file.CheckedOut = true; file.CkOutUserId = prev.CkOutUserId; file.CkOutMach = prev.CkOutMach; }
+            prev.CheckedOut = false;
+            return file;
+        }
+
+        public void DeleteFileVersions(long[] fileIds) => DeleteVersions(fileIds, true);
+        public void DeleteFileVersionsUnconditional(long[] fileIds) => DeleteVersions(fileIds, false);
+
+        void DeleteVersions(long[] fileIds, bool checkUse)
+        {
+            foreach (File file in GetFilesByIds(fileIds))
+            {
+                if (checkUse && _server.IsUsed(file)) throw VaultServer.Error("The file version " + file.Name + " (" + file.VerNum + ") is used by another file.");
+                _server.RemoveVersion(file);
+            }
+        }
+
+        public void DeleteFilesFromFolder(long[] fileMasterIds, long folderId) => DeleteFiles(fileMasterIds, folderId, true);
+        public void DeleteFilesFromFolderUnconditional(long[] fileMasterIds, long folderId) => DeleteFiles(fileMasterIds, folderId, false);
+
+        void DeleteFiles(long[] fileMasterIds, long folderId, bool check)
+        {
+            _server.Check();
+            foreach (long masterId in fileMasterIds)
+            {
+                File[] versions = _server.Files.Where(f => f.MasterId == masterId && f.FolderId == folderId).ToArray();
+                if (versions.Length == 0) throw VaultServer.Error("No file with master id " + masterId + " in folder " + folderId + ".");
+                if (check && versions.Any(f => f.CheckedOut || _server.IsUsed(f))) throw VaultServer.Error("The file " + versions[0].Name + " is checked out or used by another file.");
+                foreach (File f in versions) _server.RemoveVersion(f);
+            }
+        }
         public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
         public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
         public long[] GetContentSourceIdsByFileIds(long[] fileIds) => throw VaultServer.Later("properties");

@@ -11,9 +11,29 @@ namespace Autodesk.Connectivity.WebServices
 
         public CompressionHeader CompressionHeaderValue { get; set; }
         public FileTransferHeader FileTransferHeaderValue { get; set; }
-        public long GetMaximumPartSize() => throw VaultServer.Later("files");
-        public System.IO.Stream DownloadFilePart(byte[] downloadTicket, long firstByte, long lastByte, bool allowSync) => throw VaultServer.Later("files");
-        public byte[] UploadFilePart(System.IO.Stream filePart) => throw VaultServer.Later("files");
+        public long GetMaximumPartSize() { _server.Check(); return _server.MaximumPartSize; }
+
+        /// <summary>The bytes firstByte..lastByte (inclusive); the transfer header tells their count and whether the file has ended.</summary>
+        public System.IO.Stream DownloadFilePart(byte[] downloadTicket, long firstByte, long lastByte, bool allowSync)
+        {
+            _server.Check();
+            byte[] bytes = _server.Content(downloadTicket).Bytes;
+            int first = (int)Math.Min(firstByte, bytes.Length), count = (int)Math.Min(lastByte + 1, bytes.Length) - first;
+            FileTransferHeaderValue = new FileTransferHeader { Compression = Compression.None, UncompressedSize = count, IsComplete = first + count >= bytes.Length };
+            return new System.IO.MemoryStream(bytes, first, count, false);
+        }
+
+        /// <summary>Stores the uploaded bytes; returns the upload ticket.</summary>
+        public byte[] UploadFilePart(System.IO.Stream filePart)
+        {
+            _server.Check();
+            var bytes = new System.IO.MemoryStream();
+            filePart.CopyTo(bytes);
+            long id = _server.NewId();
+            _server.FileContents[id] = new FileContent { Bytes = bytes.ToArray() };
+            return VaultServer.Ticket(id);
+        }
+
         public byte[] CopyFile(byte[] downloadTicket, string extension, bool allowSync, PropWriteRequests writeRequests, out PropWriteResults writeResults) => throw VaultServer.Later("files");
     }
 }
