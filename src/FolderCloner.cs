@@ -95,7 +95,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
 				//для начала создаем пустую папку
 				if (FolderMaster.FolderExists(this.VaultConnection.WebServiceManager.DocumentService,
-					string.Format("{0}{1}", parentFolder.FullName, newFolderName), out newFolder))
+					string.Format("{0}/{1}", parentFolder.FullName, newFolderName), out newFolder))
 				{
 					//если была найдена, то не нужно убивать все свойства
 				}
@@ -204,7 +204,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
 				//для начала создаем пустую папку
 				if (FolderMaster.FolderExists(this.VaultConnection.WebServiceManager.DocumentService,
-					string.Format("{0}{1}", parentFolder.FullName, newFolderName), out newFolder))
+					string.Format("{0}/{1}", parentFolder.FullName, newFolderName), out newFolder))
 				{
 					//если была найдена, то не нужно убивать все свойства
 				}

@@ -139,7 +139,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             get
             {
                 return string.Format(
-                "http://{0}/ExportToVault/GetFile.aspx?vaultName={1}&file={2}&type={3}",
+                "{0}ExportToVault/GetFile.aspx?vaultName={1}&file={2}&type={3}",
                 WebServiceURL,
                 VeLinkVault,
                 HttpUtility.UrlEncode(VeLinkObjectID),

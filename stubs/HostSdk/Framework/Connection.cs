@@ -16,7 +16,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
             UserID = userId;
             Server = server;
             FolderManager = new FolderManager(this);
-            FileManager = new FileManager();
+            FileManager = new FileManager(this);
             PropertyManager = new PropertyManager();
             CategoryManager = new CategoryManager();
             ConfigurationManager = new ConfigurationManager();

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Autodesk.Connectivity.WebServices;
 using Autodesk.DataManagement.Client.Framework.Currency;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
@@ -15,10 +16,34 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 {
     public class FileManager
     {
-        public FileIteration AddFile(Folder parent, string fileName, string comment, DateTime lastWrite, IEnumerable<FileAssocParam> associations, BOM bom, FileClassification classification, bool hidden, Stream stream) => throw Areas.Files;
-        public AcquireFilesResults AcquireFiles(AcquireFilesSettings settings) => throw Areas.Files;
-        public FileIteration CheckinFile(FileIteration file, string comment, bool keepCheckedOut, IEnumerable<FileAssocParam> associations, BOM bom, bool copyBom, string newFileName, FileClassification classification, bool hidden, FilePathAbsolute filePath) => throw Areas.Files;
-        public IDictionary<long, FileIteration> GetFilesByIterationIds(IEnumerable<long> iterationIds) => throw Areas.Files;
+        readonly Connection _connection;
+        internal FileManager(Connection connection) { _connection = connection; }
+
+        DocumentService Docs => _connection.WebServiceManager.DocumentService;
+        ByteArray Upload(Stream stream) => new ByteArray { Bytes = _connection.WebServiceManager.FilestoreService.UploadFilePart(stream) };
+
+        public FileIteration AddFile(Folder parent, string fileName, string comment, DateTime lastWrite, IEnumerable<FileAssocParam> associations, BOM bom, FileClassification classification, bool hidden, Stream stream)
+            => new FileIteration(_connection, Docs.AddUploadedFile(parent.Id, fileName, comment, lastWrite, associations?.ToArray(), bom, classification, hidden, Upload(stream)));
+
+        /// <summary>Checks out each file to acquire with the check-out option.</summary>
+        public AcquireFilesResults AcquireFiles(AcquireFilesSettings settings)
+        {
+            var results = new AcquireFilesResults();
+            foreach (var f in settings.Files)
+                results.FileResults.Add(new FileAcquisitionResult { NewFileIteration = new FileIteration(_connection, Docs.CheckoutFile(f.EntityIterationId, CheckoutFileOptions.Master, Environment.MachineName, "", "", out _)) });
+            return results;
+        }
+
+        /// <summary>Checks in the local file at filePath as the file's new version.</summary>
+        public FileIteration CheckinFile(FileIteration file, string comment, bool keepCheckedOut, IEnumerable<FileAssocParam> associations, BOM bom, bool copyBom, string newFileName, FileClassification classification, bool hidden, FilePathAbsolute filePath)
+        {
+            using (var stream = System.IO.File.OpenRead(filePath.FullPath))
+                return new FileIteration(_connection, Docs.CheckinUploadedFile(file.EntityMasterId, comment, keepCheckedOut, System.IO.File.GetLastWriteTime(filePath.FullPath), associations?.ToArray(), bom, copyBom, newFileName, classification, hidden, Upload(stream)));
+        }
+
+        /// <summary>The iterations found; unknown ids are left out.</summary>
+        public IDictionary<long, FileIteration> GetFilesByIterationIds(IEnumerable<long> iterationIds)
+            => _connection.WebServiceManager.StandInServer.Files.Where(f => iterationIds.Contains(f.Id)).ToDictionary(f => f.Id, f => new FileIteration(_connection, f));
     }
 
     public class PropertyManager

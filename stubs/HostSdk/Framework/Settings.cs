@@ -12,8 +12,9 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Settings
         public AcquireFilesSettings(Connection connection, bool cancellable) { }
 
         public AcquisitionOption DefaultAcquisitionOption { get; set; }
+        internal List<FileIteration> Files { get; } = new List<FileIteration>();
 
-        public void AddFileToAcquire(FileIteration file, AcquisitionOption option) => throw Areas.Files;
+        public void AddFileToAcquire(FileIteration file, AcquisitionOption option) => Files.Add(file);
     }
 }
 

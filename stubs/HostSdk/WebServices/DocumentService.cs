@@ -1,5 +1,6 @@
 // Stand-in for the SDK's DocumentService: folders and files of the in-memory server.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
@@ -168,9 +169,26 @@ namespace Autodesk.Connectivity.WebServices
         }
         public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
         public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => throw VaultServer.Later("properties");
-        public BOM GetBOMByFileId(long fileId) => throw VaultServer.Later("BOMs");
-        public FileAssocLite[] GetFileAssociationLitesByIds(long[] fileIds, FileAssocAlg algorithm, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeLibraryContents, bool includeRelatedDocuments, bool includeHidden) => throw VaultServer.Later("links");
-        public FileAssocArray[] GetRevisionFileAssociationsByIds(long[] fileIds, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeRelatedDocuments, bool includeLibraryContents, bool includeHidden) => throw VaultServer.Later("links");
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => GetFilesByIds(fileIds).Select(f => _server.FileContents[f.Id].ContentSourceId).ToArray();
+        public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
+
+        /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>
+        public FileAssocLite[] GetFileAssociationLitesByIds(long[] fileIds, FileAssocAlg algorithm, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeLibraryContents, bool includeRelatedDocuments, bool includeHidden)
+            => fileIds.SelectMany(id => Children(id, childAssociationType, childRecurse, includeHidden)).Select(a => new FileAssocLite
+            {
+                CldFileId = algorithm == FileAssocAlg.LatestConsumable ? _server.LatestFile(_server.FileById(a.CldFileId).MasterId).Id : a.CldFileId,
+                Typ = a.Typ, Source = a.Source, RefId = a.RefId, ExpectedVaultPath = a.ExpectedVaultPath,
+            }).ToArray();
+
+        public FileAssocArray[] GetRevisionFileAssociationsByIds(long[] fileIds, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeRelatedDocuments, bool includeLibraryContents, bool includeHidden)
+            => fileIds.Select(id => new FileAssocArray { FileAssocs = Children(id, childAssociationType, childRecurse, includeHidden).Select(a => new FileAssoc { CldFile = _server.FileById(a.CldFileId) }).ToArray() }).ToArray();
+
+        IEnumerable<FileAssocParam> Children(long fileId, FileAssociationTypeEnum type, bool recurse, bool includeHidden)
+        {
+            _server.Check();
+            _server.FileById(fileId);
+            var children = _server.FileAssociations[fileId].Where(a => (a.Typ & type) != 0 && (includeHidden || !_server.FileById(a.CldFileId).Hidden)).ToArray();
+            return recurse ? children.Concat(children.SelectMany(a => Children(a.CldFileId, type, true, includeHidden))) : children;
+        }
     }
 }
