@@ -17,9 +17,9 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
             Server = server;
             FolderManager = new FolderManager(this);
             FileManager = new FileManager();
-            PropertyManager = new PropertyManager();
-            CategoryManager = new CategoryManager();
-            ConfigurationManager = new ConfigurationManager();
+            PropertyManager = new PropertyManager(this);
+            CategoryManager = new CategoryManager(this);
+            ConfigurationManager = new ConfigurationManager(this);
         }
 
         public WebServiceManager WebServiceManager { get; }

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Autodesk.Connectivity.WebServicesTools;
 using Autodesk.Connectivity.WebServices;
 using Autodesk.DataManagement.Client.Framework.Currency;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
@@ -23,22 +25,58 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 
     public class PropertyManager
     {
-        public PropertyDefinition GetPropertyDefinitionBySystemName(string systemName) => throw Areas.Properties;
-        public PropertyDefinition GetPropertyDefinitionById(long id) => throw Areas.Properties;
-        public PropertyDefinitionDictionary GetPropertyDefinitions(string entityClassId, EntityCategory category, PropertyDefinitionFilter filter) => throw Areas.Properties;
-        public PropertyValues GetPropertyValues(IEnumerable<IEntity> entities, IEnumerable<PropertyDefinition> propertyDefinitions, PropertyValueSettings settings) => throw Areas.Properties;
-        public object GetPropertyValue(IEntity entity, PropertyDefinition propertyDefinition, PropertyValueSettings settings) => throw Areas.Properties;
+        readonly Connection _connection;
+        internal PropertyManager(Connection connection) { _connection = connection; }
+        VaultServer Server => _connection.WebServiceManager.StandInServer;
+
+        public PropertyDefinition GetPropertyDefinitionBySystemName(string systemName) =>
+            Server.PropertyDefinitions.FirstOrDefault(p => p.SystemName == systemName) ?? throw VaultServer.Error("No property definition with system name " + systemName + ".");
+
+        public PropertyDefinition GetPropertyDefinitionById(long id) => Server.FindPropertyDefinition(id);
+
+        /// <summary>The definitions of a class (all classes for null) that the filter lets through, by system name.</summary>
+        public PropertyDefinitionDictionary GetPropertyDefinitions(string entityClassId, EntityCategory category, PropertyDefinitionFilter filter)
+        {
+            var result = new PropertyDefinitionDictionary();
+            foreach (var def in Server.PropertyDefinitions.Where(p => (entityClassId == null || p.EntityClassIds.Contains(entityClassId))
+                && filter.HasFlag(p.IsSystem ? PropertyDefinitionFilter.IncludeSystem : PropertyDefinitionFilter.IncludeUserDefined)))
+                result.Add(def.SystemName, def);
+            return result;
+        }
+
+        public PropertyValues GetPropertyValues(IEnumerable<IEntity> entities, IEnumerable<PropertyDefinition> propertyDefinitions, PropertyValueSettings settings)
+        {
+            var result = new PropertyValues();
+            foreach (IEntity entity in entities)
+                result.Values[(entity.EntityClass.ServerId, entity.EntityIterationId)] = propertyDefinitions.ToDictionary(p => p, p => new PropertyValue(GetPropertyValue(entity, p, settings)));
+            return result;
+        }
+
+        public object GetPropertyValue(IEntity entity, PropertyDefinition propertyDefinition, PropertyValueSettings settings) =>
+            Server.GetPropertyValue(entity.EntityClass.ServerId, entity.EntityIterationId, propertyDefinition.Id);
     }
 
     public class CategoryManager
     {
-        public EntityCategory FindCategory(long id) => throw Areas.Properties;
-        public EntityCategoryList GetAvailableCategories(string entityClassId) => throw Areas.Properties;
+        readonly Connection _connection;
+        internal CategoryManager(Connection connection) { _connection = connection; }
+
+        public EntityCategory FindCategory(long id) => _connection.WebServiceManager.StandInServer.Categories.FirstOrDefault(c => c.ID == id);
+
+        public EntityCategoryList GetAvailableCategories(string entityClassId)
+        {
+            var result = new EntityCategoryList();
+            result.AddRange(_connection.WebServiceManager.StandInServer.Categories.Where(c => c.AssociatedEntityClass.ServerId == entityClassId));
+            return result;
+        }
     }
 
     public class ConfigurationManager
     {
-        public ContentSourceProvider GetContentSourceProvider(long id) => throw Areas.Properties;
-        public ContentSourceProvider[] GetContentSourceProviders() => throw Areas.Properties;
+        readonly Connection _connection;
+        internal ConfigurationManager(Connection connection) { _connection = connection; }
+
+        public ContentSourceProvider GetContentSourceProvider(long id) => GetContentSourceProviders().FirstOrDefault(p => p.Id == id);
+        public ContentSourceProvider[] GetContentSourceProviders() => _connection.WebServiceManager.StandInServer.ContentSourceProviders.ToArray();
     }
 }

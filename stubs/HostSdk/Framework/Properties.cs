@@ -1,5 +1,6 @@
 // Stand-in for the SDK framework's property definitions, their mappings and property values.
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Connectivity.WebServices;
 
 namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
@@ -28,6 +29,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
         public List<EnumeratedValue> ValueList { get; } = new List<EnumeratedValue>();
         public bool HasListValues => ValueList.Count > 0;
         public PropertyMappings Mappings { get; } = new PropertyMappings();
+        internal List<string> EntityClassIds { get; } = new List<string>();
 
         public override bool Equals(object obj) => obj is PropertyDefinition p && p.Id == Id;
         public override int GetHashCode() => Id.GetHashCode();
@@ -56,8 +58,10 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
 
     public class PropertyMappings
     {
-        public bool HasMappings => throw Areas.Properties;
-        public IEnumerable<ContentSourcePropertyMapping> GetContentSourcePropertyMappings(string entityClassId, string contentSourceSystemName) => throw Areas.Properties;
+        internal List<ContentSourcePropertyMapping> List { get; } = new List<ContentSourcePropertyMapping>();
+        public bool HasMappings => List.Count > 0;
+        public IEnumerable<ContentSourcePropertyMapping> GetContentSourcePropertyMappings(string entityClassId, string contentSourceSystemName) =>
+            List.Where(m => m.EntityClassId == entityClassId && m.ContentPropertyDefinition.Provider.SystemName == contentSourceSystemName).ToList();
     }
 
     public class ContentSourcePropertyDefinition
@@ -84,6 +88,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
 
     public class PropertyValues
     {
-        public Dictionary<PropertyDefinition, PropertyValue> GetValues(Entities.IEntity entity) => throw Areas.Properties;
+        internal Dictionary<(string, long), Dictionary<PropertyDefinition, PropertyValue>> Values { get; } = new Dictionary<(string, long), Dictionary<PropertyDefinition, PropertyValue>>();
+        public Dictionary<PropertyDefinition, PropertyValue> GetValues(Entities.IEntity entity) => Values[(entity.EntityClass.ServerId, entity.EntityIterationId)];
     }
 }

@@ -14,6 +14,7 @@ namespace Autodesk.Connectivity.WebServicesTools
             Folders.Add(new Folder { Id = NewId(), Name = "$", FullName = "$", ParId = -1, CreateDate = DateTime.Now });
             LoggedInUser = new User { Id = NewId(), Name = "Administrator" };
             Users.Add(LoggedInUser);
+            AddSystemPropertyDefinitions();
         }
 
         public string Name { get; set; } = "localhost";

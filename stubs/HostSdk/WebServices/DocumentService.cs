@@ -77,7 +77,7 @@ namespace Autodesk.Connectivity.WebServices
         public void DeleteFilesFromFolderUnconditional(long[] fileMasterIds, long folderId) => throw VaultServer.Later("files");
         public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
         public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => throw VaultServer.Later("properties");
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(id => _server.FileContentSourceIds.TryGetValue(id, out long cs) ? cs : 0).ToArray();
         public BOM GetBOMByFileId(long fileId) => throw VaultServer.Later("BOMs");
         public FileAssocLite[] GetFileAssociationLitesByIds(long[] fileIds, FileAssocAlg algorithm, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeLibraryContents, bool includeRelatedDocuments, bool includeHidden) => throw VaultServer.Later("links");
         public FileAssocArray[] GetRevisionFileAssociationsByIds(long[] fileIds, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeRelatedDocuments, bool includeLibraryContents, bool includeHidden) => throw VaultServer.Later("links");
