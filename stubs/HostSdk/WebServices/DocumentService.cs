@@ -169,7 +169,7 @@ namespace Autodesk.Connectivity.WebServices
         }
         public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
         public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => GetFilesByIds(fileIds).Select(f => _server.FileContents[f.Id].ContentSourceId).ToArray();
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(id => _server.FileContentSourceIds.TryGetValue(id, out long cs) ? cs : 0).ToArray();
         public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
 
         /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>
