@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Connectivity.WebServices;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties;
 
 namespace Autodesk.Connectivity.WebServicesTools
 {
@@ -26,6 +27,9 @@ namespace Autodesk.Connectivity.WebServicesTools
         public Dictionary<long, FileAssocParam[]> FileAssociations { get; } = new Dictionary<long, FileAssocParam[]>();
         public bool UniqueFileNameRequired { get; set; }
         public long MaximumPartSize { get; set; } = 4 * 1024 * 1024;
+        public int SearchPageSize { get; set; } = 100;
+        /// <summary>Entity classes hidden from the logged-in user: their component properties come with negative ids.</summary>
+        public List<string> CloakedEntityClasses { get; } = new List<string>();
 
         internal static byte[] Ticket(long id) => BitConverter.GetBytes(id);
         internal FileContent Content(byte[] ticket) => FileContents.TryGetValue(BitConverter.ToInt64(ticket, 0), out var c) ? c : throw Error("Unknown file ticket.");
@@ -37,21 +41,48 @@ namespace Autodesk.Connectivity.WebServicesTools
 
         internal string FilePath(File file) => Folders.First(f => f.Id == file.FolderId).FullName + "/" + file.Name;
 
-        /// <summary>Stores a new version (the first when prev is null) with the given content and associations.</summary>
+        /// <summary>Stores a new version (the first when prev is null) with the given content and associations. It keeps the
+        /// previous version's property values and content source (a new file takes the provider that writes its extension and the
+        /// default category); properties mapped to read from the content take its component values.</summary>
         internal File AddVersion(File prev, long folderId, string name, DateTime lastWrite, FileClassification cls, bool hidden, FileContent content, FileAssocParam[] assocs)
         {
             var file = new File
             {
                 Id = NewId(), Name = name, FolderId = folderId, VerNum = (prev?.VerNum ?? 0) + 1, CreateDate = DateTime.Now,
-                CreateUserName = LoggedInUserName, ModDate = lastWrite, FileClass = cls, Hidden = hidden, Cat = prev?.Cat,
+                CreateUserName = LoggedInUserName, ModDate = lastWrite, FileClass = cls, Hidden = hidden, Cat = prev == null ? DefaultCat("FILE") : prev.Cat,
             };
             file.MasterId = prev?.MasterId ?? file.Id;
             file.VerName = file.VerNum.ToString();
             Files.Add(file);
             FileContents[file.Id] = content;
             FileAssociations[file.Id] = assocs ?? new FileAssocParam[0];
+            long cs = prev == null ? ContentSourceProviders.FirstOrDefault(p => p.WriteSources?.Contains(System.IO.Path.GetExtension(name).ToLower()) == true)?.Id ?? 0
+                : FileContentSourceIds.TryGetValue(prev.Id, out long c) ? c : 0;
+            if (cs > 0) FileContentSourceIds[file.Id] = cs;
+            if (prev != null && PropertyValues.TryGetValue(("FILE", prev.Id), out var values))
+                PropertyValues[("FILE", file.Id)] = new Dictionary<long, object>(values);
+            StoreSystemValues("FILE", file.Id, name, file.Cat);
+            foreach (var (def, map) in Mappings(file.Id, MappingDirection.Read).Where(m => m.Map.EntityClassId == "FILE"))
+                if (content.ComponentProperties.TryGetValue(map.ContentPropertyDefinition.Moniker, out object v)) SetPropertyValue("FILE", file.Id, def.Id, v);
             return file;
         }
+
+        internal CatInfo DefaultCat(string classId) => Categories.Where(c => c.IsDefault && c.AssociatedEntityClass.ServerId == classId)
+            .Select(c => new CatInfo { CatId = c.ID, CatName = c.Name }).FirstOrDefault();
+
+        /// <summary>The system values "Name" and the category name of a new entity.</summary>
+        internal void StoreSystemValues(string classId, long id, string name, CatInfo cat)
+        {
+            SetPropertyValue(classId, id, PropertyDefinitions.First(p => p.IsSystem && p.SystemName == PropertyDefinitionNames.Name).Id, name);
+            if (cat != null) SetPropertyValue(classId, id, PropertyDefinitions.First(p => p.IsSystem && p.SystemName == PropertyDefinitionDictionary.PropertySystemNames.Category).Id, cat.CatName);
+        }
+
+        /// <summary>The mappings of one direction (any entity class) on the content source of a file version.</summary>
+        internal IEnumerable<(PropertyDefinition Def, ContentSourcePropertyMapping Map)> Mappings(long fileId, MappingDirection direction) =>
+            PropertyDefinitions.SelectMany(d => d.Mappings.List.Where(m => m.MappingDirection == direction && FileContentSourceIds.TryGetValue(fileId, out long cs)
+                && m.ContentPropertyDefinition.Provider.Id == cs).Select(m => (d, m)));
+
+        internal object ComponentValue(long fileId, string moniker) => FileContents[fileId].ComponentProperties.TryGetValue(moniker, out object v) ? v : null;
 
         internal bool IsUsed(File file) => FileAssociations.Values.Any(a => a.Any(p => p.CldFileId == file.Id));
 

@@ -36,10 +36,11 @@ namespace Autodesk.Connectivity.WebServices
                 throw VaultServer.Error("The folder " + fullName + " already exists.");
             var folder = new Folder
             {
-                Id = _server.NewId(), Name = name, FullName = fullName, ParId = parentId, IsLib = isLib,
+                Id = _server.NewId(), Name = name, FullName = fullName, ParId = parentId, IsLib = isLib, Cat = _server.DefaultCat("FLDR"),
                 CreateDate = DateTime.Now, CreateUserId = _server.LoggedInUserId, CreateUserName = _server.LoggedInUserName,
             };
             _server.Folders.Add(folder);
+            _server.StoreSystemValues("FLDR", folder.Id, name, folder.Cat);
             parent.NumClds++;
             return folder;
         }
@@ -86,8 +87,22 @@ namespace Autodesk.Connectivity.WebServices
                 .OrderByDescending(f => f.VerNum).FirstOrDefault() ?? new File { Id = -1, MasterId = -1 }).ToArray();
         }
 
-        public File[] FindFilesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
-        public FileFolder[] FindFileFoldersBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("files");
+        /// <summary>The files under the folders whose property values equal each condition's text, one page per call; the bookmark
+        /// tells where the next page starts.</summary>
+        public File[] FindFilesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus)
+            => FindFileFoldersBySearchConditions(conditions, sortConditions, folderIds, recurseFolders, latestOnly, ref bookmark, out searchStatus).Select(ff => ff.File).ToArray();
+
+        public FileFolder[] FindFileFoldersBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus)
+        {
+            var folders = GetFoldersByIds(folderIds).Concat(recurseFolders ? folderIds.SelectMany(id => GetFoldersByParentId(id, true)) : new Folder[0]).ToArray();
+            var hits = _server.Files.Where(f => folders.Any(d => d.Id == f.FolderId) && (!latestOnly || _server.LatestFile(f.MasterId) == f)
+                && conditions.All(c => c.SrchOper == (long)SearchOperator.Equals ? string.Equals(_server.GetPropertyValue("FILE", f.Id, c.PropDefId)?.ToString(), c.SrchTxt, StringComparison.OrdinalIgnoreCase)
+                    : throw VaultServer.Error("Search operator " + c.SrchOper + " is not supported."))).ToArray();
+            int start = string.IsNullOrEmpty(bookmark) ? 0 : int.Parse(bookmark);
+            searchStatus = new SrchStatus { TotalHits = hits.Length };
+            bookmark = Math.Min(start + _server.SearchPageSize, hits.Length).ToString();
+            return hits.Skip(start).Take(_server.SearchPageSize).Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }).ToArray();
+        }
         public Folder[] GetFoldersByFileMasterId(long fileMasterId) => GetFoldersByIds(new[] { _server.LatestFile(fileMasterId).FolderId });
         public bool GetUniqueFileNameRequired() { _server.Check(); return _server.UniqueFileNameRequired; }
 
@@ -167,8 +182,24 @@ namespace Autodesk.Connectivity.WebServices
                 foreach (File f in versions) _server.RemoveVersion(f);
             }
         }
-        public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
-        public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
+        public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays)
+        {
+            _server.Check();
+            for (int i = 0; i < fileMasterIds.Length; i++)
+                foreach (PropInstParam p in propInstParamArrays[i].Items) _server.SetPropertyValue("FILE", _server.LatestFile(fileMasterIds[i]).Id, p.PropDefId, p.Val);
+        }
+
+        /// <summary>What the vault writes into the file: one entry per write mapping on the file's content source, with the vault's value.</summary>
+        public CompProp[] GetComponentProperties(long fileId, long[] componentIds)
+        {
+            _server.FileById(fileId);
+            return _server.Mappings(fileId, Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties.MappingDirection.Write).Select(x => new CompProp
+            {
+                PropDefId = _server.CloakedEntityClasses.Contains(x.Map.EntityClassId) ? -x.Def.Id : x.Def.Id, EntClassId = x.Map.EntityClassId,
+                Moniker = x.Map.ContentPropertyDefinition.Moniker, DispName = x.Def.DisplayName, CreateNew = true,
+                Val = _server.GetPropertyValue(x.Map.EntityClassId, fileId, x.Def.Id),
+            }).ToArray();
+        }
         public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(id => _server.FileContentSourceIds.TryGetValue(id, out long cs) ? cs : 0).ToArray();
         public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
 

@@ -1,5 +1,6 @@
 // Stand-in for the SDK's DocumentServiceExtensions: folder calls beside DocumentService.
 using System;
+using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -9,7 +10,20 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal DocumentServiceExtensions(VaultServer server) { _server = server; }
 
-        public Folder AddFolderWithCategory(string name, long parentId, bool isLib, long catId) => throw VaultServer.Later("folders");
-        public void UpdateFolderProperties(long[] folderIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("folders");
+        public Folder AddFolderWithCategory(string name, long parentId, bool isLib, long catId)
+        {
+            var cat = _server.Categories.FirstOrDefault(c => c.ID == catId) ?? throw VaultServer.Error("No category with id " + catId + ".");
+            Folder folder = new DocumentService(_server).AddFolder(name, parentId, isLib);
+            folder.Cat = new CatInfo { CatId = cat.ID, CatName = cat.Name };
+            _server.StoreSystemValues("FLDR", folder.Id, name, folder.Cat);
+            return folder;
+        }
+
+        public void UpdateFolderProperties(long[] folderIds, PropInstParamArray[] propInstParamArrays)
+        {
+            _server.Check();
+            for (int i = 0; i < folderIds.Length; i++)
+                foreach (PropInstParam p in propInstParamArrays[i].Items) _server.SetPropertyValue("FLDR", folderIds[i], p.PropDefId, p.Val);
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the SDK's FilestoreService: file contents: upload, download and copy.
 using System;
+using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -34,6 +35,18 @@ namespace Autodesk.Connectivity.WebServices
             return VaultServer.Ticket(id);
         }
 
-        public byte[] CopyFile(byte[] downloadTicket, string extension, bool allowSync, PropWriteRequests writeRequests, out PropWriteResults writeResults) => throw VaultServer.Later("files");
+        /// <summary>A copy of the content with the requested component properties (those it has or may create) and BOM written; returns its upload ticket.</summary>
+        public byte[] CopyFile(byte[] downloadTicket, string extension, bool allowSync, PropWriteRequests writeRequests, out PropWriteResults writeResults)
+        {
+            _server.Check();
+            FileContent copy = _server.Content(downloadTicket).Copy();
+            foreach (PropWriteReq r in writeRequests.Requests.Where(r => r.CanCreate || copy.ComponentProperties.ContainsKey(r.Moniker)))
+                copy.ComponentProperties[r.Moniker] = r.Val;
+            copy.Bom = writeRequests.Bom ?? copy.Bom;
+            long id = _server.NewId();
+            _server.FileContents[id] = copy;
+            writeResults = new PropWriteResults();
+            return VaultServer.Ticket(id);
+        }
     }
 }
