@@ -9,12 +9,15 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
 
     public class Connection
     {
+        readonly int _session;
+
         public Connection(WebServiceManager webServiceManager, string vault, long userId, string server, AuthenticationFlags authFlags)
         {
             WebServiceManager = webServiceManager;
             Vault = vault;
             UserID = userId;
             Server = server;
+            _session = webServiceManager.StandInServer.Session;
             FolderManager = new FolderManager(this);
             FileManager = new FileManager();
             PropertyManager = new PropertyManager();
@@ -27,7 +30,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
         public long UserID { get; }
         public string Server { get; }
         public string UserName => WebServiceManager.StandInServer.Users.FirstOrDefault(u => u.Id == UserID)?.Name;
-        public bool IsConnected => WebServiceManager.StandInServer.IsReachable;
+        public bool IsConnected => WebServiceManager.StandInServer.IsReachable && _session == WebServiceManager.StandInServer.Session;
         public FolderManager FolderManager { get; }
         public FileManager FileManager { get; }
         public PropertyManager PropertyManager { get; }

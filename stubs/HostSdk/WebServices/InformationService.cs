@@ -10,6 +10,6 @@ namespace Autodesk.Connectivity.WebServices
         internal InformationService(VaultServer server) { _server = server; }
 
         public string Url => _server.Url(nameof(InformationService));
-        public Product[] GetSupportedProducts() => throw VaultServer.Later("administration");
+        public Product[] GetSupportedProducts() { _server.Check(); return _server.Products.ToArray(); }
     }
 }

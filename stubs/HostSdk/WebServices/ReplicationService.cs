@@ -9,6 +9,6 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal ReplicationService(VaultServer server) { _server = server; }
 
-        public Wkgrp GetLocalWorkgroup() => throw VaultServer.Later("connection");
+        public Wkgrp GetLocalWorkgroup() { _server.Check(); return _server.Workgroup ?? throw VaultServer.Error("The server has no local workgroup."); }
     }
 }
