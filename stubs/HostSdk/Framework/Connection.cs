@@ -19,7 +19,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
             Server = server;
             _session = webServiceManager.StandInServer.Session;
             FolderManager = new FolderManager(this);
-            FileManager = new FileManager();
+            FileManager = new FileManager(this);
             PropertyManager = new PropertyManager();
             CategoryManager = new CategoryManager();
             ConfigurationManager = new ConfigurationManager();
