@@ -223,5 +223,35 @@ namespace Common4VLT.Tests
             Assert.EndsWith(Resources.UserHasntAdminPrivileges, ex.Message);
             Assert.Throws<Exception>(() => stamp.DeleteTimeStamp());
         }
+
+        [Fact]
+        public void TimeStampAsFileKeepsOnlyTheNewestVersion()
+        {
+            var server = Server();
+            var cn = TestServer.Connect(server);
+            var stamp = new TimeStamp(cn, TimeStamp.SaveAsEnum.File);
+            var t = new DateTime(2024, 5, 10, 9, 0, 0);
+            stamp.SetTimeStamp(t.AddDays(-1));
+            var file = server.Files.Single();
+            Assert.Equal(file.Id, cn.WebServiceManager.DocumentService.FindLatestFilesByPaths(new[] { Resources.VaultTimeStampFullFileName })[0].Id);
+            Assert.True(file.Hidden);
+            cn.WebServiceManager.DocumentService.CheckoutFile(file.Id, CheckoutFileOptions.None, "M", "", "", out _);
+            stamp.SetTimeStamp(t);
+            Assert.Equal(2, server.Files.Single().VerNum);
+            Assert.Equal(t, stamp.GetTimeStamp());
+            Assert.Equal("Administrator", stamp.CreateUserName);
+
+            server.UserRoles[server.LoggedInUserId] = new[] { "Administrator" };
+            stamp.SaveAsVaultFullFileName = "$/Config/Jobs/Stamp.txt";
+            stamp.SetTimeStamp(t);
+            stamp.SetTimeStamp(t.AddHours(1));
+            Assert.Equal(new[] { "$/ASC.TimeStamp.txt", "$/Config/Jobs/Stamp.txt" }, server.Files.Select(f => server.Folders.Single(d => d.Id == f.FolderId).FullName + "/" + f.Name).OrderBy(p => p));
+            Assert.Equal(t.AddHours(1), stamp.GetTimeStamp());
+            stamp.DeleteTimeStamp();
+            stamp.DeleteTimeStamp();
+            Assert.Equal(DateTime.MinValue, stamp.GetTimeStamp());
+            Assert.Equal("", stamp.CreateUserName);
+            Assert.Throws<Exception>(() => stamp.SaveAsVaultFullFileName = "Config/Stamp.txt");
+        }
     }
 }
