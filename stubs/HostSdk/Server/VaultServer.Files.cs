@@ -30,6 +30,8 @@ namespace Autodesk.Connectivity.WebServicesTools
         public int SearchPageSize { get; set; } = 100;
         /// <summary>Entity classes hidden from the logged-in user: their component properties come with negative ids.</summary>
         public List<string> CloakedEntityClasses { get; } = new List<string>();
+        /// <summary>The access-control list of each entity that has one, by entity id.</summary>
+        public Dictionary<long, ACL> EntityACLs { get; } = new Dictionary<long, ACL>();
 
         internal static byte[] Ticket(long id) => BitConverter.GetBytes(id);
         internal FileContent Content(byte[] ticket) => FileContents.TryGetValue(BitConverter.ToInt64(ticket, 0), out var c) ? c : throw Error("Unknown file ticket.");
