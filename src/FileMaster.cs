@@ -425,7 +425,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             strErrMsg.Append(Resources.UniqueFileNamesRequiredInTheVault + ": ");
                             // Only the first matching folder is offered, even when several hold
                             // the name.
-                            strErrMsg.AppendFormat(Resources.TheFileNameAlreadyExistsInAnotherFolder + Environment.NewLine + Environment.NewLine, foldersContainingFile[0]);
+                            strErrMsg.AppendFormat(Resources.TheFileNameAlreadyExistsInAnotherFolder + Environment.NewLine + Environment.NewLine, vaultFileName, foldersContainingFile[0]);
                             strErrMsg.Append(Resources.UploadTheFileIntoThisFolder);
 
                             DialogResult mRes = MessageBox.Show(strErrMsg.ToString(), Application.ProductName, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
@@ -442,7 +442,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         }
                         else
                         {
-                            throw new Exception(String.Format(Resources.TheFileCanOnlyBeUploadedIntoTheFolder, foldersContainingFile[0]));
+                            throw new Exception(String.Format(Resources.TheFileCanOnlyBeUploadedIntoTheFolder, vaultFileName, foldersContainingFile[0]));
                         }
                     }
                     else
@@ -451,7 +451,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         // duplicate name in the chosen folder, and Cancel aborts.
                         if (bUserCanInteract)
                         {
-                            strErrMsg.AppendFormat(Resources.TheFileNameAlreadyExistsInAnotherFolder + Environment.NewLine + Environment.NewLine, foldersContainingFile[0]);
+                            strErrMsg.AppendFormat(Resources.TheFileNameAlreadyExistsInAnotherFolder + Environment.NewLine + Environment.NewLine, vaultFileName, foldersContainingFile[0]);
                             strErrMsg.Append(Resources.UploadTheFileIntoThisFolder + Environment.NewLine + Environment.NewLine);
                             strErrMsg.AppendLine(Resources.UploadFile_YesChangeTheTargetFolder);
                             strErrMsg.AppendLine(Resources.UploadFile_NoKeepTheTargetFolder);
