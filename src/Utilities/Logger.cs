@@ -111,7 +111,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
       if (!string.IsNullOrWhiteSpace(this.m_subfolderName))
         sPluginAssmembly = this.m_subfolderName;
 
-      string sCallerAssy = System.IO.Path.GetFileNameWithoutExtension((System.Reflection.Assembly.GetEntryAssembly() ?? this.m_assy).Location).Replace(Constants.DOT, Constants.DASH);
+      string sCallerAssy = System.IO.Path.GetFileNameWithoutExtension(System.Reflection.Assembly.GetEntryAssembly().Location).Replace(Constants.DOT, Constants.DASH);
 
       string sCallerAppAdditionalName = string.Empty;
 
