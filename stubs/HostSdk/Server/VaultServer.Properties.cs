@@ -1,5 +1,6 @@
 // Stand-in for the PDM server's property model: definitions, values, categories, content sources and mappings.
-// Seeding: AddPropertyDefinition (user definitions; the system ones below come with every server), SetPropertyValue
+// Seeding: AddPropertyDefinition (user definitions, system name "UDP_<id>" unless given; the system ones below come
+// with every server), SetPropertyValue
 // (values per entity class + entity id, the iteration id for files and items; areas that create entities store
 // their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
 // AddMapping (a definition's content-source mapping), FileContentSourceIds (file id -> provider id).
@@ -35,7 +36,8 @@ namespace Autodesk.Connectivity.WebServicesTools
 
         public PropertyDefinition AddPropertyDefinition(string displayName, PropType dataType, string[] entityClassIds, object defaultValue = null, bool isSystem = false, string systemName = null)
         {
-            var def = new PropertyDefinition { Id = NewId(), DisplayName = displayName, SystemName = systemName ?? displayName, DataType = dataType, DefaultValue = defaultValue, IsSystem = isSystem };
+            long id = NewId();
+            var def = new PropertyDefinition { Id = id, DisplayName = displayName, SystemName = systemName ?? (isSystem ? displayName : "UDP_" + id), DataType = dataType, DefaultValue = defaultValue, IsSystem = isSystem };
             def.EntityClassIds.AddRange(entityClassIds);
             PropertyDefinitions.Add(def);
             return def;
