@@ -1,8 +1,7 @@
 // Stand-in for the PDM server's property model: definitions, values, categories, content sources and mappings.
 // Seeding: AddPropertyDefinition (user definitions, system name "UDP_<id>" unless given; the system ones below come
-// with every server), SetPropertyValue
-// (values per entity class + entity id, the iteration id for files and items; areas that create entities store
-// their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
+// with every server), SetPropertyValue (values per entity class + entity id, the iteration id for files and items;
+// areas that create entities store their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
 // AddMapping (a definition's content-source mapping), FileContentSourceIds (file id -> provider id).
 using System.Collections.Generic;
 using System.Linq;
