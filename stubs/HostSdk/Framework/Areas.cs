@@ -7,7 +7,6 @@ namespace Autodesk.DataManagement.Client.Framework
     {
         static Exception Pending(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
         internal static Exception Files => Pending("folders/files/properties/BOMs/links");
-        internal static Exception Items => Pending("items/change orders/custom entities");
         internal static Exception Properties => Pending("properties/conditions");
     }
 }

@@ -73,16 +73,31 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
 
     public class ItemRevision : Entity
     {
-        public ItemRevision(Connection connection, Ws.Item item) : base(connection, "ITEM") => throw Areas.Items;
+        public ItemRevision(Connection connection, Ws.Item item) : base(connection, "ITEM")
+        {
+            EntityIterationId = item.Id;
+            EntityMasterId = item.MasterId;
+            EntityName = item.ItemNum;
+            if (item.Cat != null) Category = new EntityCategory { ID = item.Cat.CatId, Name = item.Cat.CatName, AssociatedEntityClass = EntityClass };
+        }
     }
 
     public class ChangeOrder : Entity
     {
-        public ChangeOrder(Connection connection, Ws.ChangeOrder changeOrder) : base(connection, "CO") => throw Areas.Items;
+        public ChangeOrder(Connection connection, Ws.ChangeOrder changeOrder) : base(connection, "CO")
+        {
+            EntityIterationId = EntityMasterId = changeOrder.Id;
+            EntityName = changeOrder.Num;
+        }
     }
 
     public class CustomObject : Entity
     {
-        public CustomObject(Connection connection, Ws.CustEnt custEnt) : base(connection, "CUSTENT") => throw Areas.Items;
+        public CustomObject(Connection connection, Ws.CustEnt custEnt) : base(connection, "CUSTENT")
+        {
+            EntityIterationId = EntityMasterId = custEnt.Id;
+            EntityName = custEnt.Name;
+            if (custEnt.Cat != null) Category = new EntityCategory { ID = custEnt.Cat.CatId, Name = custEnt.Cat.CatName, AssociatedEntityClass = EntityClass };
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the SDK's CustomEntityService: custom entities.
-using System;
+using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -9,7 +9,9 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal CustomEntityService(VaultServer server) { _server = server; }
 
-        public CustEnt[] FindCustomEntitiesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, ref string bookmark, out SrchStatus searchStatus) => throw VaultServer.Later("custom entities");
-        public CustEnt[] GetCustomEntitiesByIds(long[] customEntityIds) => throw VaultServer.Later("custom entities");
+        public CustEnt[] FindCustomEntitiesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, ref string bookmark, out SrchStatus searchStatus) =>
+            _server.Page(_server.CustomEntities.Where(c => _server.Matches("CUSTENT", c.Id, conditions)), ref bookmark, out searchStatus);
+        public CustEnt[] GetCustomEntitiesByIds(long[] customEntityIds) =>
+            customEntityIds.Select(id => _server.CustomEntities.FirstOrDefault(c => c.Id == id) ?? throw VaultServer.Error("No custom entity with id " + id + ".")).ToArray();
     }
 }

@@ -198,7 +198,7 @@ namespace Autodesk.Connectivity.WebServices
     public class ItemNum { public long ItemMasterId { get; set; } public string ItemNum1 { get; set; } }
     public class StringArray { public string[] Items { get; set; } }
     public class ProductRestric { public string Code { get; set; } }
-    public class ItemFileAssoc { public long CldFileId { get; set; } public string FileName { get; set; } }
+    public class ItemFileAssoc { public long ParItemId { get; set; } public ItemFileLnkTypOpt Typ { get; set; } public long CldFileId { get; set; } public string FileName { get; set; } }
     public class ItemAssoc { public long ParItemID { get; set; } public long CldItemID { get; set; } public bool CldHasCldren { get; set; } public bool IsIncluded { get; set; } }
     public class ItemsAndFiles { public Item[] ItemRevArray { get; set; } public int[] StatusArray { get; set; } }
     public class GetPromoteOrderResults { public long[] PrimaryArray { get; set; } public long[] NonPrimaryArray { get; set; } }
@@ -219,14 +219,14 @@ namespace Autodesk.Connectivity.WebServices
     public class Bhv { public long Id { get; set; } }
     public class LfCycDef { public long Id { get; set; } public string Descr { get; set; } public LfCycState[] StateArray { get; set; } }
     public class LfCycState { public long Id { get; set; } public string Descr { get; set; } }
-    public class NumSchm { public long SchmID { get; set; } public string Name { get; set; } public NumSchmField[] FieldArray { get; set; } }
+    public class NumSchm { public long SchmID { get; set; } public string Name { get; set; } public string EntClassId { get; set; } public bool IsAct { get; set; } public bool IsDflt { get; set; } public NumSchmField[] FieldArray { get; set; } }
     public class NumSchmField { public FieldType FieldTyp { get; set; } }
 
     public class ChangeOrder { public long Id { get; set; } public string Num { get; set; } public long StateId { get; set; } public bool Locked { get; set; } }
-    public class Workflow { public long Id { get; set; } }
-    public class WorkflowInfo { }
-    public class Routing { public long Id { get; set; } public bool IsDflt { get; set; } }
-    public class CustEnt { }
+    public class Workflow { public long Id { get; set; } public bool IsDflt { get; set; } }
+    public class WorkflowInfo { public Workflow Workflow { get; set; } public Routing[] Routings { get; set; } }
+    public class Routing { public long Id { get; set; } public long WorkflowId { get; set; } public bool IsDflt { get; set; } }
+    public class CustEnt { public long Id { get; set; } public string Name { get; set; } public CatInfo Cat { get; set; } }
 
     public class User { public long Id { get; set; } public string Name { get; set; } }
     public class Group { public long Id { get; set; } public string Name { get; set; } }

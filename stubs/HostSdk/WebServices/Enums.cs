@@ -18,7 +18,7 @@ namespace Autodesk.Connectivity.WebServices
     public enum SchemeTypeEnum { kPrimaryBOMSchemeType }
     public enum AllowedMappingDirection { Read, Write, ReadAndWrite }
     public enum PropertySearchType { SingleProperty }
-    public enum SearchOperator { Equals }
+    public enum SearchOperator { Equals = 3 }
     public enum SearchRuleType { Must }
     [Flags] public enum ItemFileLnkTypOpt { Primary = 1, PrimarySub = 2, Secondary = 4, SecondarySub = 8, StandardComponent = 16, Tertiary = 32 }
     public enum ItemAssignAll { No, Yes }

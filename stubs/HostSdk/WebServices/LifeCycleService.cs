@@ -1,5 +1,4 @@
 // Stand-in for the SDK's LifeCycleService: lifecycle definitions.
-using System;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -9,6 +8,6 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal LifeCycleService(VaultServer server) { _server = server; }
 
-        public LfCycDef[] GetAllLifeCycleDefinitions() => throw VaultServer.Later("items");
+        public LfCycDef[] GetAllLifeCycleDefinitions() => _server.LifeCycles.ToArray();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the SDK's NumberingService: numbering schemes.
-using System;
+using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -9,6 +9,8 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal NumberingService(VaultServer server) { _server = server; }
 
-        public NumSchm[] GetNumberingSchemes(string entityClassId, NumSchmType numSchmType) => throw VaultServer.Later("items");
+        /// <summary>The activated schemes of the class, or (any other type) its default ones.</summary>
+        public NumSchm[] GetNumberingSchemes(string entityClassId, NumSchmType numSchmType) =>
+            _server.NumberingSchemes.Where(s => s.EntClassId == entityClassId && (numSchmType == NumSchmType.Activated ? s.IsAct : s.IsDflt)).ToArray();
     }
 }
