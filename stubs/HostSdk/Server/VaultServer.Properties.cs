@@ -2,7 +2,7 @@
 // Seeding: AddPropertyDefinition (user definitions, system name "UDP_<id>" unless given; the system ones below come
 // with every server), SetPropertyValue (values per entity class + entity id, the iteration id for files and items;
 // areas that create entities store their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
-// AddMapping (a definition's content-source mapping), FileContentSourceIds (file id -> provider id).
+// AddMapping (a definition's content-source mapping), ContentSourceIdsByExtension (file extension -> provider id).
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Connectivity.WebServices;
@@ -23,7 +23,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         /// <summary>Category id -> behaviour name -> ids (UserDefinedProperty: property definition ids).</summary>
         public Dictionary<long, Dictionary<string, List<long>>> CategoryBehaviors { get; } = new Dictionary<long, Dictionary<string, List<long>>>();
         public List<ContentSourceProvider> ContentSourceProviders { get; } = new List<ContentSourceProvider>();
-        public Dictionary<long, long> FileContentSourceIds { get; } = new Dictionary<long, long>();
+        public Dictionary<string, long> ContentSourceIdsByExtension { get; } = new Dictionary<string, long>(System.StringComparer.OrdinalIgnoreCase);
 
         void AddSystemPropertyDefinitions()
         {

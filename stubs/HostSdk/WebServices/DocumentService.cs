@@ -167,9 +167,29 @@ namespace Autodesk.Connectivity.WebServices
                 foreach (File f in versions) _server.RemoveVersion(f);
             }
         }
-        public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays) => throw VaultServer.Later("properties");
-        public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => throw VaultServer.Later("properties");
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(id => _server.FileContentSourceIds.TryGetValue(id, out long cs) ? cs : 0).ToArray();
+        /// <summary>Writes each array of values to the latest version of the file master at the same index.</summary>
+        public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays)
+        {
+            for (int i = 0; i < fileMasterIds.Length; i++)
+                foreach (PropInstParam p in propInstParamArrays[i].Items)
+                    _server.SetPropertyValue(FILE.CLASS_ID, _server.LatestFile(fileMasterIds[i]).Id, p.PropDefId, p.Val);
+        }
+
+        /// <summary>The file's component properties, each with the definition mapped to its moniker for the file's content source (0 if none).</summary>
+        public CompProp[] GetComponentProperties(long fileId, long[] componentIds)
+        {
+            long cs = GetContentSourceIdsByFileIds(new[] { fileId })[0];
+            return _server.FileContents[fileId].ComponentProperties.Select(p => new CompProp
+            {
+                PropDefId = _server.PropertyDefinitions.FirstOrDefault(d => d.Mappings.List.Any(m => m.EntityClassId == FILE.CLASS_ID
+                    && m.ContentPropertyDefinition.Provider.Id == cs && string.Equals(m.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase)))?.Id ?? 0,
+                EntClassId = FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key, Val = p.Value,
+            }).ToArray();
+        }
+
+        /// <summary>Each file's content-source provider id by the file's extension (0 if none).</summary>
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) =>
+            fileIds.Select(id => _server.ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(_server.FileById(id).Name), out long cs) ? cs : 0).ToArray();
         public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
 
         /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>
