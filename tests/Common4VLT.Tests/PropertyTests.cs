@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using Autodesk.Connectivity.WebServices;
 using Autodesk.Connectivity.WebServicesTools;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties;
 using Ixsato.EVVETIA.Common4VLT;
@@ -57,6 +58,30 @@ namespace Common4VLT.Tests
             Assert.Equal(new object[] { "", false, DateTime.MinValue },
                 PropertyMaster.GetDefaultPropValues(new[] { desc, server.AddPropertyDefinition("B", T.Bool, new string[0]), server.AddPropertyDefinition("D", T.Date, new string[0]) }));
             Assert.Equal(new object[] { "", 0 }, PropertyMaster.GetDefaultPropValues(cn.WebServiceManager.PropertyService.GetPropertyDefinitionsByEntityClassId("FLDR").Skip(2).ToArray()));
+        }
+
+        [Fact]
+        public void GetItemNumberByFilePropertiesReadsTheMappedBomOrComponentPropertyInReadOrder()
+        {
+            var server = new VaultServer();
+            var cn = TestServer.Connect(server);
+            var folder = new Folder(cn, FolderMaster.FolderAvailable(cn, "$/A"));
+            BOM Bom(string number) => new BOM { PropArray = new[] { new BOMProp { Id = 7, Moniker = "partnumber" } }, CompAttrArray = new[] { new BOMCompAttr { Id = 7, Val = number } } };
+            var a = ConditionTests.File(cn, folder, "a.ipt", null, Bom("P-100"));
+            var b = ConditionTests.File(cn, folder, "b.ipt", null, Bom("P-200"));
+            var c = ConditionTests.File(cn, folder, "c.txt", null, Bom("P-300"));
+            Assert.Null(PropertyMaster.GetItemNumberByFileProperties(a));
+
+            var provider = server.AddContentSourceProvider("CAD");
+            server.ContentSourceIdsByExtension[".ipt"] = provider.Id;
+            var map = cn.PropertyManager.GetPropertyDefinitionBySystemName(SystemPropertyDefinitionIds.MapFileNumbering);
+            server.AddMapping(map, SystemPropertyDefinitionIds.MapFileNumbering, provider, "PartNumber", MappingDirection.Read, 2);
+            server.AddMapping(map, SystemPropertyDefinitionIds.MapFileNumbering, provider, "StockNumber", MappingDirection.Read, 1);
+            server.FileContents[a.EntityIterationId].ComponentProperties["StockNumber"] = " ";
+            server.FileContents[b.EntityIterationId].ComponentProperties["StockNumber"] = "S-1";
+            Assert.Equal("P-100", PropertyMaster.GetItemNumberByFileProperties(a));
+            Assert.Equal("S-1", PropertyMaster.GetItemNumberByFileProperties(b));
+            Assert.Null(PropertyMaster.GetItemNumberByFileProperties(c));
         }
 
         [Fact]
