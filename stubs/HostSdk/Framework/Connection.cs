@@ -20,9 +20,9 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections
             _session = webServiceManager.StandInServer.Session;
             FolderManager = new FolderManager(this);
             FileManager = new FileManager(this);
-            PropertyManager = new PropertyManager();
-            CategoryManager = new CategoryManager();
-            ConfigurationManager = new ConfigurationManager();
+            PropertyManager = new PropertyManager(this);
+            CategoryManager = new CategoryManager(this);
+            ConfigurationManager = new ConfigurationManager(this);
         }
 
         public WebServiceManager WebServiceManager { get; }

@@ -6,15 +6,14 @@ using Autodesk.Connectivity.WebServices;
 
 namespace Autodesk.Connectivity.WebServicesTools
 {
-    /// <summary>What a file version or an upload holds: bytes, component properties by moniker, BOM, content source.</summary>
+    /// <summary>What a file version or an upload holds: bytes, component properties by moniker, BOM.</summary>
     public class FileContent
     {
         public byte[] Bytes { get; set; } = new byte[0];
         public Dictionary<string, object> ComponentProperties { get; set; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public BOM Bom { get; set; }
-        public long ContentSourceId { get; set; }
 
-        internal FileContent Copy() => new FileContent { Bytes = Bytes, ComponentProperties = new Dictionary<string, object>(ComponentProperties, StringComparer.OrdinalIgnoreCase), Bom = Bom, ContentSourceId = ContentSourceId };
+        internal FileContent Copy() => new FileContent { Bytes = Bytes, ComponentProperties = new Dictionary<string, object>(ComponentProperties, StringComparer.OrdinalIgnoreCase), Bom = Bom };
     }
 
     public partial class VaultServer
