@@ -183,6 +183,7 @@ namespace Common4VLT.Tests
             var server = new VaultServer();
             var inv = server.AddContentSourceProvider("Inventor");
             inv.WriteSources = new[] { ".ipt" };
+            server.ContentSourceIdsByExtension[".ipt"] = inv.Id;
             var defs = new[] { "Title", "Cost", "Note" }.Select(n => server.AddPropertyDefinition(n, PropType.String, new[] { "FILE" })).ToArray();
             server.AddMapping(defs[0], "FILE", inv, "Title", MappingDirection.Write);
             server.AddMapping(defs[0], "FILE", inv, "Title", MappingDirection.Read);
@@ -220,17 +221,18 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
-        public void SyncPropertiesWritesTheVaultValuesIntoTheFileOnlyWhenTheyDiffer()
+        public void SyncPropertiesChecksInTheFileContentOnlyWhenTheVaultDiffersAndStopsAtCloakedClasses()
         {
             var (server, cn, file, defs) = PropertyVault();
             server.SetPropertyValue("FILE", file.Id, defs[0].Id, "Vault");
             var svc = cn.WebServiceManager;
             var v2 = new PropertySync(svc).SyncProperties(svc, file, "sync", true, out _, out string[] cloaked);
-            Assert.Equal((2, false, "Vault"), (v2.VerNum, v2.CheckedOut, server.FileContents[v2.Id].ComponentProperties["Title"]));
+            Assert.Equal((2, false, "old"), (v2.VerNum, v2.CheckedOut, Value(server, v2, defs[0])));
             Assert.Same(v2, new PropertySync(svc).SyncProperties(svc, v2, "sync", true, out _, out cloaked));
 
-            var item = server.AddPropertyDefinition("Item title", PropType.String, new[] { "ITEM" });
-            server.AddMapping(item, "ITEM", server.ContentSourceProviders[0], "Title", MappingDirection.Write);
+            var item = server.AddPropertyDefinition("Stock", PropType.String, new[] { "ITEM" });
+            server.AddMapping(item, "ITEM", server.ContentSourceProviders[0], "Stock", MappingDirection.Read);
+            server.FileContents[v2.Id].ComponentProperties["Stock"] = "S-1";
             server.CloakedEntityClasses.Add("ITEM");
             var same = new PropertySync(svc).SyncProperties(svc, v2, "sync", true, out _, out cloaked, true);
             Assert.Equal((v2.Id, false, "ITEM"), (same.Id, same.CheckedOut, cloaked.Single()));
