@@ -8,7 +8,11 @@ using System.Windows.Forms;
 using Ixsato.EVVETIA.Common4VLT;
 using Ixsato.EVVETIA.Common4VLT.Forms;
 using Ixsato.EVVETIA.Common4VLT.Properties;
-using Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
+using Autodesk.Connectivity.Explorer.Extensibility;
+using Ws = Autodesk.Connectivity.WebServices;
+using Autodesk.Connectivity.WebServicesTools;
+using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
+using Ent = Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
 using Xunit;
 
 [assembly: AssemblyDescription("Tests of the common library")]
@@ -133,18 +137,56 @@ namespace Common4VLT.Tests
             Assert.Equal(grid, File.ReadAllText(file, System.Text.Encoding.UTF8));
         }
 
+        class Selection : ISelection { public long Id { get; set; } public string Label { get; set; } public SelectionTypeId TypeId { get; set; } }
+        class Client : ICommandContext, IApplication
+        {
+            public Connection Connection { get; set; }
+            public IApplication Application => this;
+            public IEnumerable<ISelection> CurrentSelectionSet { get; set; }
+        }
+
+        static string[] Internals(Connection cn, SelectionTypeId type, params long[] ids)
+        {
+            var e = new CommandItemEventArgs(new Client { Connection = cn, CurrentSelectionSet = ids.Select(i => new Selection { Id = i, Label = "L" + i, TypeId = type }).ToList() });
+            using (var form = Shown(new Internals(e)))
+            {
+                string text = All(form).OfType<TextBox>().Single().Text;
+                All(form).OfType<Button>().Single().PerformClick();
+                Assert.False(form.Visible);
+                return text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Where(l => !l.EndsWith(":")).ToArray();
+            }
+        }
+
+        [Fact]
+        public void InternalsListsTheIdsOfTheSelection()
+        {
+            var server = new VaultServer();
+            var cn = TestServer.Connect(server);
+            server.Files.AddRange(new[] { new Ws.File { Id = 501, MasterId = 500, Name = "a.ipt", VerNum = 1, VerName = "A" }, new Ws.File { Id = 502, MasterId = 500, Name = "a.ipt", VerNum = 2, VerName = "B" } });
+            server.Items.Add(new Ws.Item { Id = 601, MasterId = 600, ItemNum = "100-1", LfCycStateId = 7 });
+            server.ChangeOrders.Add(new Ws.ChangeOrder { Id = 701, Num = "CO-1", StateId = 3 });
+            var folder = FolderMaster.FolderAvailable(cn, "$/P");
+
+            Assert.Equal(new[] { "500, 502, a.ipt" }, Internals(cn, SelectionTypeId.File, 500));
+            Assert.Equal(new[] { "File a.ipt (master id 500)", "502, 2, B", "501, 1, A" }, Internals(cn, SelectionTypeId.FileVersion, 501, 502));
+            Assert.Equal(new[] { "600, 601, 7, 100-1" }, Internals(cn, SelectionTypeId.Item, 601));
+            Assert.Equal(new[] { "701, CO-1, 3" }, Internals(cn, SelectionTypeId.ChangeOrder, 701));
+            Assert.Equal(new[] { "Parent folder id: " + folder.ParId, "P, " + folder.Id }, Internals(cn, SelectionTypeId.Folder, folder.Id));
+            Assert.Equal(new[] { "L9, 9, CustomObject" }, Internals(cn, SelectionTypeId.CustomObject, 9));
+        }
+
         [Fact]
         public void StaticRestrictionsComeFromTheClientDll()
         {
             var cn = TestServer.Connect();
-            var entities = new[] { "Drawings", "Locked parts" }.Select(n => (IEntity)new Folder(cn, FolderMaster.FolderAvailable(cn, "$/P/" + n))).ToList();
+            var entities = new[] { "Drawings", "Locked parts" }.Select(n => (Ent.IEntity)new Ent.Folder(cn, FolderMaster.FolderAvailable(cn, "$/P/" + n))).ToList();
             string dll = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Resources.RestrictionsDLL);
             File.Delete(dll);
             var error = Assert.Single(Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities));
             Assert.Equal((Resources.Error, Enums.Result.Error), (error.EntitityName, error.ResultState));
             Assert.Contains(dll, error.ResultMessage);
 
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Resources.RestrictionsDLL), dll);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DialogsTests).Assembly.Location), Resources.RestrictionsDLL), dll);
             var items = Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities).ToList();
             Assert.Equal(new[] { "Drawings", "Locked parts" }, items.Select(i => i.EntitityName));
             Assert.Equal(new[] { Enums.Result.OK, Enums.Result.Error }, items.Select(i => i.ResultState).ToArray());
