@@ -175,6 +175,81 @@ namespace Common4VLT.Tests
             Assert.Equal(new[] { "L9, 9, CustomObject" }, Internals(cn, SelectionTypeId.CustomObject, 9));
         }
 
+        static void DoubleClick(TreeNode node) => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(node.TreeView, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+
+        [Fact]
+        public void FolderCloneFormClonesUnderThePickedTargetAndKeepsItsSettings()
+        {
+            var server = new VaultServer();
+            server.Roles["Administrator"] = new long[] { 111 };
+            server.UserRoles[server.LoggedInUserId] = new[] { "Administrator", "WorkflowAssignment" };
+            var cat = server.AddCategory("FLDR", "Project");
+            var cn = TestServer.Connect(server);
+            var ext = cn.WebServiceManager.DocumentServiceExtensions;
+            var src = ext.AddFolderWithCategory("Proj", FolderMaster.FolderAvailable(cn, "$/Templates").Id, false, cat.ID);
+            ext.AddFolderWithCategory("B", ext.AddFolderWithCategory("A", src.Id, false, cat.ID).Id, false, cat.ID);
+            FolderMaster.FolderAvailable(cn, "$/Projects");
+            Control C(Form f, string name) => All(f).Single(c => c.Name == name);
+
+            using (var form = Shown(new FolderCloneForm("Clone", cn, src.FullName, "$/Projects", "Bridge", true, 1, true, true, true)))
+            {
+                C(form, "textBoxProjectNumber").Text = "P-7";
+                Assert.Equal("P-7 - Bridge", C(form, "textBoxClonedFolderName").Text);
+                string picked = null;
+                WhenShown<VaultFolderSelectDialog>(dlg => { picked = dlg.SelectedFolder.FullName; dlg.CancelButton.PerformClick(); });
+                ((Button)C(form, "buttonChooseTarget")).PerformClick();
+                Assert.Equal(("$/Projects", "$/Projects"), (picked, C(form, "textBoxTargetPath").Text));
+                ((Button)C(form, "buttonOK")).PerformClick();
+                Assert.False(form.Visible);
+            }
+            var docs = cn.WebServiceManager.DocumentService;
+            Assert.True(FolderMaster.FolderExists(docs, "$/Projects/P-7 - Bridge/A", out _));
+            Assert.False(FolderMaster.FolderExists(docs, "$/Projects/P-7 - Bridge/A/B", out _));
+
+            using (var form = Shown(new FolderCloneForm(null, cn)))
+            {
+                Assert.Equal((src.FullName, "$/Projects", 1), (C(form, "textBoxSourcePath").Text, C(form, "textBoxTargetPath").Text, ((ComboBox)C(form, "comboBoxDepth")).SelectedIndex));
+                Assert.True(((CheckBox)C(form, "checkBoxIncludingACL")).Checked);
+                ((Button)C(form, "buttonOK")).PerformClick();
+                Assert.True(form.Visible);
+            }
+            server.UserRoles[server.LoggedInUserId] = new string[0];
+            using (var form = Shown(new FolderCloneForm(null, cn)))
+                Assert.False(((CheckBox)C(form, "checkBoxIncludingACL")).Checked || C(form, "checkBoxIncludingACL").Enabled);
+        }
+
+        [Fact]
+        public void FolderPickerOpensAtThePreferredFolderFetchesOnDemandAndAddsValidFolders()
+        {
+            var cn = TestServer.Connect();
+            FolderMaster.FolderAvailable(cn, "$/Projects/P-1");
+            FolderMaster.FolderAvailable(cn, "$/Templates/T-1");
+            using (var dlg = Shown(new VaultFolderSelectDialog(cn, "$/Projects") { _allowAddFolder = true }))
+            {
+                var tree = All(dlg).OfType<TreeView>().Single();
+                Assert.Equal(("$/Projects", @"$\Projects\P-1"), (dlg.SelectedFolder.FullName, tree.SelectedNode.Nodes[0].FullPath));
+                var templates = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Templates");
+                Assert.Empty(templates.Nodes);
+                DoubleClick(templates);
+                Assert.Equal("T-1", templates.Nodes[0].Text);
+
+                WhenShown<Form>(input =>
+                {
+                    All(input).OfType<TextBox>().Single().Text = "a/b";
+                    WhenShown<Form>(refusal =>
+                    {
+                        WhenShown<Form>(again => { All(again).OfType<TextBox>().Single().Text = " Drawings "; again.AcceptButton.PerformClick(); }, f => f.GetType() == typeof(Form));
+                        refusal.Close();
+                    }, f => f.Text == Resources.InvalidName);
+                    input.AcceptButton.PerformClick();
+                }, f => f.GetType() == typeof(Form));
+                ((Button)All(dlg).Single(c => c.Name == "btnAdd")).PerformClick();
+                Assert.Equal(new[] { "Drawings", "P-1" }, tree.SelectedNode.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n));
+                Assert.True(FolderMaster.FolderExists(cn.WebServiceManager.DocumentService, "$/Projects/Drawings", out _));
+            }
+        }
+
         [Fact]
         public void StaticRestrictionsComeFromTheClientDll()
         {
