@@ -251,6 +251,43 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
+        public void GridAndWindowLayoutAreSavedRestoredAndResetAndInputBoxReturnsTheText()
+        {
+            using (var form = new Form { Name = "LayoutForm", StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(30, 40, 300, 200) })
+            {
+                var grid = new DataGridView { Name = "grid", AllowUserToOrderColumns = true };
+                grid.Columns.Add("a", "A");
+                grid.Columns.Add("b", "B");
+                form.Controls.Add(grid);
+                Shown(form);
+                grid.Columns[0].Width = 150;
+                grid.RowHeadersWidth = 60;
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewSave(grid, "T");
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.FormSave(form);
+
+                grid.Columns[0].Width = 50;
+                grid.RowHeadersWidth = 45;
+                form.Bounds = new Rectangle(5, 5, 250, 150);
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewRestore(grid, "T");
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.FormRestore(form);
+                Assert.Equal((150, 60), (grid.Columns[0].Width, grid.RowHeadersWidth));
+                Assert.Equal(new Rectangle(30, 40, 300, 200), form.Bounds);
+
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewReset(grid, "T");
+                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewRestore(grid, "T");
+                Assert.Equal((100, 43), (grid.Columns[0].Width, grid.RowHeadersWidth));
+            }
+
+            string value = "old";
+            WhenShown<Form>(f => { All(f).OfType<TextBox>().Single().Text = "new"; f.AcceptButton.PerformClick(); }, f => f.Text == "Name");
+            Assert.Equal(DialogResult.OK, Ixsato.EVVETIA.Common4VLT.Utilities.Forms.InputBox(null, "Name", "Folder:", ref value));
+            Assert.Equal("new", value);
+            WhenShown<Form>(f => { All(f).OfType<TextBox>().Single().Text = "typed"; f.CancelButton.PerformClick(); }, f => f.Text == "Name");
+            Assert.Equal(DialogResult.Cancel, Ixsato.EVVETIA.Common4VLT.Utilities.Forms.InputBox(null, "Name", "Folder:", ref value));
+            Assert.Equal("typed", value);
+        }
+
+        [Fact]
         public void StaticRestrictionsComeFromTheClientDll()
         {
             var cn = TestServer.Connect();
