@@ -17,10 +17,12 @@ using Xunit;
 
 [assembly: AssemblyDescription("Tests of the common library")]
 [assembly: AssemblyCopyright("(c) Test")]
+// Forms of all test classes share one X display and Application.OpenForms: the classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Common4VLT.Tests
 {
-    /// <summary>The dialogs, shown and driven as a user drives them (one class: forms stay on one thread).</summary>
+    /// <summary>The dialogs, shown and driven as a user drives them.</summary>
     public class DialogsTests
     {
         /// <summary>Runs act on the next visible form of type T, e.g. inside a modal ShowDialog.</summary>
