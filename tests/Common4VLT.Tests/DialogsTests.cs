@@ -14,6 +14,8 @@ using Autodesk.Connectivity.WebServicesTools;
 using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
 using Ent = Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities;
 using Xunit;
+using UF = Ixsato.EVVETIA.Common4VLT.Utilities.Forms;
+using VT = Ixsato.EVVETIA.Common4VLT.VaultTools;
 
 [assembly: AssemblyDescription("Tests of the common library")]
 [assembly: AssemblyCopyright("(c) Test")]
@@ -55,10 +57,7 @@ namespace Common4VLT.Tests
             using (var box = Shown(new AboutBox(product, "http://help.example")))
             {
                 var texts = All(box).OfType<Label>().Select(l => l.Text).ToList();
-                Assert.Contains("Common4VLT.Tests", texts);
-                Assert.Contains("Tests of the common library", texts);
-                Assert.Contains("(c) Test", texts);
-                Assert.Contains("Common4VLT.Tests.dll", texts);
+                Assert.All(new[] { "Common4VLT.Tests", "Tests of the common library", "(c) Test", "Common4VLT.Tests.dll" }, t => Assert.Contains(t, texts));
                 Assert.Contains(All(box).OfType<LinkLabel>(), l => l.Text.Length > 0);
                 Assert.Equal(Resources.About_TitleTextDefault, box.Text);
                 Assert.NotNull(box.Logo);
@@ -113,8 +112,7 @@ namespace Common4VLT.Tests
             Restrictions.AddToResultList(ref list, "F1", "locked");
             Restrictions.AddToResultList(ref list, new KeyValuePair<string, string>("F1", "no rights"));
             Restrictions.AddToResultList(ref list, new Dictionary<string, string> { { "F1", "locked" }, { "F2", "checked out" } });
-            Assert.Equal("locked; no rights", list["F1"]);
-            Assert.Equal("checked out", list["F2"]);
+            Assert.Equal(("locked; no rights", "checked out"), (list["F1"], list["F2"]));
 
             Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list).Count);
 
@@ -257,35 +255,31 @@ namespace Common4VLT.Tests
         {
             using (var form = new Form { Name = "LayoutForm", StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(30, 40, 300, 200) })
             {
-                var grid = new DataGridView { Name = "grid", AllowUserToOrderColumns = true };
-                grid.Columns.Add("a", "A");
-                grid.Columns.Add("b", "B");
+                var grid = new DataGridView { Name = "grid", ColumnCount = 2 };
                 form.Controls.Add(grid);
                 Shown(form);
-                grid.Columns[0].Width = 150;
-                grid.RowHeadersWidth = 60;
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewSave(grid, "T");
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.FormSave(form);
+                (grid.Columns[0].Width, grid.RowHeadersWidth) = (150, 60);
+                UF.DataGridViewSave(grid, "T");
+                UF.FormSave(form);
 
-                grid.Columns[0].Width = 50;
-                grid.RowHeadersWidth = 45;
+                (grid.Columns[0].Width, grid.RowHeadersWidth) = (50, 45);
                 form.Bounds = new Rectangle(5, 5, 250, 150);
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewRestore(grid, "T");
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.FormRestore(form);
+                UF.DataGridViewRestore(grid, "T");
+                UF.FormRestore(form);
                 Assert.Equal((150, 60), (grid.Columns[0].Width, grid.RowHeadersWidth));
                 Assert.Equal(new Rectangle(30, 40, 300, 200), form.Bounds);
 
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewReset(grid, "T");
-                Ixsato.EVVETIA.Common4VLT.Utilities.Forms.DataGridViewRestore(grid, "T");
+                UF.DataGridViewReset(grid, "T");
+                UF.DataGridViewRestore(grid, "T");
                 Assert.Equal((100, 43), (grid.Columns[0].Width, grid.RowHeadersWidth));
             }
 
             string value = "old";
             WhenShown<Form>(f => { All(f).OfType<TextBox>().Single().Text = "new"; f.AcceptButton.PerformClick(); }, f => f.Text == "Name");
-            Assert.Equal(DialogResult.OK, Ixsato.EVVETIA.Common4VLT.Utilities.Forms.InputBox(null, "Name", "Folder:", ref value));
+            Assert.Equal(DialogResult.OK, UF.InputBox(null, "Name", "Folder:", ref value));
             Assert.Equal("new", value);
             WhenShown<Form>(f => { All(f).OfType<TextBox>().Single().Text = "typed"; f.CancelButton.PerformClick(); }, f => f.Text == "Name");
-            Assert.Equal(DialogResult.Cancel, Ixsato.EVVETIA.Common4VLT.Utilities.Forms.InputBox(null, "Name", "Folder:", ref value));
+            Assert.Equal(DialogResult.Cancel, UF.InputBox(null, "Name", "Folder:", ref value));
             Assert.Equal("typed", value);
         }
 
@@ -296,12 +290,12 @@ namespace Common4VLT.Tests
             var entities = new[] { "Drawings", "Locked parts" }.Select(n => (Ent.IEntity)new Ent.Folder(cn, FolderMaster.FolderAvailable(cn, "$/P/" + n))).ToList();
             string dll = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Resources.RestrictionsDLL);
             File.Delete(dll);
-            var error = Assert.Single(Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities));
+            var error = Assert.Single(VT.Restrictions.GetStaticRestrictions(cn, entities));
             Assert.Equal((Resources.Error, Enums.Result.Error), (error.EntitityName, error.ResultState));
             Assert.Contains(dll, error.ResultMessage);
 
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DialogsTests).Assembly.Location), Resources.RestrictionsDLL), dll);
-            var items = Ixsato.EVVETIA.Common4VLT.VaultTools.Restrictions.GetStaticRestrictions(cn, entities).ToList();
+            var items = VT.Restrictions.GetStaticRestrictions(cn, entities).ToList();
             Assert.Equal(new[] { "Drawings", "Locked parts" }, items.Select(i => i.EntitityName));
             Assert.Equal(new[] { Enums.Result.OK, Enums.Result.Error }, items.Select(i => i.ResultState).ToArray());
         }
