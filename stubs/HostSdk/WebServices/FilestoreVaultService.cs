@@ -9,6 +9,6 @@ namespace Autodesk.Connectivity.WebServices
         readonly VaultServer _server;
         internal FilestoreVaultService(VaultServer server) { _server = server; }
 
-        public KnowledgeVault[] GetAllKnowledgeVaults() => throw VaultServer.Later("jobs");
+        public KnowledgeVault[] GetAllKnowledgeVaults() { _server.Check(); return new[] { new KnowledgeVault { Id = _server.VaultId, Name = _server.Vault } }; }
     }
 }
