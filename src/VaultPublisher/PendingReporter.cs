@@ -540,7 +540,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 CreateJobParam(JobParmNamesEC.DI_Cn, diCnString.StringEncode()),
                 CreateJobParam(JobParmNamesEC.DI_UseUnicode, useUnicode.ToString()),
                 CreateJobParam(JobParmNamesEC.DI_EcLink_id, ecLink_id.ToString()),
-                CreateJobParam(JobParmNamesEC.VaultClientLinkTypes, string.Join(",", ecPublishedLinkTypes)),
+                CreateJobParam(JobParmNamesEC.VaultClientLinkTypes, string.Join("|", ecPublishedLinkTypes)),
                 CreateJobParam(JobParmNamesEC.DI_EcEntity_id, ecEntity_id.ToString())
             };
             return parameters;
