@@ -1,5 +1,6 @@
 // Stand-in for the SDK's FilestoreService: file contents: upload, download and copy.
 using System;
+using System.Linq;
 using Autodesk.Connectivity.WebServicesTools;
 
 namespace Autodesk.Connectivity.WebServices
@@ -11,9 +12,41 @@ namespace Autodesk.Connectivity.WebServices
 
         public CompressionHeader CompressionHeaderValue { get; set; }
         public FileTransferHeader FileTransferHeaderValue { get; set; }
-        public long GetMaximumPartSize() => throw VaultServer.Later("files");
-        public System.IO.Stream DownloadFilePart(byte[] downloadTicket, long firstByte, long lastByte, bool allowSync) => throw VaultServer.Later("files");
-        public byte[] UploadFilePart(System.IO.Stream filePart) => throw VaultServer.Later("files");
-        public byte[] CopyFile(byte[] downloadTicket, string extension, bool allowSync, PropWriteRequests writeRequests, out PropWriteResults writeResults) => throw VaultServer.Later("files");
+        public long GetMaximumPartSize() { _server.Check(); return _server.MaximumPartSize; }
+
+        /// <summary>The bytes firstByte..lastByte (inclusive); the transfer header tells their count and whether the file has ended.</summary>
+        public System.IO.Stream DownloadFilePart(byte[] downloadTicket, long firstByte, long lastByte, bool allowSync)
+        {
+            _server.Check();
+            byte[] bytes = _server.Content(downloadTicket).Bytes;
+            int first = (int)Math.Min(firstByte, bytes.Length), count = (int)Math.Min(lastByte + 1, bytes.Length) - first;
+            FileTransferHeaderValue = new FileTransferHeader { Compression = Compression.None, UncompressedSize = count, IsComplete = first + count >= bytes.Length };
+            return new System.IO.MemoryStream(bytes, first, count, false);
+        }
+
+        /// <summary>Stores the uploaded bytes; returns the upload ticket.</summary>
+        public byte[] UploadFilePart(System.IO.Stream filePart)
+        {
+            _server.Check();
+            var bytes = new System.IO.MemoryStream();
+            filePart.CopyTo(bytes);
+            long id = _server.NewId();
+            _server.FileContents[id] = new FileContent { Bytes = bytes.ToArray() };
+            return VaultServer.Ticket(id);
+        }
+
+        /// <summary>A copy of the content with the requested component properties (those it has or may create) and BOM written; returns its upload ticket.</summary>
+        public byte[] CopyFile(byte[] downloadTicket, string extension, bool allowSync, PropWriteRequests writeRequests, out PropWriteResults writeResults)
+        {
+            _server.Check();
+            FileContent copy = _server.Content(downloadTicket).Copy();
+            foreach (PropWriteReq r in writeRequests.Requests.Where(r => r.CanCreate || copy.ComponentProperties.ContainsKey(r.Moniker)))
+                copy.ComponentProperties[r.Moniker] = r.Val;
+            copy.Bom = writeRequests.Bom ?? copy.Bom;
+            long id = _server.NewId();
+            _server.FileContents[id] = copy;
+            writeResults = new PropWriteResults();
+            return VaultServer.Ticket(id);
+        }
     }
 }
