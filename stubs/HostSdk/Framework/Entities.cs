@@ -23,7 +23,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
     {
         public long ID { get; internal set; }
         public string Name { get; internal set; }
-        public string Description { get; internal set; }
+        public string Description { get; set; }
         public bool IsDefault { get; internal set; }
         public EntityClass AssociatedEntityClass { get; internal set; }
     }
