@@ -49,6 +49,82 @@ namespace Common4VLT.Tests
             Assert.Throws<Exception>(() => im.TryConvertQty(1, 1, 9, out _));
             Assert.Equal(new[] { "Part", "Tool" }, im.Cats.Select(c => c.Name));
             Assert.Equal(partCat, im.CatDefault.Id);
+            Assert.Equal(1, im.UomDefault.Id);
+            server.VaultOptions[SystemVariables.DefaultUnitOfMeasure_ID] = " 3";
+            Assert.Equal(3, new ItemMaster(cn).UomDefault.Id);
+        }
+
+        [Fact]
+        public void ChildItemsAndSummaries()
+        {
+            var items = new[] { "A", "B", "C", "D" }.Select(n => im.CreateItem(n)).ToArray();
+            server.ItemBomLinks.Add(new ItemAssoc { ParItemID = items[0].Id, CldItemID = items[1].Id, IsIncluded = true });
+            server.ItemBomLinks.Add(new ItemAssoc { ParItemID = items[1].Id, CldItemID = items[2].Id, IsIncluded = true });
+            server.ItemBomLinks.Add(new ItemAssoc { ParItemID = items[0].Id, CldItemID = items[3].Id, IsIncluded = false });
+            Assert.Equal("ABCD", string.Concat(im.GetAllChildItems(items[0].Id, true, false).Select(i => i.ItemNum)));
+            Assert.Equal("BC", string.Concat(im.GetAllChildItems(items[0].Id, false).Select(i => i.ItemNum)));
+
+            var data = new ItemPropertyData("A", im.Cats.First()) { Title = "T", Uom = im.UomById(1), LfCycStateId = 0, PropVals = { [material] = "Steel" } };
+            Assert.Equal("\r\n Nummer:  A\r\n Category:  Part\r\n Titel:  T\r\n Beschreibung:  \r\n Einheit:  ea,  Each\r\n Lebenslaufstatus:  0\r\n Anz. Eigenschaften gesetzt:  1\r\n Material:  Steel", data.ToString());
+            var row = new ItemBomRow(items[0]) { Pos = "10", Qty = 2, Uom = "ea" };
+            Assert.Equal((items[0], "10", 2.0, "ea"), (row.Item, row.Pos, row.Qty, row.Uom));
+            Assert.Throws<Exception>(() => new ItemBomRow(null));
+        }
+
+        [Fact]
+        public void ChangeOrders()
+        {
+            server.Workflows.Add(new Workflow { Id = 70, IsDflt = true });
+            server.Routings.Add(new Routing { Id = 71, WorkflowId = 70 });
+            server.Routings.Add(new Routing { Id = 72, WorkflowId = 70, IsDflt = true });
+            server.NumberingSchemes.Add(new NumSchm { SchmID = 73, Name = "ECO", EntClassId = "CO", IsAct = true, IsDflt = true });
+            server.ChangeOrders.Add(new ChangeOrder { Id = 74, Num = "CO-LOCKED", Locked = true });
+            var co = new CoMaster(cn);
+            Assert.Equal((70L, 72L), (co.DefaultWorkflow.Id, co.DefaultRouting.Id));
+            Assert.Equal(70, co.AllLcStatesAndActivities[70].Workflow.Id);
+
+            Assert.True(co.EditableCoAvailable("CO-1", out var co1, out bool created, out _) && created && co1.Num == "CO-1");
+            Assert.True(co.CoExists("CO-1") && !co.CoExists("CO-2"));
+            Assert.True(co.EditableCoAvailable("CO-1", out var again, out created, out _) && !created && again.Id == co1.Id);
+            Assert.True(co.EditableCoAvailable("eco", out var bySchm, out _, out _, 71) && bySchm.Num == "ECO-0001");
+            Assert.True(co.EditableCoAvailable(null, out var byDflt, out _, out _) && byDflt.Num == "ECO-0002");
+            Assert.False(co.EditableCoAvailable("CO-LOCKED", out var locked, out _, out string msg));
+            Assert.Null(locked);
+            Assert.Contains(string.Format(Resources.TheChangeOrder0IsLockedByAnotherUser, "CO-LOCKED"), msg);
+        }
+
+        [Fact]
+        public void CustomEntityExists()
+        {
+            var guid = server.AddPropertyDefinition("Item Master GUID", PropType.String, new[] { "CUSTENT" });
+            var ce = server.AddCustomEntity("Press");
+            server.SetPropertyValue("CUSTENT", ce.Id, guid.Id, "g-1");
+            Assert.True(CustEntMaster.CustEntExists(cn, null, "Press", out var found) && found == ce);
+            Assert.True(CustEntMaster.CustEntExists(cn, "g-1", "press", out _));
+            Assert.False(CustEntMaster.CustEntExists(cn, "g-2", "Press", out found));
+            Assert.Null(found);
+        }
+
+        [Fact]
+        public void CategoryAndLifecycleFlags()
+        {
+            server.Categories.First(c => c.ID == partCat).Description = "bought [PURCH] [NOBOM]";
+            server.Categories.First(c => c.ID == toolCat).Description = "made";
+            server.LifeCycles.Add(new LfCycDef { Id = 80, Descr = "release", StateArray = new[] { new LfCycState { Id = 81, Descr = "Work [WIP]" }, new LfCycState { Id = 82, Descr = "Released" } } });
+            var flags = new Flags(cn);
+            Assert.True(flags.CatIsPurchased(partCat) && !flags.CatIsPurchased(toolCat));
+            Assert.True(flags.HasFlag(partCat, Flags.CategoryFlags.PURCH | Flags.CategoryFlags.NOBOM));
+            Assert.False(flags.HasFlag(partCat, Flags.CategoryFlags.PURCH | Flags.CategoryFlags.MFG));
+            Assert.True(flags.HasFlag(toolCat, Flags.CategoryFlags.NoFlag) && !flags.HasFlag(partCat, Flags.CategoryFlags.NoFlag));
+            Assert.Equal(new[] { partCat }, flags.GetCatsByClassIdAndCatFlag(Enums.ClassIds.ITEM, Flags.CategoryFlags.PURCH).Select(c => c.ID));
+            Assert.True(flags.HasFlag(81, Flags.LfCycStateFlags.WIP) && !flags.HasFlag(82, Flags.LfCycStateFlags.WIP));
+            Assert.True(flags.HasFlag(80, Flags.LfCycleFlags.NoFlag));
+            Assert.True(flags.AnyStateInLfCycDefContainsFlag(80, Flags.LfCycStateFlags.WIP) && !flags.AnyStateInLfCycDefContainsFlag(80, Flags.LfCycStateFlags.INREV));
+            Assert.Throws<Exception>(() => flags.HasFlag(0, Flags.CategoryFlags.PURCH));
+            Assert.Throws<Exception>(() => flags.HasFlag(999, Flags.CategoryFlags.PURCH));
+            Assert.Throws<Exception>(() => flags.HasFlag(999, Flags.LfCycStateFlags.WIP));
+            Assert.Throws<Exception>(() => flags.HasFlag(-1, Flags.LfCycleFlags.NoFlag));
+            Assert.Throws<Exception>(() => flags.AnyStateInLfCycDefContainsFlag(999, Flags.LfCycStateFlags.WIP));
         }
 
         [Fact]
