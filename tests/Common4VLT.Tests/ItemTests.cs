@@ -71,6 +71,42 @@ namespace Common4VLT.Tests
             Assert.Throws<Exception>(() => new ItemBomRow(null));
         }
 
+        Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities.FileIteration AddFile(string name, params long[] children) =>
+            cn.FileManager.AddFile(cn.FolderManager.RootFolder, name, "", DateTime.Now, children.Select(c => new FileAssocParam { CldFileId = c }), null, FileClassification.None, false, new System.IO.MemoryStream(new byte[1]));
+
+        [Fact]
+        public void UpdateItemsByAssociatedFilesAndQueueTheirVisualization()
+        {
+            var part = AddFile("Bracket.ipt");
+            var docs = cn.WebServiceManager.DocumentService;
+            Assert.True(im.UpdateItemByAssociatedFile(docs.GetFilesByIds(new[] { part.EntityIterationId })[0], out string msg, out var ex), msg);
+            Assert.True(im.ItemExists("Bracket", out var bracket));
+            var asm = AddFile("Frame.iam", part.EntityIterationId);
+            Assert.True(im.UpdateItemByAssociatedFile(docs.GetFilesByIds(new[] { asm.EntityIterationId })[0], out msg, out ex), msg);
+            Assert.True(im.ItemExists("Frame", out var frame));
+            Assert.Equal(new[] { bracket.Id }, im.GetAllChildItems(frame.Id, false).Select(i => i.Id));
+
+            docs.CheckoutFile(part.EntityIterationId, CheckoutFileOptions.Master, "pc", "", "", out _);
+            string tmp = System.IO.Path.GetTempFileName();
+            var part2 = cn.FileManager.CheckinFile(part, "", false, null, null, false, null, FileClassification.None, false, new Autodesk.DataManagement.Client.Framework.Currency.FilePathAbsolute(tmp));
+            System.IO.File.Delete(tmp);
+            Assert.True(im.UpdateItemByAssociatedFile(bracket, out msg, out ex), msg);
+            var bracket2 = cn.WebServiceManager.ItemService.GetLatestItemByItemMasterId(bracket.MasterId);
+            Assert.Equal(bracket.VerNum + 1, bracket2.VerNum);
+            Assert.Equal(part2.EntityIterationId, cn.WebServiceManager.ItemService.GetItemFileAssociationsByItemIds(new[] { bracket2.Id }, ItemFileLnkTypOpt.Primary)[0].CldFileId);
+
+            Assert.False(im.UpdateItemByAssociatedFile("Bracket", out msg, out ex));
+            Assert.Contains(Resources.UnsupportedEntityType, ex.Message);
+
+            server.Files.Single(f => f.Id == asm.EntityIterationId).DesignVisAttmtStatus = DesignVisualizationAttachmentStatus.Syncronized;
+            Assert.True(im.CreateDwfJobsForItems(new[] { bracket2, frame }, out string err) && err == "");
+            Assert.Equal("com.autodesk.datamanagement.job.dwf..ipt", server.JobQueue.Single().JobType);
+            server.JobQueue.Clear();
+            server.JobQueueEnabled = false;
+            Assert.False(im.CreateDwfJobsForItems(new[] { bracket2 }, out err));
+            Assert.Contains("Bracket.ipt: " + Resources.JobQueueDisabled, err);
+        }
+
         [Fact]
         public void ChangeOrders()
         {

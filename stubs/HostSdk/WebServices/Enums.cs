@@ -6,7 +6,7 @@ namespace Autodesk.Connectivity.WebServices
     public enum DataType { String, Numeric, Bool, DateTime }
     public enum PropertyTypeEnum { STRING }
     public enum FileClassification { None }
-    public enum DesignVisualizationAttachmentStatus { Attachment, Syncronized }
+    public enum DesignVisualizationAttachmentStatus { NotSyncronized, Attachment, Syncronized }
     [Flags] public enum FileAssociationTypeEnum { None = 0, Dependency = 1, All = -1 }
     public enum FileAssocAlg { Actual, LatestConsumable }
     public enum CheckoutFileOptions { None, Master }

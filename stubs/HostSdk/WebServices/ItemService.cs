@@ -135,9 +135,10 @@ namespace Autodesk.Connectivity.WebServices
 
         public void AddFilesToPromote(long[] fileIds, ItemAssignAll assignAll, bool assignAllToItem) => _server.ToPromote.AddRange(fileIds.Select(id => _server.FileById(id).Id));
 
-        /// <summary>Queues the primary file of each item revision.</summary>
+        /// <summary>Queues the latest version of the primary file of each item revision.</summary>
         public void UpdatePromoteComponents(long[] itemRevisionIds, ItemAssignAll assignAll, bool assignAllToItem) =>
-            _server.ToPromote.AddRange(_server.ItemFileLinks.Where(l => l.Typ == ItemFileLnkTypOpt.Primary && itemRevisionIds.Contains(_server.ItemById(l.ParItemId).RevId)).Select(l => l.CldFileId));
+            _server.ToPromote.AddRange(_server.ItemFileLinks.Where(l => l.Typ == ItemFileLnkTypOpt.Primary && itemRevisionIds.Contains(_server.ItemById(l.ParItemId).RevId))
+                .Select(l => _server.LatestFile(_server.FileById(l.CldFileId).MasterId).Id));
 
         /// <summary>The queued files first, then the files they hold as children.</summary>
         public GetPromoteOrderResults GetPromoteComponentOrder(out DateTime timestamp)
