@@ -108,6 +108,33 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
+        public void ItemPropertiesMappedToThePrimaryFile()
+        {
+            var inventor = server.AddContentSourceProvider("Inventor");
+            inventor.WriteSources = new[] { ".ipt" };
+            var fileMat = server.AddPropertyDefinition("File material", PropType.String, new[] { "FILE" });
+            server.AddMapping(material, "ITEM", inventor, "Mat", MappingDirection.Read);
+            server.AddMapping(fileMat, "FILE", inventor, "Mat", MappingDirection.Write);
+            var file = cn.WebServiceManager.DocumentService.GetFilesByIds(new[] { AddFile("Bracket.ipt").EntityIterationId })[0];
+            Assert.True(im.UpdateItemByAssociatedFile(file, out _, out _));
+            Assert.True(im.ItemExists("Bracket", out var item));
+            var title = Sys("Title");
+            Dictionary<PropertyDefinition, object> Props() => new Dictionary<PropertyDefinition, object> { [material] = "Brass", [title] = "B" };
+
+            Assert.Equal(new Dictionary<long, object> { [fileMat.Id] = "Brass" }, im.GetFilePropsByItemProps(Props(), file));
+            var props = Props();
+            Assert.True(im.GetPropertiesForComponent(item, ref props, out var primary, out var fileVals));
+            Assert.Equal((file.Id, "Brass", title), (primary.Id, fileVals[fileMat.Id], props.Keys.Single()));
+
+            server.SetPropertyValue("ITEM", item.Id, Sys("ClassName").Id, "Inventor");
+            props = Props();
+#pragma warning disable CS0618
+            Assert.True(im.GetPropertiesDrivenByFile(item, ref props, out primary, out var byDef));
+#pragma warning restore CS0618
+            Assert.Equal(("Brass", title), (byDef[fileMat], props.Keys.Single()));
+        }
+
+        [Fact]
         public void ChangeOrders()
         {
             server.Workflows.Add(new Workflow { Id = 70, IsDflt = true });

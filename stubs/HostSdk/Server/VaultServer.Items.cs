@@ -83,7 +83,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         {
             var ce = new CustEnt { Id = NewId(), Name = name, Cat = cat };
             CustomEntities.Add(ce);
-            SetPropertyValue("CUSTENT", ce.Id, PropertyDefinitions.First(p => p.SystemName == "Name").Id, name);
+            StoreSystemValues("CUSTENT", ce.Id, name, cat);
             return ce;
         }
 
