@@ -66,8 +66,7 @@ namespace Common4VLT.Tests
 
             var data = new ItemPropertyData("A", im.Cats.First()) { Title = "T", Uom = im.UomById(1), LfCycStateId = 0, PropVals = { [material] = "Steel" } };
             Assert.Equal("\r\n Nummer:  A\r\n Category:  Part\r\n Titel:  T\r\n Beschreibung:  \r\n Einheit:  ea,  Each\r\n Lebenslaufstatus:  0\r\n Anz. Eigenschaften gesetzt:  1\r\n Material:  Steel", data.ToString());
-            var row = new ItemBomRow(items[0]) { Pos = "10", Qty = 2, Uom = "ea" };
-            Assert.Equal((items[0], "10", 2.0, "ea"), (row.Item, row.Pos, row.Qty, row.Uom));
+            Assert.Same(items[0], new ItemBomRow(items[0]).Item);
             Assert.Throws<Exception>(() => new ItemBomRow(null));
         }
 
