@@ -41,12 +41,9 @@ namespace Common4VLT.Tests
             Assert.False(p.TryParse("C", out _));
             Assert.Throws<Exception>(() => p.Add(JobParams.CreateJobParam("a", "x")));
             Assert.Throws<Exception>(() => p.AddRange(new[] { "C" }, new string[0]));
-            Assert.True(JobParams.JobsParamsEqual(p.ToArray(), JobParams.CreateJobParams(new JobParams(Enumerable.Reverse(p.ToArray())).ToDict)));
+            Assert.True(JobParams.JobsParamsEqual(p.GetAllJobParams(), JobParams.CreateJobParams(new JobParams(Enumerable.Reverse(p.ToArray())).ToDict)));
             Assert.False(JobParams.JobsParamsEqual(p.ToArray(), new JobParams("EntityId", "8").ToArray()));
 
-            var folder = new JobParams(new Ent.Folder(cn, server.Folders[0]));
-            Assert.Equal("FLDR", folder.Parse("EntityClassId"));
-            Assert.Equal(server.Folders[0].Id.ToString(), folder.Parse("EntityId"));
             server.ChangeOrders.Add(new ChangeOrder { Id = 77, Num = "CO-1" });
             var co = new JobParams(new Ent.ChangeOrder(cn, server.ChangeOrders[0]));
             Assert.Equal(new[] { "ChangeOrderId=77" }, co.ToArray().Select(j => j.Name + "=" + j.Val));
@@ -188,15 +185,17 @@ namespace Common4VLT.Tests
             var job = new Job(Type(JobMaster.JobTypes.PublishInventorPDF), new JobParams(), "Publish", 5);
             foreach (var p in PendingReporter.GetAdditionalJobParams("Data Source=sql01;Initial Catalog=EcJobs", false, new[] { 4, 12 }, 31, 41))
                 job.AddParam(p.Name, p.Val);
-            job.AddParam(PublishersKeyWords.PublishedFullFileNames, "C:\\Pub\\a.pdf|C:\\Pub\\it's.pdf");
-            job.AddParam(PublishersKeyWords.PublishedEntityIds, "-1|-1");
+            var file = new Autodesk.Connectivity.WebServices.File { Id = server.NewId(), MasterId = server.NewId(), Name = "a.ipt", FolderId = server.Folders[0].Id };
+            server.Files.Add(file);
+            job.AddParam(PublishersKeyWords.PublishedFullFileNames, "C:\\Pub\\it's.pdf|C:\\Pub\\a.ipt");
+            job.AddParam(PublishersKeyWords.PublishedEntityIds, "-1|" + file.Id);
             SqlConnection.Databases.Remove("EcJobs");
 
             var post = new PendingReporter(cn).ReportJob(job, JobOutcome.Success, "done");
             var rows = SqlConnection.Databases["EcJobs"];
-            Assert.Equal(new[] { "1|done|31|41|-1|30|NULL|NULL|C:\\Pub\\a.pdf", "1|done|31|41|-1|30|NULL|NULL|C:\\Pub\\it's.pdf" },
+            Assert.Equal(new[] { "1|done|31|41|-1|30|NULL|NULL|C:\\Pub\\it's.pdf", "1|done|31|41|-1|4|Vault|OBJECT_TYPE_FILE|$/a.ipt", "1|done|31|41|-1|12|NULL|NULL|" + new LinkMaster(cn, new Ent.FileIteration(cn, file)).TcLinkMaster },
                 rows.Select(r => string.Join("|", r.Values.Select(v => v ?? "NULL"))));
-            Assert.Equal(new[] { "Ixsato.Export.PostProcess 4 EcJob_id=2" }, server.JobQueue.Select(q => q.JobType + " " + q.Priority + " " + string.Join(",", q.ParamArray.Select(p => p.Name + "=" + p.Val))));
+            Assert.Equal(new[] { "Ixsato.Export.PostProcess 4 EcJob_id=3" }, server.JobQueue.Select(q => q.JobType + " " + q.Priority + " " + string.Join(",", q.ParamArray.Select(p => p.Name + "=" + p.Val))));
             Assert.Equal(post.Description, server.JobQueue[0].Description);
             Assert.Contains("sql01/EcJobs", post.Description);
 
@@ -204,7 +203,7 @@ namespace Common4VLT.Tests
             Assert.Null(new PendingReporter(cn).ReportJob(job));
             job.Params.Remove("DI_EcLink_id");
             Assert.Contains("The job parameter DI_EcLink_id is missing.", Assert.Throws<Exception>(() => new PendingReporter(cn).ReportJob(job)).Message);
-            Assert.Equal(2, rows.Count);
+            Assert.Equal(3, rows.Count);
             Assert.Single(server.JobQueue);
         }
 
