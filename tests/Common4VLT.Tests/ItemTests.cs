@@ -111,10 +111,12 @@ namespace Common4VLT.Tests
         {
             var inventor = server.AddContentSourceProvider("Inventor");
             inventor.WriteSources = new[] { ".ipt" };
+            server.ContentSourceIdsByExtension[".ipt"] = inventor.Id;
             var fileMat = server.AddPropertyDefinition("File material", PropType.String, new[] { "FILE" });
             server.AddMapping(material, "ITEM", inventor, "Mat", MappingDirection.Read);
             server.AddMapping(fileMat, "FILE", inventor, "Mat", MappingDirection.Write);
             var file = cn.WebServiceManager.DocumentService.GetFilesByIds(new[] { AddFile("Bracket.ipt").EntityIterationId })[0];
+            server.FileContents[file.Id].ComponentProperties["Mat"] = "Steel";
             Assert.True(im.UpdateItemByAssociatedFile(file, out _, out _));
             Assert.True(im.ItemExists("Bracket", out var item));
             var title = Sys("Title");
@@ -158,7 +160,7 @@ namespace Common4VLT.Tests
         [Fact]
         public void CustomEntityExists()
         {
-            var guid = server.AddPropertyDefinition("Item Master GUID", PropType.String, new[] { "CUSTENT" });
+            var guid = server.AddPropertyDefinition("Item Master GUID", PropType.String, new[] { "CUSTENT" }, systemName: "Item Master GUID");
             var ce = server.AddCustomEntity("Press");
             server.SetPropertyValue("CUSTENT", ce.Id, guid.Id, "g-1");
             Assert.True(CustEntMaster.CustEntExists(cn, null, "Press", out var found) && found == ce);

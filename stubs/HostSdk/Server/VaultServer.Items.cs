@@ -22,6 +22,8 @@ namespace Autodesk.Connectivity.WebServicesTools
         public List<Workflow> Workflows { get; } = new List<Workflow>();
         public List<Routing> Routings { get; } = new List<Routing>();
         public List<CustEnt> CustomEntities { get; } = new List<CustEnt>();
+        /// <summary>Hits per page of a search.</summary>
+        public int SearchPageSize { get; set; } = 100;
 
         /// <summary>Item versions not yet committed (new items and edit copies).</summary>
         internal HashSet<Item> ItemEdits { get; } = new HashSet<Item>();
