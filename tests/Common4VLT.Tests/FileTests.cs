@@ -221,13 +221,13 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
-        public void SyncPropertiesChecksInTheFileContentOnlyWhenTheVaultDiffersAndStopsAtCloakedClasses()
+        public void SyncPropertiesWritesTheVaultValuesIntoTheFileOnlyWhenTheyDifferAndStopsAtCloakedClasses()
         {
             var (server, cn, file, defs) = PropertyVault();
             server.SetPropertyValue("FILE", file.Id, defs[0].Id, "Vault");
             var svc = cn.WebServiceManager;
             var v2 = new PropertySync(svc).SyncProperties(svc, file, "sync", true, out _, out string[] cloaked);
-            Assert.Equal((2, false, "old"), (v2.VerNum, v2.CheckedOut, Value(server, v2, defs[0])));
+            Assert.Equal((2, false, "Vault", "Vault"), (v2.VerNum, v2.CheckedOut, server.FileContents[v2.Id].ComponentProperties["Title"], Value(server, v2, defs[0])));
             Assert.Same(v2, new PropertySync(svc).SyncProperties(svc, v2, "sync", true, out _, out cloaked));
 
             var item = server.AddPropertyDefinition("Stock", PropType.String, new[] { "ITEM" });

@@ -194,7 +194,11 @@ namespace Autodesk.Connectivity.WebServices
             var (def, map) = _server.Mappings(fileId).Where(x => string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(x => x.Map.EntityClassId != FILE.CLASS_ID).FirstOrDefault();
             long id = def?.Id ?? 0;
-            return new CompProp { PropDefId = _server.CloakedEntityClasses.Contains(map?.EntityClassId) ? -id : id, EntClassId = map?.EntityClassId ?? FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key, Val = p.Value };
+            // A property mapped to be written into the file gives the vault's value, which a sync writes into the content.
+            bool fromVault = id > 0 && _server.Mappings(fileId).Any(x => x.Def.Id == id && x.Map.EntityClassId == FILE.CLASS_ID && x.Map.IsWriteMapping
+                && string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase)) && _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) != null;
+            return new CompProp { PropDefId = _server.CloakedEntityClasses.Contains(map?.EntityClassId) ? -id : id, EntClassId = map?.EntityClassId ?? FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key,
+                Val = fromVault ? _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) : p.Value };
         }).ToArray();
 
         /// <summary>Each file's content-source provider id by the file's extension (0 if none).</summary>

@@ -45,7 +45,7 @@ namespace Autodesk.Connectivity.WebServices
             entityIds.Select(id => new PropCompFail
             {
                 PropEquivFailArray = new DocumentService(_server).GetComponentProperties(id, null)
-                    .Where(c => c.PropDefId > 0 && !Equals(_server.GetPropertyValue(entityClassId, id, c.PropDefId), c.Val)).Select(c => c.PropDefId).ToArray(),
+                    .Where(c => c.PropDefId > 0 && !Equals(_server.GetPropertyValue(entityClassId, id, c.PropDefId), _server.FileContents[id].ComponentProperties[c.Moniker])).Select(c => c.PropDefId).ToArray(),
             }).ToArray();
     }
 }
