@@ -27,7 +27,6 @@ namespace Autodesk.Connectivity.WebServicesTools
         public Dictionary<long, FileAssocParam[]> FileAssociations { get; } = new Dictionary<long, FileAssocParam[]>();
         public bool UniqueFileNameRequired { get; set; }
         public long MaximumPartSize { get; set; } = 4 * 1024 * 1024;
-        public int SearchPageSize { get; set; } = 100;
         /// <summary>Entity classes hidden from the logged-in user: their component properties come with negative ids.</summary>
         public List<string> CloakedEntityClasses { get; } = new List<string>();
         /// <summary>The access-control list of each entity that has one, by entity id.</summary>
@@ -44,8 +43,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         internal string FilePath(File file) => Folders.First(f => f.Id == file.FolderId).FullName + "/" + file.Name;
 
         /// <summary>Stores a new version (the first when prev is null) with the given content and associations. It keeps the
-        /// previous version's property values and content source (a new file takes the provider that writes its extension and the
-        /// default category); properties mapped to read from the content take its component values.</summary>
+        /// previous version's property values (a new file takes the default category); properties mapped to read from the content take its component values.</summary>
         internal File AddVersion(File prev, long folderId, string name, DateTime lastWrite, FileClassification cls, bool hidden, FileContent content, FileAssocParam[] assocs)
         {
             var file = new File
@@ -58,13 +56,10 @@ namespace Autodesk.Connectivity.WebServicesTools
             Files.Add(file);
             FileContents[file.Id] = content;
             FileAssociations[file.Id] = assocs ?? new FileAssocParam[0];
-            long cs = prev == null ? ContentSourceProviders.FirstOrDefault(p => p.WriteSources?.Contains(System.IO.Path.GetExtension(name).ToLower()) == true)?.Id ?? 0
-                : FileContentSourceIds.TryGetValue(prev.Id, out long c) ? c : 0;
-            if (cs > 0) FileContentSourceIds[file.Id] = cs;
             if (prev != null && PropertyValues.TryGetValue(("FILE", prev.Id), out var values))
                 PropertyValues[("FILE", file.Id)] = new Dictionary<long, object>(values);
             StoreSystemValues("FILE", file.Id, name, file.Cat);
-            foreach (var (def, map) in Mappings(file.Id, MappingDirection.Read).Where(m => m.Map.EntityClassId == "FILE"))
+            foreach (var (def, map) in Mappings(file.Id).Where(m => m.Map.MappingDirection == MappingDirection.Read && m.Map.EntityClassId == "FILE"))
                 if (content.ComponentProperties.TryGetValue(map.ContentPropertyDefinition.Moniker, out object v)) SetPropertyValue("FILE", file.Id, def.Id, v);
             return file;
         }
@@ -79,12 +74,10 @@ namespace Autodesk.Connectivity.WebServicesTools
             if (cat != null) SetPropertyValue(classId, id, PropertyDefinitions.First(p => p.IsSystem && p.SystemName == PropertyDefinitionDictionary.PropertySystemNames.Category).Id, cat.CatName);
         }
 
-        /// <summary>The mappings of one direction (any entity class) on the content source of a file version.</summary>
-        internal IEnumerable<(PropertyDefinition Def, ContentSourcePropertyMapping Map)> Mappings(long fileId, MappingDirection direction) =>
-            PropertyDefinitions.SelectMany(d => d.Mappings.List.Where(m => m.MappingDirection == direction && FileContentSourceIds.TryGetValue(fileId, out long cs)
+        /// <summary>The mappings (any entity class) on the content source of a file version.</summary>
+        internal IEnumerable<(PropertyDefinition Def, ContentSourcePropertyMapping Map)> Mappings(long fileId) =>
+            PropertyDefinitions.SelectMany(d => d.Mappings.List.Where(m => ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(FileById(fileId).Name), out long cs)
                 && m.ContentPropertyDefinition.Provider.Id == cs).Select(m => (d, m)));
-
-        internal object ComponentValue(long fileId, string moniker) => FileContents[fileId].ComponentProperties.TryGetValue(moniker, out object v) ? v : null;
 
         internal bool IsUsed(File file) => FileAssociations.Values.Any(a => a.Any(p => p.CldFileId == file.Id));
 

@@ -1,8 +1,8 @@
 // Stand-in for the PDM server's property model: definitions, values, categories, content sources and mappings.
-// Seeding: AddPropertyDefinition (user definitions; the system ones below come with every server), SetPropertyValue
-// (values per entity class + entity id, the iteration id for files and items; areas that create entities store
-// their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
-// AddMapping (a definition's content-source mapping), FileContentSourceIds (file id -> provider id).
+// Seeding: AddPropertyDefinition (user definitions, system name "UDP_<id>" unless given; the system ones below come
+// with every server), SetPropertyValue (values per entity class + entity id, the iteration id for files and items;
+// areas that create entities store their system values, e.g. "Name", here too), AddCategory (with its user property ids), ContentSourceProviders,
+// AddMapping (a definition's content-source mapping), ContentSourceIdsByExtension (file extension -> provider id).
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Connectivity.WebServices;
@@ -23,7 +23,7 @@ namespace Autodesk.Connectivity.WebServicesTools
         /// <summary>Category id -> behaviour name -> ids (UserDefinedProperty: property definition ids).</summary>
         public Dictionary<long, Dictionary<string, List<long>>> CategoryBehaviors { get; } = new Dictionary<long, Dictionary<string, List<long>>>();
         public List<ContentSourceProvider> ContentSourceProviders { get; } = new List<ContentSourceProvider>();
-        public Dictionary<long, long> FileContentSourceIds { get; } = new Dictionary<long, long>();
+        public Dictionary<string, long> ContentSourceIdsByExtension { get; } = new Dictionary<string, long>(System.StringComparer.OrdinalIgnoreCase);
 
         void AddSystemPropertyDefinitions()
         {
@@ -35,7 +35,8 @@ namespace Autodesk.Connectivity.WebServicesTools
 
         public PropertyDefinition AddPropertyDefinition(string displayName, PropType dataType, string[] entityClassIds, object defaultValue = null, bool isSystem = false, string systemName = null)
         {
-            var def = new PropertyDefinition { Id = NewId(), DisplayName = displayName, SystemName = systemName ?? displayName, DataType = dataType, DefaultValue = defaultValue, IsSystem = isSystem };
+            long id = NewId();
+            var def = new PropertyDefinition { Id = id, DisplayName = displayName, SystemName = systemName ?? (isSystem ? displayName : "UDP_" + id), DataType = dataType, DefaultValue = defaultValue, IsSystem = isSystem };
             def.EntityClassIds.AddRange(entityClassIds);
             PropertyDefinitions.Add(def);
             return def;

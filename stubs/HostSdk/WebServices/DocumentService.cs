@@ -97,11 +97,8 @@ namespace Autodesk.Connectivity.WebServices
             var folders = GetFoldersByIds(folderIds).Concat(recurseFolders ? folderIds.SelectMany(id => GetFoldersByParentId(id, true)) : new Folder[0]).ToArray();
             var hits = _server.Files.Where(f => folders.Any(d => d.Id == f.FolderId) && (!latestOnly || _server.LatestFile(f.MasterId) == f)
                 && conditions.All(c => c.SrchOper == (long)SearchOperator.Equals ? string.Equals(_server.GetPropertyValue("FILE", f.Id, c.PropDefId)?.ToString(), c.SrchTxt, StringComparison.OrdinalIgnoreCase)
-                    : throw VaultServer.Error("Search operator " + c.SrchOper + " is not supported."))).ToArray();
-            int start = string.IsNullOrEmpty(bookmark) ? 0 : int.Parse(bookmark);
-            searchStatus = new SrchStatus { TotalHits = hits.Length };
-            bookmark = Math.Min(start + _server.SearchPageSize, hits.Length).ToString();
-            return hits.Skip(start).Take(_server.SearchPageSize).Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }).ToArray();
+                    : throw VaultServer.Error("Search operator " + c.SrchOper + " is not supported.")));
+            return _server.Page(hits.Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }), ref bookmark, out searchStatus);
         }
         public Folder[] GetFoldersByFileMasterId(long fileMasterId) => GetFoldersByIds(new[] { _server.LatestFile(fileMasterId).FolderId });
         public bool GetUniqueFileNameRequired() { _server.Check(); return _server.UniqueFileNameRequired; }
@@ -182,25 +179,31 @@ namespace Autodesk.Connectivity.WebServices
                 foreach (File f in versions) _server.RemoveVersion(f);
             }
         }
+        /// <summary>Writes each array of values to the latest version of the file master at the same index.</summary>
         public void UpdateFileProperties(long[] fileMasterIds, PropInstParamArray[] propInstParamArrays)
         {
-            _server.Check();
             for (int i = 0; i < fileMasterIds.Length; i++)
-                foreach (PropInstParam p in propInstParamArrays[i].Items) _server.SetPropertyValue("FILE", _server.LatestFile(fileMasterIds[i]).Id, p.PropDefId, p.Val);
+                foreach (PropInstParam p in propInstParamArrays[i].Items)
+                    _server.SetPropertyValue(FILE.CLASS_ID, _server.LatestFile(fileMasterIds[i]).Id, p.PropDefId, p.Val);
         }
 
-        /// <summary>What the vault writes into the file: one entry per write mapping on the file's content source, with the vault's value.</summary>
-        public CompProp[] GetComponentProperties(long fileId, long[] componentIds)
+        /// <summary>The file's component properties, each with the definition mapped to its moniker for the file's content source (0 if none;
+        /// a file mapping first, else another class's, negative for a class cloaked from the user).</summary>
+        public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => _server.FileContents[fileId].ComponentProperties.Select(p =>
         {
-            _server.FileById(fileId);
-            return _server.Mappings(fileId, Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties.MappingDirection.Write).Select(x => new CompProp
-            {
-                PropDefId = _server.CloakedEntityClasses.Contains(x.Map.EntityClassId) ? -x.Def.Id : x.Def.Id, EntClassId = x.Map.EntityClassId,
-                Moniker = x.Map.ContentPropertyDefinition.Moniker, DispName = x.Def.DisplayName, CreateNew = true,
-                Val = _server.GetPropertyValue(x.Map.EntityClassId, fileId, x.Def.Id),
-            }).ToArray();
-        }
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(id => _server.FileContentSourceIds.TryGetValue(id, out long cs) ? cs : 0).ToArray();
+            var (def, map) = _server.Mappings(fileId).Where(x => string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(x => x.Map.EntityClassId != FILE.CLASS_ID).FirstOrDefault();
+            long id = def?.Id ?? 0;
+            // A property mapped to be written into the file gives the vault's value, which a sync writes into the content.
+            bool fromVault = id > 0 && _server.Mappings(fileId).Any(x => x.Def.Id == id && x.Map.EntityClassId == FILE.CLASS_ID && x.Map.IsWriteMapping
+                && string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase)) && _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) != null;
+            return new CompProp { PropDefId = _server.CloakedEntityClasses.Contains(map?.EntityClassId) ? -id : id, EntClassId = map?.EntityClassId ?? FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key,
+                Val = fromVault ? _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) : p.Value };
+        }).ToArray();
+
+        /// <summary>Each file's content-source provider id by the file's extension (0 if none).</summary>
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) =>
+            fileIds.Select(id => _server.ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(_server.FileById(id).Name), out long cs) ? cs : 0).ToArray();
         public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
 
         /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>
