@@ -210,7 +210,7 @@ namespace Common4VLT.Tests
         [Fact]
         public void ProviderLoadsThePublisherConfigDll()
         {
-            string dll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ixsato.EVVETIA.PublisherConfig.dll");
+            string dll = Path.Combine(Path.GetDirectoryName(typeof(JobTests).Assembly.Location), "Ixsato.EVVETIA.PublisherConfig.dll");
             System.IO.File.Delete(Provider.VpcDllFfn);
             Assert.Contains("The publisher configuration DLL was not found", Assert.Throws<Exception>(() => new Provider(cn).ShowConfigDialog("FILE")).Message);
             System.IO.File.Copy(dll, Provider.VpcDllFfn, true);
