@@ -116,8 +116,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			treeNode.Tag = (object)folder;
 			// Children are fetched only for nodes whose full path occurs within the preferred
 			// path, so loading follows that one branch; with an empty preferred path only the root
-			// node is added. A node is selected when its path equals the preferred path with every
-			// dollar sign removed; otherwise it is expanded.
+			// node is added. A node is selected when its path equals the preferred path; otherwise it
+			// is expanded.
 			if (!preferedSelectedPath.Contains(treeNode.FullPath))
 				return;
 			this.getSubFolderFolder(treeNode, folder, preferedSelectedPath);

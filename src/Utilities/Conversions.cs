@@ -32,7 +32,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			{ return false; }
 
 			if (vl.Equals(general.CStr_unTick, StringComparison.InvariantCultureIgnoreCase))
-			{ return false; }
+			{ return true; }
 
 			if (vl.Equals(general.CStr_Ticked, StringComparison.InvariantCultureIgnoreCase))
 			{ return true; }

@@ -22,7 +22,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 		public const string CStr_Checked = "checked";
 		public const string CStr_UnChecked = "unchecked";
 		public const string CStr_Tick = "tick";
-		public const string CStr_unTick = "untick";
+		public const string CStr_unTick = "\u2713"; // the tick mark itself
 		public const string CStr_Ticked = "ticked";
 		public const string CStr_UnTicked = "unticked";
 		public const string CStrL_True = "true";

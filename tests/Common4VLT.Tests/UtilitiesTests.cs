@@ -46,8 +46,8 @@ namespace Common4VLT.Tests
         [Fact]
         public void ConversionsReadLooseTextAndWriteSql()
         {
-            Assert.All(new object[] { "Checked", " tick ", "TRUE", 3 }, v => Assert.True(v.ToBool()));
-            Assert.All(new object[] { null, "", "untick", "N", "unchecked", "0", "maybe" }, v => Assert.False(v.ToBool()));
+            Assert.All(new object[] { "Checked", " tick ", "\u2713", "TRUE", 3 }, v => Assert.True(v.ToBool()));
+            Assert.All(new object[] { null, "", "N", "unchecked", "0", "maybe" }, v => Assert.False(v.ToBool()));
             Assert.Equal((-12L, 42, 0L), ("-12abc".ToLong(), " 42 ".ToInt(), ((object)null).ToLong()));
             Assert.Throws<OverflowException>(() => "99999999999".ToInt());
             Assert.Equal((1.5, -2.5, 0.0), ("1,5x".ToDouble(), "-2.5.3".ToDouble(), "".ToDouble()));

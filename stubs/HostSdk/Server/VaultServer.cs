@@ -36,8 +36,6 @@ namespace Autodesk.Connectivity.WebServicesTools
             if (!IsReachable) throw Error("The server session has ended.");
         }
 
-        internal static NotSupportedException Later(string area) => new NotSupportedException(area + ": stand-in arrives with the " + area + " issue");
-
         /// <summary>A server error; a code that callers tell apart sits in Data["ErrorCode"].</summary>
         internal static Exception Error(string message, string code = null) => new Exception(message) { Data = { ["ErrorCode"] = code } };
     }
