@@ -39,6 +39,11 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
         public long EntityMasterId { get; protected set; }
         public string EntityName { get; protected set; }
         public EntityCategory Category { get; protected set; }
+
+        protected void SetCategory(Ws.CatInfo cat)
+        {
+            if (cat != null) Category = new EntityCategory { ID = cat.CatId, Name = cat.CatName, AssociatedEntityClass = EntityClass };
+        }
     }
 
     public class Folder : Entity
@@ -48,7 +53,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
             Id = EntityIterationId = EntityMasterId = folder.Id;
             EntityName = folder.Name;
             FullName = folder.FullName;
-            if (folder.Cat != null) Category = new EntityCategory { ID = folder.Cat.CatId, Name = folder.Cat.CatName, AssociatedEntityClass = EntityClass };
+            SetCategory(folder.Cat);
         }
 
         public long Id { get; }
@@ -64,7 +69,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
             EntityName = file.Name;
             IsCheckedOut = file.CheckedOut;
             CheckedOutUserId = file.CkOutUserId;
-            if (file.Cat != null) Category = new EntityCategory { ID = file.Cat.CatId, Name = file.Cat.CatName, AssociatedEntityClass = EntityClass };
+            SetCategory(file.Cat);
         }
 
         public bool IsCheckedOut { get; }
@@ -78,7 +83,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
             EntityIterationId = item.Id;
             EntityMasterId = item.MasterId;
             EntityName = item.ItemNum;
-            if (item.Cat != null) Category = new EntityCategory { ID = item.Cat.CatId, Name = item.Cat.CatName, AssociatedEntityClass = EntityClass };
+            SetCategory(item.Cat);
         }
     }
 
@@ -97,7 +102,7 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities
         {
             EntityIterationId = EntityMasterId = custEnt.Id;
             EntityName = custEnt.Name;
-            if (custEnt.Cat != null) Category = new EntityCategory { ID = custEnt.Cat.CatId, Name = custEnt.Cat.CatName, AssociatedEntityClass = EntityClass };
+            SetCategory(custEnt.Cat);
         }
     }
 }

@@ -33,6 +33,14 @@ namespace Autodesk.Connectivity.WebServicesTools
         public Dictionary<long, ACL> EntityACLs { get; } = new Dictionary<long, ACL>();
 
         internal static byte[] Ticket(long id) => BitConverter.GetBytes(id);
+
+        /// <summary>Keeps an upload or a copy under a new id; returns its ticket.</summary>
+        internal byte[] StoreContent(FileContent content)
+        {
+            long id = NewId();
+            FileContents[id] = content;
+            return Ticket(id);
+        }
         internal FileContent Content(byte[] ticket) => FileContents.TryGetValue(BitConverter.ToInt64(ticket, 0), out var c) ? c : throw Error("Unknown file ticket.");
 
         internal File FileById(long id) => Files.FirstOrDefault(f => f.Id == id) ?? throw Error("No file with id " + id + ".");
@@ -65,7 +73,10 @@ namespace Autodesk.Connectivity.WebServicesTools
         }
 
         internal CatInfo DefaultCat(string classId) => Categories.Where(c => c.IsDefault && c.AssociatedEntityClass.ServerId == classId)
-            .Select(c => new CatInfo { CatId = c.ID, CatName = c.Name }).FirstOrDefault();
+            .Select(CatInfoOf).FirstOrDefault();
+
+        /// <summary>The category as the data classes carry it.</summary>
+        internal static CatInfo CatInfoOf(Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities.EntityCategory cat) => new CatInfo { CatId = cat.ID, CatName = cat.Name };
 
         /// <summary>The system values "Name" and the category name of a new entity.</summary>
         internal void StoreSystemValues(string classId, long id, string name, CatInfo cat)
@@ -74,10 +85,15 @@ namespace Autodesk.Connectivity.WebServicesTools
             if (cat != null) SetPropertyValue(classId, id, PropertyDefinitions.First(p => p.IsSystem && p.SystemName == PropertyDefinitionDictionary.PropertySystemNames.Category).Id, cat.CatName);
         }
 
+        /// <summary>The content-source provider id of a file version by its extension (0 if none).</summary>
+        internal long ContentSourceId(long fileId) => ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(FileById(fileId).Name), out long cs) ? cs : 0;
+
         /// <summary>The mappings (any entity class) on the content source of a file version.</summary>
-        internal IEnumerable<(PropertyDefinition Def, ContentSourcePropertyMapping Map)> Mappings(long fileId) =>
-            PropertyDefinitions.SelectMany(d => d.Mappings.List.Where(m => ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(FileById(fileId).Name), out long cs)
-                && m.ContentPropertyDefinition.Provider.Id == cs).Select(m => (d, m)));
+        internal IEnumerable<(PropertyDefinition Def, ContentSourcePropertyMapping Map)> Mappings(long fileId)
+        {
+            long cs = ContentSourceId(fileId);
+            return PropertyDefinitions.SelectMany(d => d.Mappings.List.Where(m => cs != 0 && m.ContentPropertyDefinition.Provider.Id == cs).Select(m => (d, m)));
+        }
 
         internal bool IsUsed(File file) => FileAssociations.Values.Any(a => a.Any(p => p.CldFileId == file.Id));
 

@@ -75,8 +75,8 @@ namespace Autodesk.Connectivity.WebServicesTools
                 SetPropertyValue("ITEM", item.Id, PropertyDefinitions.First(p => p.SystemName == name).Id, value);
         }
 
-        /// <summary>Whether every condition (operator 3: is exactly, ignoring case) holds for the entity's stored values.</summary>
-        internal bool Matches(string entityClassId, long entityId, SrchCond[] conditions) => (conditions ?? new SrchCond[0]).All(c => c.SrchOper == 3
+        /// <summary>Whether every condition (is exactly, ignoring case) holds for the entity's stored values.</summary>
+        internal bool Matches(string entityClassId, long entityId, SrchCond[] conditions) => (conditions ?? new SrchCond[0]).All(c => c.SrchOper == (long)SearchOperator.Equals
             ? string.Equals(GetPropertyValue(entityClassId, entityId, c.PropDefId)?.ToString(), c.SrchTxt, StringComparison.OrdinalIgnoreCase)
             : throw Error("Search operator " + c.SrchOper + " is not served."));
 

@@ -96,8 +96,7 @@ namespace Autodesk.Connectivity.WebServices
         {
             var folders = GetFoldersByIds(folderIds).Concat(recurseFolders ? folderIds.SelectMany(id => GetFoldersByParentId(id, true)) : new Folder[0]).ToArray();
             var hits = _server.Files.Where(f => folders.Any(d => d.Id == f.FolderId) && (!latestOnly || _server.LatestFile(f.MasterId) == f)
-                && conditions.All(c => c.SrchOper == (long)SearchOperator.Equals ? string.Equals(_server.GetPropertyValue("FILE", f.Id, c.PropDefId)?.ToString(), c.SrchTxt, StringComparison.OrdinalIgnoreCase)
-                    : throw VaultServer.Error("Search operator " + c.SrchOper + " is not supported.")));
+                && _server.Matches(FILE.CLASS_ID, f.Id, conditions));
             return _server.Page(hits.Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }), ref bookmark, out searchStatus);
         }
         public Folder[] GetFoldersByFileMasterId(long fileMasterId) => GetFoldersByIds(new[] { _server.LatestFile(fileMasterId).FolderId });
@@ -189,21 +188,23 @@ namespace Autodesk.Connectivity.WebServices
 
         /// <summary>The file's component properties, each with the definition mapped to its moniker for the file's content source (0 if none;
         /// a file mapping first, else another class's, negative for a class cloaked from the user).</summary>
-        public CompProp[] GetComponentProperties(long fileId, long[] componentIds) => _server.FileContents[fileId].ComponentProperties.Select(p =>
+        public CompProp[] GetComponentProperties(long fileId, long[] componentIds)
         {
-            var (def, map) = _server.Mappings(fileId).Where(x => string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase))
-                .OrderBy(x => x.Map.EntityClassId != FILE.CLASS_ID).FirstOrDefault();
-            long id = def?.Id ?? 0;
-            // A property mapped to be written into the file gives the vault's value, which a sync writes into the content.
-            bool fromVault = id > 0 && _server.Mappings(fileId).Any(x => x.Def.Id == id && x.Map.EntityClassId == FILE.CLASS_ID && x.Map.IsWriteMapping
-                && string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase)) && _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) != null;
-            return new CompProp { PropDefId = _server.CloakedEntityClasses.Contains(map?.EntityClassId) ? -id : id, EntClassId = map?.EntityClassId ?? FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key,
-                Val = fromVault ? _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) : p.Value };
-        }).ToArray();
+            var mappings = _server.Mappings(fileId).ToList();
+            return _server.FileContents[fileId].ComponentProperties.Select(p =>
+            {
+                var onMoniker = mappings.Where(x => string.Equals(x.Map.ContentPropertyDefinition.Moniker, p.Key, StringComparison.OrdinalIgnoreCase)).ToList();
+                var (def, map) = onMoniker.OrderBy(x => x.Map.EntityClassId != FILE.CLASS_ID).FirstOrDefault();
+                long id = def?.Id ?? 0;
+                // A property mapped to be written into the file gives the vault's value, which a sync writes into the content.
+                object vaultValue = onMoniker.Any(x => x.Def.Id == id && x.Map.EntityClassId == FILE.CLASS_ID && x.Map.IsWriteMapping) ? _server.GetPropertyValue(FILE.CLASS_ID, fileId, id) : null;
+                return new CompProp { PropDefId = _server.CloakedEntityClasses.Contains(map?.EntityClassId) ? -id : id, EntClassId = map?.EntityClassId ?? FILE.CLASS_ID, Moniker = p.Key, DispName = p.Key,
+                    Val = vaultValue ?? p.Value };
+            }).ToArray();
+        }
 
         /// <summary>Each file's content-source provider id by the file's extension (0 if none).</summary>
-        public long[] GetContentSourceIdsByFileIds(long[] fileIds) =>
-            fileIds.Select(id => _server.ContentSourceIdsByExtension.TryGetValue(System.IO.Path.GetExtension(_server.FileById(id).Name), out long cs) ? cs : 0).ToArray();
+        public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(_server.ContentSourceId).ToArray();
         public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
 
         /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>

@@ -14,7 +14,7 @@ namespace Autodesk.Connectivity.WebServices
         {
             var cat = _server.Categories.FirstOrDefault(c => c.ID == catId) ?? throw VaultServer.Error("No category with id " + catId + ".");
             Folder folder = new DocumentService(_server).AddFolder(name, parentId, isLib);
-            folder.Cat = new CatInfo { CatId = cat.ID, CatName = cat.Name };
+            folder.Cat = VaultServer.CatInfoOf(cat);
             _server.StoreSystemValues("FLDR", folder.Id, name, folder.Cat);
             return folder;
         }

@@ -30,9 +30,7 @@ namespace Autodesk.Connectivity.WebServices
             _server.Check();
             var bytes = new System.IO.MemoryStream();
             filePart.CopyTo(bytes);
-            long id = _server.NewId();
-            _server.FileContents[id] = new FileContent { Bytes = bytes.ToArray() };
-            return VaultServer.Ticket(id);
+            return _server.StoreContent(new FileContent { Bytes = bytes.ToArray() });
         }
 
         /// <summary>A copy of the content with the requested component properties (those it has or may create) and BOM written; returns its upload ticket.</summary>
@@ -43,10 +41,8 @@ namespace Autodesk.Connectivity.WebServices
             foreach (PropWriteReq r in writeRequests.Requests.Where(r => r.CanCreate || copy.ComponentProperties.ContainsKey(r.Moniker)))
                 copy.ComponentProperties[r.Moniker] = r.Val;
             copy.Bom = writeRequests.Bom ?? copy.Bom;
-            long id = _server.NewId();
-            _server.FileContents[id] = copy;
             writeResults = new PropWriteResults();
-            return VaultServer.Ticket(id);
+            return _server.StoreContent(copy);
         }
     }
 }

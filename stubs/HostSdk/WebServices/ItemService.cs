@@ -35,7 +35,7 @@ namespace Autodesk.Connectivity.WebServices
         public Item AddItemRevision(long categoryId)
         {
             var cat = _server.Categories.FirstOrDefault(c => c.ID == categoryId && c.AssociatedEntityClass.ServerId == "ITEM") ?? throw VaultServer.Error("No item category " + categoryId + ".");
-            var item = new Item { Id = _server.NewId(), Title = "", Detail = "", Comm = "", Cat = new CatInfo { CatId = cat.ID, CatName = cat.Name } };
+            var item = new Item { Id = _server.NewId(), Title = "", Detail = "", Comm = "", Cat = VaultServer.CatInfoOf(cat) };
             item.MasterId = item.RevId = item.Id;
             _server.Items.Add(item);
             _server.ItemEdits.Add(item);
@@ -115,7 +115,7 @@ namespace Autodesk.Connectivity.WebServices
             {
                 var cat = _server.Categories.First(c => c.ID == categoryIds[i]);
                 var item = _server.EditCopy(GetLatestItemByItemMasterId(masterId));
-                item.Cat = new CatInfo { CatId = cat.ID, CatName = cat.Name };
+                item.Cat = VaultServer.CatInfoOf(cat);
                 item.Comm = comment;
                 UpdateAndCommitItems(new[] { item });
                 return item;
