@@ -175,15 +175,12 @@ namespace Ixsato.EVVETIA.Common4VLT
         public static bool UserIsMemberOfGroup(WebServiceManager wsMgr
             , string groupName)
         {
-            // Returns true when the named group does not exist (GetGroupByName returns null):
-            // retVal is set before the null check and only reset inside it. Any exception gives
-            // false.
+            // Returns false when the named group does not exist or any exception is thrown.
             var retVal = false;
 
             try
             {
                 var usrGrp = wsMgr.AdminService.GetGroupByName(groupName);
-                retVal = true;
                 if (usrGrp != null)
                 {
                     // Checks the session user of this web-service manager, not an arbitrary user.

@@ -41,8 +41,8 @@ namespace Ixsato.EVVETIA.Common4VLT
 		{
 			VaultConnection = vltCn;
 			IncludeACL = inclACL;
-			//1 == jen sama zvolená složka bez podsložek
-			mCloneToDepth = inclSubfolders ? 99 : 1;
+			//0 == jen sama zvolená složka bez podsložek
+			mCloneToDepth = inclSubfolders ? 99 : 0;
 			mRecursionDepth = -1;
 		}
 

@@ -462,9 +462,9 @@ namespace Ixsato.EVVETIA.Common4VLT
 				{
 					foreach (XmlNode node in ((XmlNode)parentNode).ChildNodes)
 					{
-						// The element name must be exactly "Add"; a lower-case "add" entry is
-						// skipped. A duplicate key, compared ignoring case, makes Add throw.
-						if (node.Name.Equals("Add", StringComparison.InvariantCulture) && node.Attributes != null && node.Attributes["key"] != null && node.Attributes["value"] != null)
+						// The element name is compared ignoring case. A duplicate key, compared
+						// ignoring case, makes Add throw.
+						if (node.Name.Equals("Add", StringComparison.InvariantCultureIgnoreCase) && node.Attributes != null && node.Attributes["key"] != null && node.Attributes["value"] != null)
 						{
 							retVal.Add(node.Attributes["key"].Value, node.Attributes["value"].Value);
 						}

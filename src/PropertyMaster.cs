@@ -597,8 +597,8 @@ public class PropertyMaster
                             if (bomProp is not null)
                             {
                                 // The BOM property only names the attribute. The value is taken
-                                // from the component attribute with the same id.
-                                BOMCompAttr bomCompAttr = bom.CompAttrArray.FirstOrDefault(e => e.Id == bomProp.Id);
+                                // from the component attribute whose PropId is the property's id.
+                                BOMCompAttr bomCompAttr = bom.CompAttrArray.FirstOrDefault(e => e.PropId == bomProp.Id);
                                 if (bomCompAttr != null && !string.IsNullOrWhiteSpace(bomCompAttr.Val))
                                 {
                                     result = bomCompAttr.Val;

@@ -24,10 +24,10 @@ namespace Ixsato.EVVETIA.Common4VLT
         public static void AddToResultList(ref Dictionary<string, string> resultList, string key, string msg, string delimiter = "; ")
         {
             // Messages for an existing key are joined with the delimiter, so "a" then "b" gives
-            // "a; b".
+            // "a; b". A message the key already holds is not added again.
             if (resultList.ContainsKey(key))
             {
-                if (!resultList[key].Contains(msg + delimiter))
+                if (!resultList[key].Split(new[] { delimiter }, StringSplitOptions.None).Contains(msg))
                 {
                     resultList[key] += delimiter + msg;
                 }

@@ -107,8 +107,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         }
 
         /// <summary>
-        /// A different, usable manager replaces the saved clone, but the rebuild uses the manager
-        /// that was passed in, even when that manager is null.
+        /// A different, usable manager replaces the saved clone; the rebuild uses the saved clone.
         /// </summary>
         public Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection Get(WebServiceManager webServiceManager)
         {
@@ -122,7 +121,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
             if (!TestConnection(VaultConn))
             {
-                CreateVaultConnection(webServiceManager);
+                CreateVaultConnection(OriginalWebServiceManager);
             }
 
             return VaultConn;

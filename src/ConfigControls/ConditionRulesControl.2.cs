@@ -223,7 +223,10 @@ public class ConditionRulesControl : BaseConfigControl
                 case PropertyDefinition.PropertyDataType.Numeric:
                     retVal = new NumericUpDown
                     {
-                        Dock = DockStyle.Fill
+                        Dock = DockStyle.Fill,
+                        Minimum = decimal.MinValue,
+                        Maximum = decimal.MaxValue,
+                        DecimalPlaces = 6
                     };
 
                     break;
@@ -701,8 +704,9 @@ public class ConditionRulesControl : BaseConfigControl
         PropertyDefinition propDefEx = ((PropertyDefinition)(this.comboBoxCondition.SelectedItem!));
         conditionRule.DisplayName = propDefEx.DisplayName;
         conditionRule.PropDefId = propDefEx.Id;
-        // DataType is stored as the enum name text, for example "String".
-        conditionRule.DataType = propDefEx.DataType.ToString();
+        // DataType is stored as the enum name text, for example "String". A property with a value
+        // list is stored as String, because it is offered the enumerated (string) functions.
+        conditionRule.DataType = (propDefEx.HasListValues ? PropertyDefinition.PropertyDataType.String : propDefEx.DataType).ToString();
     }
 
     private void UpgradeRow(ConditionRule conditionRule, DataGridViewRow row)

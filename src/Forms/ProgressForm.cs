@@ -29,10 +29,10 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
         /// </summary>
         public ProgressForm(string messageHeader, string appName = "-")
         {
+            InitializeComponent();
             MessageHeader = messageHeader;
             Text = appName;
             Icon = UiResources.LocalizedResources.GetIcon();
-            InitializeComponent();
         }
 
         private void Form_Load(object sender, System.EventArgs e)

@@ -156,7 +156,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
 		private void formResult_Load(object sender, EventArgs e)
 		{
-			Icon = UiResources.LocalizedResources.GetIcon();
+			Icon = FormIcon ?? UiResources.LocalizedResources.GetIcon();
 		}
 
 		private void btnClose_Click(object sender, EventArgs e)

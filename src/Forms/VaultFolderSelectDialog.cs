@@ -26,6 +26,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 		public bool _allowAddFolder;
 		public bool _showIncludeSubfoldersCheckbox;
 		private string m_prefferedFolder = string.Empty;
+		private TreeNode m_closedNode;
 		private IContainer components;
 		private Button btnAdd;
 		private Button btnOk;
@@ -57,7 +58,9 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
 		protected TreeNode SelectedNode
 		{
-			get => this.treeVault.SelectedNode;
+			// Mono destroys the tree's handle when the modal dialog closes, which clears its
+			// selection; the node selected at closing is kept for that case.
+			get => this.treeVault.SelectedNode ?? this.m_closedNode;
 		}
 
 		public Folder SelectedFolder
@@ -148,6 +151,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			object sender,
 			FormClosingEventArgs e)
 		{
+			this.m_closedNode = this.treeVault.SelectedNode;
 			Common4VLT.Utilities.Forms.FormSave(this);
 		}
 

@@ -43,6 +43,8 @@ namespace Common4VLT.Tests
             Assert.Same(other, held.Get(other));
 
             server.EndSessions();
+            Assert.True(held.Get((WebServiceManager)null).IsConnected);
+            server.EndSessions();
             Assert.True(held.Get(new WebServiceManager(server)).IsConnected);
             server.IsReachable = false;
             server.EndSessions();
@@ -120,6 +122,7 @@ namespace Common4VLT.Tests
 
             Assert.True(AdminMaster.UserIsMemberOfGroup(wsMgr, "outer"));
             Assert.False(AdminMaster.UserIsMemberOfGroup(wsMgr, "Lone"));
+            Assert.False(AdminMaster.UserIsMemberOfGroup(wsMgr, "Missing"));
             var admin = new AdminMaster(TestServer.Connect(server));
             Assert.True(admin.UserIsMemberOfGroup("OUTER"));
             Assert.True(admin.UserIsMemberOfGroup(outer.Id, other.Id));

@@ -43,11 +43,16 @@ namespace Common4VLT.Tests
             var text = server.AddPropertyDefinition("Text", T.String, new[] { "FLDR" });
             var flag = server.AddPropertyDefinition("Flag", T.Boolean, new[] { "FLDR" });
             var due = server.AddPropertyDefinition("Due", T.DateTime, new[] { "FLDR" });
+            var weight = server.AddPropertyDefinition("Weight", T.Numeric, new[] { "FLDR" });
+            var grade = server.AddPropertyDefinition("Grade", T.Numeric, new[] { "FLDR" });
+            grade.ValueList.Add(new PropertyDefinition.EnumeratedValue(5.0));
             server.SetPropertyValue("FLDR", folder.Id, text.Id, "abc");
             server.SetPropertyValue("FLDR", folder.Id, flag.Id, true);
             server.SetPropertyValue("FLDR", folder.Id, due.Id, DateTime.Today);
+            server.SetPropertyValue("FLDR", folder.Id, weight.Id, 250.7);
+            server.SetPropertyValue("FLDR", folder.Id, grade.Id, 5.0);
             var saved = new ConditionRulesConfig { AtLeastOne = true, ConditionRules = { ConditionTests.Rule(ClassIds.FLDR, text, "Contains", "b") } };
-            var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due } }, saved);
+            var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due, weight, grade } }, saved);
             using var form = Show(control);
             var grid = F<DataGridView>(control, "grid_OpcReadWrite");
             Assert.Equal("b", grid.Rows[0].Cells[5].Value);
@@ -62,13 +67,15 @@ namespace Common4VLT.Tests
             }
             Add(flag, "Is", c => ((ComboBox)c).SelectedItem = true);
             Add(due, "Is", c => ((DateTimePicker)c).Value = DateTime.Today);
+            Add(weight, "GreaterThan", c => ((NumericUpDown)c).Value = 250.5m);
+            Add(grade, "IsEqual", c => ((ComboBox)c).SelectedItem = "5");
             Add(text, "IsEqual", c => c.Text = "x");
             var config = (ConditionRulesConfig)control.GetValues();
             Assert.True(config.AtLeastOne);
-            Assert.Equal(new[] { "Text", "Flag", "Due", "Text" }, config.ConditionRules.Select(r => r.DisplayName));
-            Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, config.ConditionRules.Take(3).ToList()));
+            Assert.Equal(new[] { "Text", "Flag", "Due", "Weight", "Grade", "Text" }, config.ConditionRules.Select(r => r.DisplayName));
+            Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, config.ConditionRules.Where(r => r.Value != "x").ToList()));
 
-            Select(grid, 3);
+            Select(grid, 5);
             F<ComboBox>(control, "comboBoxFunction").SelectedItem = "IsNotEqual";
             F<Button>(control, "button_EditRow").PerformClick();
             F<Button>(control, "button_MoveUp").PerformClick();
@@ -77,8 +84,8 @@ namespace Common4VLT.Tests
             Select(grid, 0);
             Call(control, "Grid_OpcReadWrite_CellContentClick", grid, new DataGridViewCellEventArgs(0, 0));
             config = (ConditionRulesConfig)control.GetValues();
-            Assert.Equal(new[] { "Flag", "Text", "Due" }, config.ConditionRules.Select(r => r.DisplayName));
-            Assert.Equal("IsNotEqual", config.ConditionRules[1].Condition);
+            Assert.Equal(new[] { "Flag", "Due", "Weight", "Text", "Grade" }, config.ConditionRules.Select(r => r.DisplayName));
+            Assert.Equal("IsNotEqual", config.ConditionRules[3].Condition);
             Assert.False(config.ConditionRules[0].Checked);
             Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, config.ConditionRules));
         }

@@ -85,7 +85,7 @@ namespace Common4VLT.Tests
                 Assert.Equal(100, bar.Value);
                 form._ShowAdditionalInfo("done");
                 Assert.False(bar.Visible);
-                Assert.Equal("Copying", form.Controls["labelInfo"].Text);
+                Assert.Equal(("Copying", "App"), (form.Controls["labelInfo"].Text, form.Text));
             }
         }
 
@@ -93,11 +93,12 @@ namespace Common4VLT.Tests
         public void ResultFormTintsRowsByState()
         {
             var items = new[] { new ResultItem("A", " fine "), new ResultItem("B", "warn", Enums.Result.Warning), new ResultItem("C", "bad", Enums.Result.Error) };
-            using (var form = new ResultForm(items, "Title") { FormCaption = "Checked", EntityNameColumnHeaderText = "File", ResultColumnHeaderText = "Outcome", RowBackColorResultOk = Color.Honeydew })
+            using (var form = new ResultForm(items, "Title") { FormCaption = "Checked", EntityNameColumnHeaderText = "File", ResultColumnHeaderText = "Outcome", RowBackColorResultOk = Color.Honeydew, FormIcon = SystemIcons.Warning })
             {
                 Shown(form);
                 var grid = (DataGridView)form.Controls["dgvResults"];
                 Assert.Equal(("Checked", "File", "Outcome"), (form.Text, grid.Columns[0].HeaderText, grid.Columns[1].HeaderText));
+                Assert.Same(SystemIcons.Warning, form.Icon);
                 Assert.Equal(new[] { Color.Honeydew, Color.LightYellow, Color.LightPink }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.DefaultCellStyle.BackColor));
                 Assert.Equal("fine", grid.Rows[0].Cells[1].Value);
                 ((Button)form.Controls["btnClose"]).PerformClick();
@@ -112,6 +113,7 @@ namespace Common4VLT.Tests
             Restrictions.AddToResultList(ref list, "F1", "locked");
             Restrictions.AddToResultList(ref list, new KeyValuePair<string, string>("F1", "no rights"));
             Restrictions.AddToResultList(ref list, new Dictionary<string, string> { { "F1", "locked" }, { "F2", "checked out" } });
+            Restrictions.AddToResultList(ref list, "F1", "no rights");
             Assert.Equal(("locked; no rights", "checked out"), (list["F1"], list["F2"]));
 
             Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list).Count);
@@ -189,27 +191,31 @@ namespace Common4VLT.Tests
             var ext = cn.WebServiceManager.DocumentServiceExtensions;
             var src = ext.AddFolderWithCategory("Proj", FolderMaster.FolderAvailable(cn, "$/Templates").Id, false, cat.ID);
             ext.AddFolderWithCategory("B", ext.AddFolderWithCategory("A", src.Id, false, cat.ID).Id, false, cat.ID);
-            FolderMaster.FolderAvailable(cn, "$/Projects");
+            FolderMaster.FolderAvailable(cn, "$/Projects/2026");
             Control C(Form f, string name) => All(f).Single(c => c.Name == name);
 
             using (var form = Shown(new FolderCloneForm("Clone", cn, src.FullName, "$/Projects", "Bridge", true, 1, true, true, true)))
             {
                 C(form, "textBoxProjectNumber").Text = "P-7";
                 Assert.Equal("P-7 - Bridge", C(form, "textBoxClonedFolderName").Text);
-                string picked = null;
-                WhenShown<VaultFolderSelectDialog>(dlg => { picked = dlg.SelectedFolder.FullName; dlg.CancelButton.PerformClick(); });
+                WhenShown<VaultFolderSelectDialog>(dlg =>
+                {
+                    var tree = All(dlg).OfType<TreeView>().Single();
+                    tree.SelectedNode = tree.SelectedNode.Nodes[0];
+                    dlg.AcceptButton.PerformClick();
+                });
                 ((Button)C(form, "buttonChooseTarget")).PerformClick();
-                Assert.Equal(("$/Projects", "$/Projects"), (picked, C(form, "textBoxTargetPath").Text));
+                Assert.Equal("$/Projects/2026", C(form, "textBoxTargetPath").Text);
                 ((Button)C(form, "buttonOK")).PerformClick();
                 Assert.False(form.Visible);
             }
             var docs = cn.WebServiceManager.DocumentService;
-            Assert.True(FolderMaster.FolderExists(docs, "$/Projects/P-7 - Bridge/A", out _));
-            Assert.False(FolderMaster.FolderExists(docs, "$/Projects/P-7 - Bridge/A/B", out _));
+            Assert.True(FolderMaster.FolderExists(docs, "$/Projects/2026/P-7 - Bridge/A", out _));
+            Assert.False(FolderMaster.FolderExists(docs, "$/Projects/2026/P-7 - Bridge/A/B", out _));
 
             using (var form = Shown(new FolderCloneForm(null, cn)))
             {
-                Assert.Equal((src.FullName, "$/Projects", 1), (C(form, "textBoxSourcePath").Text, C(form, "textBoxTargetPath").Text, ((ComboBox)C(form, "comboBoxDepth")).SelectedIndex));
+                Assert.Equal((src.FullName, "$/Projects/2026", 1), (C(form, "textBoxSourcePath").Text, C(form, "textBoxTargetPath").Text, ((ComboBox)C(form, "comboBoxDepth")).SelectedIndex));
                 Assert.True(((CheckBox)C(form, "checkBoxIncludingACL")).Checked);
                 ((Button)C(form, "buttonOK")).PerformClick();
                 Assert.True(form.Visible);

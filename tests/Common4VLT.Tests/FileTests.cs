@@ -66,6 +66,9 @@ namespace Common4VLT.Tests
             Assert.Equal((cat.ID, "Eva", 5L), (copy.Cat.CatId, Owner(copy), server.EntityACLs[copy.Id].ACEArray[0].UserGrpId));
             Assert.True(FolderMaster.FolderExists(docs, "$/Copy/A", out _));
             Assert.False(FolderMaster.FolderExists(docs, "$/Copy/A/B", out _));
+            Assert.True(new FolderCloner(cn, false, false).CopyFolder(src, root, "Only", out err), err);
+            Assert.True(FolderMaster.FolderExists(docs, "$/Only", out _));
+            Assert.False(FolderMaster.FolderExists(docs, "$/Only/A", out _));
 
             server.UserRoles[server.LoggedInUserId] = new string[0];
             Assert.True(new FolderCloner(cn, true, true).CopyFolder(src, root, "Copy", new Dictionary<long, object> { [owner.Id] = "Jan" }, out err), err);

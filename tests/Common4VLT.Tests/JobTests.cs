@@ -148,9 +148,9 @@ namespace Common4VLT.Tests
             {
                 System.IO.File.WriteAllText(ffn, "<configuration><appSettings><Add key='Other' value='1'/></appSettings></configuration>");
                 Assert.Equal(10, JobMaster.GetJobProcessorPeriodInMinutes(cn));
-                System.IO.File.WriteAllText(ffn, "<configuration><appSettings><Add key='PeriodInMinutes' value='3'/><add key='X' value='1'/></appSettings></configuration>");
+                System.IO.File.WriteAllText(ffn, "<configuration><appSettings><add key='PeriodInMinutes' value='3'/><Add key='X' value='1'/></appSettings></configuration>");
                 Assert.Equal(3, JobMaster.GetJobProcessorPeriodInMinutes(cn));
-                Assert.Single(JobMaster.GetJobProcessorAppSettings(cn));
+                Assert.Equal(2, JobMaster.GetJobProcessorAppSettings(cn).Count);
             }
             finally { System.IO.File.Delete(ffn); }
         }

@@ -66,7 +66,7 @@ namespace Common4VLT.Tests
             var server = new VaultServer();
             var cn = TestServer.Connect(server);
             var folder = new Folder(cn, FolderMaster.FolderAvailable(cn, "$/A"));
-            BOM Bom(string number) => new BOM { PropArray = new[] { new BOMProp { Id = 7, Moniker = "partnumber" } }, CompAttrArray = new[] { new BOMCompAttr { Id = 7, Val = number } } };
+            BOM Bom(string number) => new BOM { PropArray = new[] { new BOMProp { Id = 7, Moniker = "partnumber" } }, CompAttrArray = new[] { new BOMCompAttr { Id = 1, PropId = 7, Val = number } } };
             var a = ConditionTests.File(cn, folder, "a.ipt", null, Bom("P-100"));
             var b = ConditionTests.File(cn, folder, "b.ipt", null, Bom("P-200"));
             var c = ConditionTests.File(cn, folder, "c.txt", null, Bom("P-300"));
