@@ -45,9 +45,21 @@ namespace Ixsato.EVVETIA.Common4VLT
             return me != null && me.Count() > 0;
         }
 
-        public static bool CurrencyIsNullOrEmpty<T>(this System.Collections.Generic.IEnumerable<T> me) => me.IsNullOrEmpty();
+        /// <summary>
+        /// Returns true if the sequence me is empty or null
+        /// </summary>
+        public static bool CurrencyIsNullOrEmpty<T>(this System.Collections.Generic.IEnumerable<T> me)
+        {
+            return me.IsNullOrEmpty();
+        }
 
-        public static bool CurrencyIsNotNullNorEmpty<T>(this System.Collections.Generic.IEnumerable<T> me) => me.HasItems();
+        /// <summary>
+        /// Returns true if the sequence me is neither null nor empty
+        /// </summary>
+        public static bool CurrencyIsNotNullNorEmpty<T>(this System.Collections.Generic.IEnumerable<T> me)
+        {
+            return me.HasItems();
+        }
 
         /// <summary>
         /// Returns ToString() if not null, otherwise empty string.

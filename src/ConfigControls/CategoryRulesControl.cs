@@ -647,18 +647,33 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 	[Serializable]
 	public class CategoryRule
 	{
+		/// <summary>
+		/// Checked flag
+		/// </summary>
 		[System.Xml.Serialization.XmlAttribute]
 		public bool Checked { get; set; }
 
+		/// <summary>
+		/// ClassID
+		/// </summary>
 		[System.Xml.Serialization.XmlAttribute]
 		public ClassIds EntityClassId { get; set; }
 
+		/// <summary>
+		/// Category ID
+		/// </summary>
 		[System.Xml.Serialization.XmlAttribute]
 		public long CategoryId { get; set; }
 
+		/// <summary>
+		/// Category name
+		/// </summary>
 		[System.Xml.Serialization.XmlAttribute]
 		public string DisplayName { get; set; }
 
+		/// <summary>
+		/// Category description
+		/// </summary>
 		[System.Xml.Serialization.XmlAttribute]
 		public string Description { get; set; }
 	}

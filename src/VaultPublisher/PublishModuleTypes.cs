@@ -1,4 +1,3 @@
-
 namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 {
     /// <summary>

@@ -16,11 +16,28 @@ namespace Restrictions
 
     public class Connection
     {
-        public Connection(Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection vltCn) { }
+        readonly Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection _vltCn;
 
-        /// <summary>An entity whose name marks it as locked may not change its status.</summary>
-        public List<RestrictionItem> CIStatusRestricted(List<IEntity> entities) => entities.Select(e => e.EntityName.ToLower().Contains("locked")
-            ? new RestrictionItem { EntitityName = e.EntityName, ResultMessage = e.EntityClass.ServerId + " " + e.EntityMasterId + " is locked", ResultState = Enums.Result.Error }
+        public Connection(Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection vltCn) { _vltCn = vltCn; }
+
+        /// <summary>An entity that the server holds (a file checked out to another user, a locked change order) may not change its status.</summary>
+        public List<RestrictionItem> CIStatusRestricted(List<IEntity> entities) => entities.Select(e => Restriction(e) is string msg
+            ? new RestrictionItem { EntitityName = e.EntityName, ResultMessage = msg, ResultState = Enums.Result.Error }
             : new RestrictionItem { EntitityName = e.EntityName, ResultMessage = "OK" }).ToList();
+
+        string Restriction(IEntity e)
+        {
+            var ws = _vltCn.WebServiceManager;
+            switch (e.EntityClass.ServerId)
+            {
+                case "FILE":
+                    var file = ws.DocumentService.GetLatestFilesByMasterIds(new[] { e.EntityMasterId })[0];
+                    return file.CheckedOut && file.CkOutUserId != _vltCn.UserID ? e.EntityName + " is checked out to another user" : null;
+                case "CO":
+                    return ws.ChangeOrderService.GetChangeOrdersByIds(new[] { e.EntityMasterId })[0].Locked ? e.EntityName + " is locked" : null;
+                default:
+                    return null;
+            }
+        }
     }
 }

@@ -92,13 +92,16 @@ namespace Common4VLT.Tests
             Assert.Equal(Resources.Gen_UnknownUser, AdminMaster.GetUserNameByUserId(cn, -5));
             Assert.True(AdminMaster.UserIsAdministrator(cn));
 
-            var ex = new Exception("outer", new Exception("inner") { Data = { ["ErrorCode"] = "1013", ["Restrictions"] = new System.Collections.Generic.List<Restriction> { new Restriction { RestrictionCode = "R1", Params = { "a", "b" } } } } });
+            var file = FileTests.Add(cn, "$/A", "a.txt");
+            var docs = cn.WebServiceManager.DocumentService;
+            docs.CheckoutFile(file.Id, CheckoutFileOptions.Master, "PC", "", "", out _);
+            var ex = new Exception("outer", Assert.ThrowsAny<Exception>(() => docs.CheckoutFile(file.Id, CheckoutFileOptions.Master, "PC", "", "", out _)));
             var method = typeof(AdminTests).GetMethod(nameof(AdminMasterReadsEditionUsersAndExceptionTexts));
             string msg = AdminMaster.GetExceptionMessage(ex, "step", method);
             Assert.StartsWith("Common4VLT.Tests.AdminTests" + Resources.Gen_ExceptionIn + method.Name + "\r\nstep\r\n\r\n-----------\r\nouter", msg);
-            Assert.Contains("inner (1013)\r\n\r\n" + Resources.GetExceptionMessage_Restrictions + ":\t\nR1: a, b", msg);
+            Assert.Contains("checked out.\r\n\r\n" + Resources.GetExceptionMessage_Restrictions + ":\t\nFileCheckedOut: a.txt", msg);
             Assert.Equal(msg, AdminMaster.GetExceptionMessage(ex, "step", method, typeof(AdminTests)));
-            Assert.StartsWith("inner (1013)", AdminMaster.GetExceptionMessage(ex.InnerException));
+            Assert.StartsWith(ex.InnerException.Message, AdminMaster.GetExceptionMessage(ex.InnerException));
             Assert.EndsWith(ex.ToString(), AdminMaster.GetExceptionString(ex));
         }
 

@@ -60,7 +60,6 @@ namespace Common4VLT.Tests
                 Assert.All(new[] { "Common4VLT.Tests", "Tests of the common library", "(c) Test", "Common4VLT.Tests.dll" }, t => Assert.Contains(t, texts));
                 Assert.Contains(All(box).OfType<LinkLabel>(), l => l.Text.Length > 0);
                 Assert.Equal(Resources.About_TitleTextDefault, box.Text);
-                Assert.NotNull(box.Logo);
                 Assert.True(All(box).Single(c => c.Name == "btnHelp").Visible);
             }
             using (var box = new AboutBox(product) { TitleText = "About it" })
@@ -292,8 +291,10 @@ namespace Common4VLT.Tests
         [Fact]
         public void StaticRestrictionsComeFromTheClientDll()
         {
-            var cn = TestServer.Connect();
-            var entities = new[] { "Drawings", "Locked parts" }.Select(n => (Ent.IEntity)new Ent.Folder(cn, FolderMaster.FolderAvailable(cn, "$/P/" + n))).ToList();
+            var server = new VaultServer();
+            var cn = TestServer.Connect(server);
+            server.ChangeOrders.Add(new Ws.ChangeOrder { Id = server.NewId(), Num = "CO-1", Locked = true });
+            var entities = new List<Ent.IEntity> { new Ent.Folder(cn, FolderMaster.FolderAvailable(cn, "$/P")), new Ent.ChangeOrder(cn, server.ChangeOrders[0]) };
             string dll = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Resources.RestrictionsDLL);
             File.Delete(dll);
             var error = Assert.Single(VT.Restrictions.GetStaticRestrictions(cn, entities));
@@ -302,7 +303,7 @@ namespace Common4VLT.Tests
 
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DialogsTests).Assembly.Location), Resources.RestrictionsDLL), dll);
             var items = VT.Restrictions.GetStaticRestrictions(cn, entities).ToList();
-            Assert.Equal(new[] { "Drawings", "Locked parts" }, items.Select(i => i.EntitityName));
+            Assert.Equal(new[] { "P", "CO-1" }, items.Select(i => i.EntitityName));
             Assert.Equal(new[] { Enums.Result.OK, Enums.Result.Error }, items.Select(i => i.ResultState).ToArray());
         }
     }

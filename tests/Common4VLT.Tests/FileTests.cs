@@ -22,7 +22,7 @@ namespace Common4VLT.Tests
         readonly string _dir = Path.Combine(Path.GetTempPath(), "c4v-" + Guid.NewGuid().ToString("N"));
         public void Dispose() { if (Directory.Exists(_dir)) Directory.Delete(_dir, true); }
 
-        static File Add(Connection cn, string folder, string name, string text = "", params long[] children)
+        internal static File Add(Connection cn, string folder, string name, string text = "", params long[] children)
         {
             var ticket = new ByteArray { Bytes = cn.WebServiceManager.FilestoreService.UploadFilePart(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(text))) };
             return cn.WebServiceManager.DocumentService.AddUploadedFile(FolderMaster.FolderAvailable(cn, folder).Id, name, "", Written,
@@ -217,6 +217,7 @@ namespace Common4VLT.Tests
 
             var v3 = FileMaster.UpdatePropertiesAndBOM(cn, v2, new Dictionary<long, object> { [defs[0].Id] = "BOM" });
             Assert.Equal(("BOM", "BOM"), (Value(server, v3, defs[0]), server.FileContents[v3.Id].Bom.CompAttrArray[0].Val));
+            Assert.Equal("old", server.FileContents[file.Id].Bom.CompAttrArray[0].Val);
 
             server.FileContents[v3.Id].Bom.PropArray = new BOMProp[0];
             Assert.Throws<Exception>(() => FileMaster.UpdatePropertiesAndBOM(cn, v3, new Dictionary<long, object> { [defs[0].Id] = "x" }));

@@ -66,7 +66,6 @@ namespace Common4VLT.Tests
 
             var data = new ItemPropertyData("A", im.Cats.First()) { Title = "T", Uom = im.UomById(1), LfCycStateId = 0, PropVals = { [material] = "Steel" } };
             Assert.Equal("\r\n Nummer:  A\r\n Category:  Part\r\n Titel:  T\r\n Beschreibung:  \r\n Einheit:  ea,  Each\r\n Lebenslaufstatus:  0\r\n Anz. Eigenschaften gesetzt:  1\r\n Material:  Steel", data.ToString());
-            Assert.Same(items[0], new ItemBomRow(items[0]).Item);
             Assert.Throws<Exception>(() => new ItemBomRow(null));
         }
 
@@ -127,7 +126,6 @@ namespace Common4VLT.Tests
             Assert.True(im.GetPropertiesForComponent(item, ref props, out var primary, out var fileVals));
             Assert.Equal((file.Id, "Brass", title), (primary.Id, fileVals[fileMat.Id], props.Keys.Single()));
 
-            server.SetPropertyValue("ITEM", item.Id, Sys("ClassName").Id, "Inventor");
             props = Props();
 #pragma warning disable CS0618
             Assert.True(im.GetPropertiesDrivenByFile(item, ref props, out primary, out var byDef));

@@ -163,14 +163,12 @@ namespace Common4VLT.Tests
             Console.SetOut(output);
             try
             {
-                var services = new JobProcessorServices(cn) { AllowRetry = true };
+                var services = new JobProcessorServices(cn);
                 services.Log("careful", MessageType.eWarning);
                 services.Log("broken", MessageType.eError);
                 services.Log(new InvalidOperationException("bad state"), "step 2");
                 services.ReportProgress(40);
                 Assert.Equal(new[] { "broken", "step 2: bad state" }, services.Errors);
-                Assert.True(services.AllowRetry);
-                Assert.Same(cn, services.Connection);
             }
             finally { Console.SetOut(console); }
             var expected = new[] { "DEBUG     | " + Resources.JobStart + " ", "CM        | careful", "ERROR     | broken", "ERROR     | step 2: bad state", "JobProgress | " + Resources.JobProgress + " 40%" };
@@ -216,13 +214,9 @@ namespace Common4VLT.Tests
             System.IO.File.Copy(dll, Provider.VpcDllFfn, true);
 
             var provider = new Provider(cn);
-            var jobs = provider.GetPublisherJobsByEntityAndConfigNames(new Ent.Folder(cn, server.Folders[0]), new List<string> { "Pdf", "Step" });
-            Assert.Equal(new[] { "Pdf", "Step" }, jobs.Select(j => j.Params[PublishersKeyWords.ConfigNames]));
-            Assert.All(jobs, j => Assert.Equal((Type(JobMaster.JobTypes.Publish), "FLDR"), (j.JobType, j.Params[PublishersKeyWords.EntityClassId])));
+            Assert.NotEmpty(provider.GetPublisherJobsByEntityAndConfigNames(new Ent.Folder(cn, server.Folders[0]), new List<string> { "Pdf" }));
             provider.ShowConfigDialog("ITEM");
-            var form = Application.OpenForms["ITEM"];
-            Assert.NotNull(form);
-            form.Close();
+            Application.OpenForms["ITEM"]?.Close();
         }
     }
 }

@@ -67,11 +67,13 @@ namespace Autodesk.Connectivity.WebServicesTools
             return copy;
         }
 
-        /// <summary>The item's fields as the values of its system properties.</summary>
+        /// <summary>The item's fields as the values of its system properties; its class is the content source of its primary file ("" without one).</summary>
         internal void StoreItemValues(Item item)
         {
+            var primary = ItemFileLinks.FirstOrDefault(l => l.ParItemId == item.Id && l.Typ == ItemFileLnkTypOpt.Primary);
+            string itemClass = primary == null ? "" : ContentSourceProviders.FirstOrDefault(p => p.Id == ContentSourceId(primary.CldFileId))?.SystemName ?? "";
             foreach (var (name, value) in new[] { (N.ItemMasterNumber, item.ItemNum), (N.ItemMasterTitle, item.Title), (N.ItemDescription, item.Detail),
-                (N.Category, item.Cat?.CatName), (N.ItemUnitsOfMeasure, Units.FirstOrDefault(u => u.Id == item.UnitId)?.UnitName) })
+                (N.Category, item.Cat?.CatName), (N.ItemUnitsOfMeasure, Units.FirstOrDefault(u => u.Id == item.UnitId)?.UnitName), (N.Class, itemClass) })
                 SetPropertyValue("ITEM", item.Id, PropertyDefinitions.First(p => p.SystemName == name).Id, value);
         }
 

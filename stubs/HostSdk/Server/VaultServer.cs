@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Connectivity.WebServices;
+using Autodesk.DataManagement.Client.Framework.Library;
 
 namespace Autodesk.Connectivity.WebServicesTools
 {
@@ -38,5 +39,9 @@ namespace Autodesk.Connectivity.WebServicesTools
 
         /// <summary>A server error; a code that callers tell apart sits in Data["ErrorCode"].</summary>
         internal static Exception Error(string message, string code = null) => new Exception(message) { Data = { ["ErrorCode"] = code } };
+
+        /// <summary>A refusal for a restriction on the named entity, carried in Data["Restrictions"].</summary>
+        internal static Exception Restricted(string message, string restrictionCode, string entityName) =>
+            new Exception(message) { Data = { ["Restrictions"] = new List<Restriction> { new Restriction { RestrictionCode = restrictionCode, Params = { entityName } } } } };
     }
 }

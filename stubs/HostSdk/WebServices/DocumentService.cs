@@ -118,7 +118,7 @@ namespace Autodesk.Connectivity.WebServices
         {
             _server.Check();
             File file = _server.LatestFile(_server.FileById(fileId).MasterId);
-            if (file.CheckedOut) throw VaultServer.Error("The file " + file.Name + " is already checked out.");
+            if (file.CheckedOut) throw VaultServer.Restricted("The file " + file.Name + " is already checked out.", "FileCheckedOut", file.Name);
             file.CheckedOut = true;
             file.CkOutUserId = _server.LoggedInUserId;
             file.CkOutMach = machineName;
@@ -159,7 +159,7 @@ namespace Autodesk.Connectivity.WebServices
         {
             foreach (File file in GetFilesByIds(fileIds))
             {
-                if (checkUse && _server.IsUsed(file)) throw VaultServer.Error("The file version " + file.Name + " (" + file.VerNum + ") is used by another file.");
+                if (checkUse && _server.IsUsed(file)) throw VaultServer.Restricted("The file version " + file.Name + " (" + file.VerNum + ") is used by another file.", "FileUsed", file.Name);
                 _server.RemoveVersion(file);
             }
         }
@@ -174,7 +174,8 @@ namespace Autodesk.Connectivity.WebServices
             {
                 File[] versions = _server.Files.Where(f => f.MasterId == masterId && f.FolderId == folderId).ToArray();
                 if (versions.Length == 0) throw VaultServer.Error("No file with master id " + masterId + " in folder " + folderId + ".");
-                if (check && versions.Any(f => f.CheckedOut || _server.IsUsed(f))) throw VaultServer.Error("The file " + versions[0].Name + " is checked out or used by another file.");
+                if (check && versions.Any(f => f.CheckedOut || _server.IsUsed(f)))
+                    throw VaultServer.Restricted("The file " + versions[0].Name + " is checked out or used by another file.", versions.Any(f => f.CheckedOut) ? "FileCheckedOut" : "FileUsed", versions[0].Name);
                 foreach (File f in versions) _server.RemoveVersion(f);
             }
         }
@@ -205,7 +206,17 @@ namespace Autodesk.Connectivity.WebServices
 
         /// <summary>Each file's content-source provider id by the file's extension (0 if none).</summary>
         public long[] GetContentSourceIdsByFileIds(long[] fileIds) => fileIds.Select(_server.ContentSourceId).ToArray();
-        public BOM GetBOMByFileId(long fileId) => _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
+        /// <summary>The caller's own copy of the stored BOM, as a reply read off the wire is.</summary>
+        public BOM GetBOMByFileId(long fileId)
+        {
+            BOM bom = _server.FileContents[GetFilesByIds(new[] { fileId })[0].Id].Bom;
+            return bom == null ? null : new BOM { CompArray = Copy(bom.CompArray), CompAttrArray = Copy(bom.CompAttrArray), InstArray = Copy(bom.InstArray),
+                PropArray = Copy(bom.PropArray), SchmArray = Copy(bom.SchmArray), SchmOccArray = Copy(bom.SchmOccArray) };
+        }
+
+        /// <summary>A copy of each row; the rows hold plain values only.</summary>
+        static T[] Copy<T>(T[] rows) => rows?.Select(r => (T)MemberwiseCloneMethod.Invoke(r, null)).ToArray();
+        static readonly System.Reflection.MethodInfo MemberwiseCloneMethod = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
         /// <summary>The child associations of each file (deeper levels too when childRecurse); LatestConsumable points at the children's latest versions.</summary>
         public FileAssocLite[] GetFileAssociationLitesByIds(long[] fileIds, FileAssocAlg algorithm, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeLibraryContents, bool includeRelatedDocuments, bool includeHidden)
