@@ -32,7 +32,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			{ return false; }
 
 			if (vl.Equals(general.CStr_unTick, StringComparison.InvariantCultureIgnoreCase))
-			{ return true; }
+			{ return false; }
 
 			if (vl.Equals(general.CStr_Ticked, StringComparison.InvariantCultureIgnoreCase))
 			{ return true; }
@@ -214,9 +214,9 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 				case general.CStrL_System_Char:
 				case general.CStrL_System_String:
 					// Quotes are doubled, and each line feed closes the literal and opens a new
-					// one after a carriage return.
+					// one after a line feed.
 					retVal = firstChar + general.CStr_Apostrophe +
-							 dataValue.ToString().Replace(general.CStr_Apostrophe, general.CStr_DoubleApostrophes).Replace(general.CStr_LF, (general.CStr_CR + firstChar + general.CStr_Apostrophe)) +
+							 dataValue.ToString().Replace(general.CStr_Apostrophe, general.CStr_DoubleApostrophes).Replace(general.CStr_LF, (general.CStr_SqlLF + firstChar + general.CStr_Apostrophe)) +
 							 general.CStr_Apostrophe;
 					break;
 				case general.CStrL_System_Boolean:
@@ -234,7 +234,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 					else if (dt > maxdt)
 					{ dt = maxdt; }
 
-					retVal = string.Format("{{ts '{0:yyyy-MM-dd HH:mm:ss.fff}'}}", dt);
+					retVal = string.Format(CultureInfo.InvariantCulture, "{{ts '{0:yyyy-MM-dd HH:mm:ss.fff}'}}", dt);
 					break;
 				default:
 					// For numbers and other types, commas become dots so values formatted with a

@@ -167,11 +167,13 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 
 			string keyPathName = o2Reg.CStr_AppReg + sOptionalAppRegPath + o2Reg.CStr_FSlash + mForm.Name;
 
-			Microsoft.Win32.RegistryKey obj = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(keyPathName);
-			obj.SetValue("FormLeft", iLeft);
-			obj.SetValue("FormTop", iTop);
-			obj.SetValue("FormWidth", iWidth);
-			obj.SetValue("FormHeight", iHeight);
+			using (Microsoft.Win32.RegistryKey obj = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(keyPathName))
+			{
+				obj.SetValue("FormLeft", iLeft);
+				obj.SetValue("FormTop", iTop);
+				obj.SetValue("FormWidth", iWidth);
+				obj.SetValue("FormHeight", iHeight);
+			}
 		}
 
 		public static void FormRestore(Form mForm, string sOptionalAppRegPath = null)
@@ -206,6 +208,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 			int FormTop = (int) keyApp.GetValue("FormTop", mForm.Top);
 			int FormWidth = (int) keyApp.GetValue("FormWidth", mForm.Width);
 			int FormHeight = (int) keyApp.GetValue("FormHeight", mForm.Height);
+			keyApp.Close();
 
 			// A negative saved position is ignored, and the size is restored only for sizable
 			// borders.
@@ -270,6 +273,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 
 			DialogResult dialogResult = form.ShowDialog();
 			value = textBox.Text;
+			form.Dispose();
 			return dialogResult;
 		}
 	}

@@ -111,7 +111,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
       if (!string.IsNullOrWhiteSpace(this.m_subfolderName))
         sPluginAssmembly = this.m_subfolderName;
 
-      string sCallerAssy = System.IO.Path.GetFileNameWithoutExtension(System.Reflection.Assembly.GetEntryAssembly().Location).Replace(Constants.DOT, Constants.DASH);
+      string sCallerAssy = System.IO.Path.GetFileNameWithoutExtension((System.Reflection.Assembly.GetEntryAssembly() ?? this.m_assy).Location).Replace(Constants.DOT, Constants.DASH);
 
       string sCallerAppAdditionalName = string.Empty;
 
@@ -119,7 +119,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
       {
         sCallerAppAdditionalName = "-VltBrws";
       }
-      else if (sCallerAssy.ToLower().Contains("connectivity.explorer"))
+      else if (sCallerAssy.ToLower().Contains("connectivity-explorer"))
       {
         sCallerAppAdditionalName = "-AutoExpl";
       }
@@ -164,7 +164,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
       }
       catch (System.Exception ex)
       {
-        System.IO.File.AppendAllText(this.FullFileName, $"{System.DateTime.Now.ToString(DATEFORMAT)} [{TraceLevel.Error}] - Error when trying to log following message because of ({ex.Message}):");
+        System.Diagnostics.Trace.WriteLine($"{System.DateTime.Now.ToString(DATEFORMAT)} [{TraceLevel.Error}] - Error when trying to log following message because of ({ex.Message}): {msg}");
       }
 
       return msg;

@@ -33,8 +33,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
         sOptionalSectionName = "Settings";
 
       string sKeyPath = RegistryRootPath + Assembly.GetCallingAssembly().GetName().Name + @"\" + sOptionalSectionName;
-      RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sKeyPath);
-      key.SetValue(sKeyName, sValue);
+      using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sKeyPath))
+        key.SetValue(sKeyName, sValue);
     }
 
     /// <summary>
@@ -48,14 +48,16 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
         sOptionalSectionName = "Settings";
 
       string sKeyPath = RegistryRootPath + Assembly.GetCallingAssembly().GetName().Name + @"\" + sOptionalSectionName;
-      RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sKeyPath);
-      try
+      using (RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(sKeyPath))
       {
-        key.DeleteValue(sKeyName);
-      }
-      catch
-      {
-        // don't care, it is deleted anyway;
+        try
+        {
+          key.DeleteValue(sKeyName);
+        }
+        catch
+        {
+          // don't care, it is deleted anyway;
+        }
       }
     }
 
@@ -110,7 +112,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
         key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(sKeyPath);
       }
 
-      return key == null ? sDefaultValue : key.GetValue(sKeyName, sDefaultValue)?.ToString();
+      using (key)
+        return key == null ? sDefaultValue : key.GetValue(sKeyName, sDefaultValue)?.ToString();
     }
   }
   #endregion Registry

@@ -14,15 +14,15 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 		public const string CStr_Apostrophe = "'";
 		public const string CStr_DoubleApostrophes = "''";
 		public const string CStr_LF = "\n";
-		/// <summary>Closes an SQL literal and adds a carriage return before the next literal.</summary>
-		public const string CStr_CR = "'+CHAR(13)+";
+		/// <summary>Closes an SQL literal and adds a line feed before the next literal.</summary>
+		public const string CStr_SqlLF = "'+CHAR(10)+";
 		public const string CStr_Comma = ",";
 		public const string CStr_Dot = ".";
 		public const string CStr_FSlash = "/";
 		public const string CStr_Checked = "checked";
 		public const string CStr_UnChecked = "unchecked";
 		public const string CStr_Tick = "tick";
-		public const string CStr_unTick = "\u2713"; // the tick mark itself
+		public const string CStr_unTick = "untick"; // the un-tick word, read as false
 		public const string CStr_Ticked = "ticked";
 		public const string CStr_UnTicked = "unticked";
 		public const string CStrL_True = "true";

@@ -57,9 +57,9 @@ namespace Microsoft.Data.SqlClient
             return rows.Count;
         }
 
-        /// <summary>An SQL literal's value: NULL, a number, or N'...' parts joined by +CHAR(13)+.</summary>
+        /// <summary>An SQL literal's value: NULL, a number, or N'...' parts joined by +CHAR(10)+.</summary>
         static string Value(string literal) => literal == "NULL" ? null
-            : Regex.Replace(literal, @"N?'((?:[^']|'')*)'(\+CHAR\(13\)\+)?", m => m.Groups[1].Value.Replace("''", "'") + (m.Groups[2].Success ? "\r" : ""));
+            : Regex.Replace(literal, @"N?'((?:[^']|'')*)'(\+CHAR\(10\)\+)?", m => m.Groups[1].Value.Replace("''", "'") + (m.Groups[2].Success ? "\n" : ""));
 
         public void Dispose() { }
     }

@@ -32,6 +32,11 @@ namespace Common4VLT.Tests
             Assert.Contains(" [Warning] - a warning", text);
             Assert.DoesNotContain("info", text);
             Assert.Contains(" [Error] - Common4VLT.Tests.UtilitiesTests.LoggerWritesByLevelAndProtocolWriterByDay-stage - boom", text);
+            using (new FileStream(log.FullFileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.Equal("locked", log.Log("locked"));
+            var host = AppDomain.CreateDomain("host", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(log.GetType().Assembly.Location) });
+            host.DoCallBack(() => new Logger(typeof(UtilitiesTests).Assembly, TraceLevel.Off, false, "C4VTests"));
+            AppDomain.Unload(host);
 
             var protocol = new ProtocolWriter { SubFolder = "C4VTests", FileName = "run" };
             Assert.EndsWith("run_" + DateTime.Now.ToString("yyyy-MM-dd") + ".protocol", protocol.FullFileName);
@@ -46,8 +51,8 @@ namespace Common4VLT.Tests
         [Fact]
         public void ConversionsReadLooseTextAndWriteSql()
         {
-            Assert.All(new object[] { "Checked", " tick ", "\u2713", "TRUE", 3 }, v => Assert.True(v.ToBool()));
-            Assert.All(new object[] { null, "", "N", "unchecked", "0", "maybe" }, v => Assert.False(v.ToBool()));
+            Assert.All(new object[] { "Checked", " tick ", "TRUE", 3 }, v => Assert.True(v.ToBool()));
+            Assert.All(new object[] { null, "", "N", "unchecked", "Untick", "0", "maybe" }, v => Assert.False(v.ToBool()));
             Assert.Equal((-12L, 42, 0L), ("-12abc".ToLong(), " 42 ".ToInt(), ((object)null).ToLong()));
             Assert.Throws<OverflowException>(() => "99999999999".ToInt());
             Assert.Equal((1.5, -2.5, 0.0), ("1,5x".ToDouble(), "-2.5.3".ToDouble(), "".ToDouble()));
@@ -56,7 +61,7 @@ namespace Common4VLT.Tests
 
             Assert.Equal("NULL", Conversions.ToSqlSyntax(null));
             Assert.Equal("NULL", Conversions.ToSqlSyntax(DBNull.Value));
-            Assert.Equal("N'O''Neil'+CHAR(13)+N'X'", Conversions.ToSqlSyntax("O'Neil\nX"));
+            Assert.Equal("N'O''Neil'+CHAR(10)+N'X'", Conversions.ToSqlSyntax("O'Neil\nX"));
             Assert.Equal("'c'", Conversions.ToSqlSyntax('c', false));
             Assert.Equal("1", Conversions.ToSqlSyntax(true));
             Assert.Equal("{ts '1753-01-01 00:00:00.000'}", Conversions.ToSqlSyntax(new DateTime(1500, 1, 1)));
