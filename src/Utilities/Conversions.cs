@@ -216,7 +216,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 					// Quotes are doubled, and each line feed closes the literal and opens a new
 					// one after a line feed.
 					retVal = firstChar + general.CStr_Apostrophe +
-							 dataValue.ToString().Replace(general.CStr_Apostrophe, general.CStr_DoubleApostrophes).Replace(general.CStr_LF, (general.CStr_SqlLF + firstChar + general.CStr_Apostrophe)) +
+							 dataValue.ToString().Replace(general.CStr_Apostrophe, general.CStr_DoubleApostrophes).Replace(general.CStr_LF, (general.CStr_CR + firstChar + general.CStr_Apostrophe)) +
 							 general.CStr_Apostrophe;
 					break;
 				case general.CStrL_System_Boolean:

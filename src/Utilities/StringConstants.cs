@@ -14,8 +14,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Utilities
 		public const string CStr_Apostrophe = "'";
 		public const string CStr_DoubleApostrophes = "''";
 		public const string CStr_LF = "\n";
-		/// <summary>Closes an SQL literal and adds a line feed before the next literal.</summary>
-		public const string CStr_SqlLF = "'+CHAR(10)+";
+		/// <summary>Closes an SQL literal and adds the line feed (CHAR(10)) that it replaces before the next literal.</summary>
+		public const string CStr_CR = "'+CHAR(10)+";
 		public const string CStr_Comma = ",";
 		public const string CStr_Dot = ".";
 		public const string CStr_FSlash = "/";
