@@ -40,6 +40,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             foreach (LfCycDef lfCyc in VltLfCycDefs)
 			{
 				LfCycState[] lfCycStates = lfCyc.StateArray;
+				if (lfCycStates == null) { continue; }
 				foreach (LfCycState lfCycState in lfCycStates)
 				{
 					if (! (VltLfCycStates.Exists(itm => itm.Id == lfCycState.Id)))

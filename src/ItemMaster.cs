@@ -121,7 +121,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
                 // Pages are fetched until the collected count reaches TotalHits. The bookmark
                 // carries the position between calls, and srchStatus is null only before the first
-                // call. If a page returns null, nothing is added and the same request repeats.
+                // call. A null page (e.g. hits hidden by permissions) ends the search.
                 while (srchStatus == null || itemsList.Count < srchStatus.TotalHits)
                 {
                     var foundItems = vltCn.WebServiceManager.ItemService.FindItemRevisionsBySearchConditions(new SrchCond[] { srchCond }, null, true, ref bookmark, out srchStatus);
@@ -129,6 +129,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     {
                         itemsList.AddRange(foundItems);
                     }
+                    else { break; }
                 }
 
                 // If several revisions match, the first one returned is used. No ordering is
@@ -511,7 +512,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     {
                         // The extension, including its dot, becomes the job-type suffix. Files
                         // with other extensions get no job.
-                        jobType = "com.autodesk.datamanagement.job.dwf." + fileExtension;
+                        jobType = "com.autodesk.datamanagement.job.dwf" + fileExtension;
                         break;
                     }
                 }
@@ -661,8 +662,8 @@ namespace Ixsato.EVVETIA.Common4VLT
                 if (itemPropData.Uom != null) { item.UnitId = itemPropData.Uom.Id; }
                 src2VltAct = Ixsato.EVVETIA.Common4VLT.Properties.Resources.SetPropertyValue;
                 // Title, description and unit set above are sent with the later commit. commitItem
-                // true commits and returns the latest revision.
-                UpdateProperties(item, itemPropData.PropVals, true);
+                // true commits and returns the latest revision, which is what the caller gets.
+                item = UpdateProperties(item, itemPropData.PropVals, true);
             }
             catch (Exception exc)
             {
@@ -1026,8 +1027,8 @@ namespace Ixsato.EVVETIA.Common4VLT
             string bookmark = string.Empty;
             SrchStatus srchStatus = null;
 
-            // Same paging as ItemExists. A null page is skipped, and the request is sent again
-            // until TotalHits is reached.
+            // Same paging as ItemExists: pages are fetched until TotalHits is reached, and a null
+            // page ends the search.
             while (srchStatus == null || itemsList.Count < srchStatus.TotalHits)
             {
                 var items = oItmSvc.FindItemRevisionsBySearchConditions(searchConds, searchSorts, true, ref bookmark, out srchStatus);
@@ -1035,6 +1036,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 {
                     itemsList.AddRange(items);
                 }
+                else { break; }
             }
 
             return (itemsList);

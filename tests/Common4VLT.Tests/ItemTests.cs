@@ -98,7 +98,7 @@ namespace Common4VLT.Tests
 
             server.Files.Single(f => f.Id == asm.EntityIterationId).DesignVisAttmtStatus = DesignVisualizationAttachmentStatus.Syncronized;
             Assert.True(im.CreateDwfJobsForItems(new[] { bracket2, frame }, out string err) && err == "");
-            Assert.Equal("com.autodesk.datamanagement.job.dwf..ipt", server.JobQueue.Single().JobType);
+            Assert.Equal("com.autodesk.datamanagement.job.dwf.ipt", server.JobQueue.Single().JobType);
             server.JobQueue.Clear();
             server.JobQueueEnabled = false;
             Assert.False(im.CreateDwfJobsForItems(new[] { bracket2 }, out err));
@@ -173,6 +173,7 @@ namespace Common4VLT.Tests
             server.Categories.First(c => c.ID == partCat).Description = "bought [PURCH] [NOBOM]";
             server.Categories.First(c => c.ID == toolCat).Description = "made";
             server.LifeCycles.Add(new LfCycDef { Id = 80, Descr = "release", StateArray = new[] { new LfCycState { Id = 81, Descr = "Work [WIP]" }, new LfCycState { Id = 82, Descr = "Released" } } });
+            server.LifeCycles.Add(new LfCycDef { Id = 83, Descr = "none" });
             var flags = new Flags(cn);
             Assert.True(flags.CatIsPurchased(partCat) && !flags.CatIsPurchased(toolCat));
             Assert.True(flags.HasFlag(partCat, Flags.CategoryFlags.PURCH | Flags.CategoryFlags.NOBOM));
@@ -190,7 +191,7 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
-        public void CreateFindAndEditItems()
+        public async System.Threading.Tasks.Task CreateFindAndEditItems()
         {
             server.SearchPageSize = 2;
             var data = new ItemPropertyData("P-1") { Title = "Bolt", Description = "M8", Uom = im.UomById(3) };
@@ -206,6 +207,8 @@ namespace Common4VLT.Tests
             Assert.True(ItemMaster.ItemExists(cn, "p-2", out var p2) && p2.Cat.CatName == "Tool");
             Assert.False(im.ItemExists("P-4") || im.ItemExists(" "));
             Assert.Equal(new[] { "P-1", "P-2", "P-3" }, im.GetAllLatestItems().Select(i => i.ItemNum));
+            var nut = im.CreateItem(new ItemPropertyData("P-4") { PropVals = { [Sys("Units")] = "Meter" } });
+            Assert.Equal((cn.WebServiceManager.ItemService.GetLatestItemByItemNumber("P-4").Id, 2L), (nut.Id, nut.UnitId));
 
             var edit = im.GetEditableItem("P-1", out bool created);
             Assert.False(created);
@@ -213,6 +216,11 @@ namespace Common4VLT.Tests
 
             var fresh = im.GetEditableItem("P-9", out created, toolCat);
             Assert.True(created && fresh.ItemNum == "P-9" && fresh.Cat.CatId == toolCat);
+
+            cn.WebServiceManager.SecurityService.UpdateACL(p2.MasterId, new[] { new ACE { UserGrpId = server.LoggedInUserId, PermisArray = new[] { new AccessPermis { Id = 1 } } } }, PrpgType.ROOT);
+            var hidden = System.Threading.Tasks.Task.Run(() => (im.ItemExists("P-2"), string.Concat(im.GetAllLatestItems().Select(i => i.ItemNum))));
+            Assert.Same(hidden, await System.Threading.Tasks.Task.WhenAny(hidden, System.Threading.Tasks.Task.Delay(5000)));
+            Assert.Equal((false, "P-1P-3P-4"), await hidden);
         }
 
         [Fact]
