@@ -89,9 +89,9 @@ namespace Ixsato.EVVETIA.Common4VLT
         private static bool ConditionRuleIsOk(ConditionRule conditionRule, object valueOnServer)
         {
             bool ruleIsOk = false;
-            // A missing property value on the server fails every rule, including NotContains,
-            // IsNotEqual and IsEmpty.
-            if (valueOnServer == null) { return ruleIsOk; }
+            // A missing property value on the server fails every rule except the string rules,
+            // which read it as empty text, so IsEmpty, NotContains and IsNotEqual hold for it.
+            if (valueOnServer == null && conditionRule.DataType != nameof(PropertyDefinition.PropertyDataType.String)) { return ruleIsOk; }
             // Data types not listed here leave the rule false.
             switch (conditionRule.DataType.ParseEnum<PropertyDefinition.PropertyDataType>())
             {
@@ -226,7 +226,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 // Both sides are upper-cased with the current culture, so all string comparisons
                 // ignore case.
                 string ruleValue = e.Value.ToUpper();
-                string serverValue = valueOnServer.ToString().ToUpper();                
+                string serverValue = Convert.ToString(valueOnServer).ToUpper();                
                 switch (Condition)
                 {
                     case Enums.STR_Condition.Contains:

@@ -41,7 +41,8 @@ public class PropertyMaster
             // The first attempt reads the bytes as a metafile starting at offset 12. If that
             // throws, the whole stream is tried again from offset 0 as an ordinary image.
             stream.Seek(12, SeekOrigin.Begin);
-            thumbnailImage = new Metafile(stream).GetThumbnailImage(width, height, Callback, IntPtr.Zero);
+            using Metafile metafile = new(stream);
+            thumbnailImage = metafile.GetThumbnailImage(width, height, Callback, IntPtr.Zero);
         }
         catch
         {
@@ -56,7 +57,8 @@ public class PropertyMaster
                 // The stream must be rewound, because the failed metafile attempt may have left
                 // the position anywhere.
                 stream.Seek(0, SeekOrigin.Begin);
-                thumbnailImage = Image.FromStream(stream, true).GetThumbnailImage(width, height, Callback, IntPtr.Zero);
+                using Image image = Image.FromStream(stream, true);
+                thumbnailImage = image.GetThumbnailImage(width, height, Callback, IntPtr.Zero);
             }
             catch
             {
@@ -102,10 +104,10 @@ public class PropertyMaster
     {
         if (propDef.HasListValues)
         {
-            // The list entry is compared to the raw value with ==. A value that matches no list
+            // The list entry's value is compared to the raw value. A value that matches no list
             // entry is returned unchanged unless forceUsingOnlyEnumValues is set, in which case
             // the definition's default is used instead.
-            PropertyDefinition.EnumeratedValue val = propDef.ValueList.FirstOrDefault(e => e == propVal);
+            PropertyDefinition.EnumeratedValue val = propDef.ValueList.FirstOrDefault(e => Equals(e.Value, propVal));
             if (val != null)
             {
                 return val.Value;
@@ -303,11 +305,14 @@ public class PropertyMaster
         Dictionary<long, Dictionary<PropertyDefinition, object>> results = new();    //<child_id, Dictionary<PropName,PropValue>>
         foreach (long id in entityIds)
         {
-            // Repeated entity ids map to the same entry. Adding the defaults again for a repeated
-            // id throws on the duplicate key.
+            // Repeated entity ids map to the same entry, which the first pass has already filled.
             if (!results.ContainsKey(id))
             {
                 results.Add(id, new Dictionary<PropertyDefinition, object>());
+            }
+            else
+            {
+                continue;
             }
 
             for (int i = 0; i < propDefs.Length; i++)
@@ -467,11 +472,14 @@ public class PropertyMaster
 
             foreach (long childId in entityIds)
             {
-                // Duplicate entity ids share one entry. Their default values are still added a
-                // second time, which throws on the repeated key.
+                // Duplicate entity ids share one entry, which the first pass has already filled.
                 if (!results.ContainsKey(childId))
                 {
                     results.Add(childId, new Dictionary<long, object>());
+                }
+                else
+                {
+                    continue;
                 }
 
                 task = Resources.SavingDefaultValueToResult;

@@ -194,8 +194,8 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			{
 				// Moving the current cell to the read-only name column ends any edit in a checkbox
 				// cell. Otherwise the cell being edited could keep its old value on screen.
-				// CurrentRow can be null when no row is current.
-				this.dataGridViewCategories.CurrentCell = this.dataGridViewCategories.CurrentRow.Cells[_CategoryName.Index];
+				// With no current row nothing is being edited, and no cell becomes current.
+				this.dataGridViewCategories.CurrentCell = this.dataGridViewCategories.CurrentRow?.Cells[_CategoryName.Index];
 
 				// Only the rows now in the grid are changed, so "select all" under a class filter
 				// leaves rules of other classes untouched.
@@ -345,7 +345,8 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			try
 			{
 				// A new list with new rule objects, so ticks not yet saved are dropped and the
-				// state is taken from _config again.
+				// state is taken from _config again. The grid is then rebuilt under the current
+				// filter, so its rows hold the new rule objects.
 				list_categoryRules = new List<CategoryRule>();
 
 				foreach (EntityCategory category in _listEntityCategory)
@@ -364,6 +365,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 					rule.Checked = _config.CategoryRules.FirstOrDefault(x => x.CategoryId == category.ID && x.Checked) != null;
 					list_categoryRules.Add(rule);
 				}
+				UpdateGridCategories(ParseClassId(comboBoxWorkflow.Text));
 			}
 			catch (Exception ex)
 			{

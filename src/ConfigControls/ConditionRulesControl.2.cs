@@ -265,6 +265,7 @@ public class ConditionRulesControl : BaseConfigControl
             // Remove the previous value control first, otherwise two controls would compete for
             // the same cell.
             this.tableLayoutPanel_Input.Controls.Remove(_control);
+            _control.Dispose();
             // SelectedItem may be null when FillComboBoxCondition clears the list. The resulting
             // exception is caught and shown below.
             _control = GetInputControl((PropertyDefinition)this.comboBoxCondition.SelectedItem!);
@@ -385,6 +386,13 @@ public class ConditionRulesControl : BaseConfigControl
     private void Grid_OpcReadWrite_MouseDown(object? sender, MouseEventArgs e)
     {
         MouseDownNutTree(this.grid_OpcReadWrite, e);
+    }
+
+    private void Grid_OpcReadWrite_Sorted(object? sender, EventArgs e)
+    {
+        // A click on the Active column header sorts the rows, so the rule list takes the rows'
+        // order and row indexes keep matching list positions.
+        _conditionRules = this.grid_OpcReadWrite.Rows.Cast<DataGridViewRow>().Select(r => (ConditionRule)r.Tag!).ToList();
     }
 
     private void Button_MoveDown_Click(object? sender, EventArgs e)
@@ -692,17 +700,19 @@ public class ConditionRulesControl : BaseConfigControl
 
     private void UpdateConditionRule(ConditionRule conditionRule)
     {
-        // Any of the three combos left empty makes this throw. The Add or Edit click handler then
-        // shows the error and no rule is changed.
-        conditionRule.EntityClassId = (ClassIds)this.comboBoxEntityClassId.SelectedItem!;
-        conditionRule.Condition = this.comboBoxFunction.SelectedItem!.ToString();
+        // Any of the three combos left empty makes this throw before the rule is changed (an empty
+        // property combo at its DisplayName). The Add or Edit click handler then shows the error.
+        string condition = this.comboBoxFunction.SelectedItem!.ToString();
+        ClassIds entityClassId = (ClassIds)this.comboBoxEntityClassId.SelectedItem!;
+        PropertyDefinition propDefEx = ((PropertyDefinition)(this.comboBoxCondition.SelectedItem!));
+        conditionRule.DisplayName = propDefEx.DisplayName;
+        conditionRule.EntityClassId = entityClassId;
+        conditionRule.Condition = condition;
 
         // The value is stored as the input control's display text. A DateTimePicker gives its
         // formatted text, a NumericUpDown its number text, and a list combo may give the literal
         // "Null or Empty" entry.
         conditionRule.Value = this._control.Text;
-        PropertyDefinition propDefEx = ((PropertyDefinition)(this.comboBoxCondition.SelectedItem!));
-        conditionRule.DisplayName = propDefEx.DisplayName;
         conditionRule.PropDefId = propDefEx.Id;
         // DataType is stored as the enum name text, for example "String". A property with a value
         // list is stored as String, because it is offered the enumerated (string) functions.
@@ -1023,6 +1033,7 @@ public class ConditionRulesControl : BaseConfigControl
         this.grid_OpcReadWrite.CellMouseDoubleClick += new DataGridViewCellMouseEventHandler(this.Grid_OpcReadWrite_CellMouseDoubleClick);
         this.grid_OpcReadWrite.SelectionChanged += new EventHandler(this.Grid_OpcReadWrite_SelectionChanged);
         this.grid_OpcReadWrite.MouseDown += new MouseEventHandler(this.Grid_OpcReadWrite_MouseDown);
+        this.grid_OpcReadWrite.Sorted += new EventHandler(this.Grid_OpcReadWrite_Sorted);
         // 
         // col_checked
         // 

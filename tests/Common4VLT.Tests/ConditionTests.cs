@@ -55,7 +55,9 @@ namespace Common4VLT.Tests
             Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, new List<ConditionRule> { no, yes }, true));
             Assert.False(ConditionMaster.EntityMatchesConditions(cn, folder, new List<ConditionRule> { no }, true));
             Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, new List<ConditionRule> { yes, Rule(ClassIds.FLDR, defs[1], "Equal", "6", false), Rule(ClassIds.FILE, defs[1], "Equal", "6") }));
-            Assert.False(ConditionMaster.EntityMatchesConditions(cn, new Folder(cn, FolderMaster.FolderAvailable(cn, "$/B")), new List<ConditionRule> { yes }));
+            var empty = new Folder(cn, FolderMaster.FolderAvailable(cn, "$/B"));
+            Assert.False(ConditionMaster.EntityMatchesConditions(cn, empty, new List<ConditionRule> { yes }));
+            Assert.All(new[] { "IsEmpty", "NotContains", "IsNotEqual" }, c => Assert.True(ConditionMaster.EntityMatchesConditions(cn, empty, new List<ConditionRule> { Rule(ClassIds.FLDR, defs[0], c, "a") }), c));
             Assert.Throws<Exception>(() => ConditionMaster.EntityMatchesConditions(cn, folder, new List<ConditionRule> { Rule(ClassIds.FLDR, server.AddPropertyDefinition("Other", T.String, new[] { "FILE" }), "IsEmpty", "") }));
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -52,7 +53,7 @@ namespace Common4VLT.Tests
             server.SetPropertyValue("FLDR", folder.Id, weight.Id, 250.7);
             server.SetPropertyValue("FLDR", folder.Id, grade.Id, 5.0);
             var saved = new ConditionRulesConfig { AtLeastOne = true, ConditionRules = { ConditionTests.Rule(ClassIds.FLDR, text, "Contains", "b") } };
-            var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due, weight, grade } }, saved);
+            var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due, weight, grade }, [ClassIds.FILE] = new List<PropertyDefinition> { text } }, saved);
             using var form = Show(control);
             var grid = F<DataGridView>(control, "grid_OpcReadWrite");
             Assert.Equal("b", grid.Rows[0].Cells[5].Value);
@@ -88,6 +89,15 @@ namespace Common4VLT.Tests
             Assert.Equal("IsNotEqual", config.ConditionRules[3].Condition);
             Assert.False(config.ConditionRules[0].Checked);
             Assert.True(ConditionMaster.EntityMatchesConditions(cn, folder, config.ConditionRules));
+
+            grid.Sort(grid.Columns[0], ListSortDirection.Descending);
+            Assert.Equal(grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag), ((ConditionRulesConfig)control.GetValues()).ConditionRules);
+            using var closer = new Timer { Interval = 50, Enabled = true };
+            closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+            Select(grid, 0);
+            F<ComboBox>(control, "comboBoxEntityClassId").SelectedItem = ClassIds.FILE;
+            F<Button>(control, "button_EditRow").PerformClick();
+            Assert.Equal(ClassIds.FLDR, ((ConditionRule)grid.Rows[0].Tag).EntityClassId);
         }
 
         [Fact]
@@ -115,6 +125,9 @@ namespace Common4VLT.Tests
             Assert.Equal(cats.Select(c => c.ID), checkedIds());
             F<ToolStripMenuItem>(control, "menuDeselectAll").PerformClick();
             Assert.Empty(checkedIds());
+            control.UpdateValuesBySaveConfig();
+            F<ToolStripMenuItem>(control, "menuSelectAll").PerformClick();
+            Assert.Equal(cats.Select(c => c.ID), checkedIds());
         }
     }
 }

@@ -18,10 +18,6 @@ namespace Autodesk.DataManagement.Client.Framework.Vault.Currency.Properties
         {
             public EnumeratedValue(object value) { Value = value; }
             public object Value { get; }
-            public static bool operator ==(EnumeratedValue e, object value) => Equals(e?.Value, value is EnumeratedValue v ? v.Value : value);
-            public static bool operator !=(EnumeratedValue e, object value) => !(e == value);
-            public override bool Equals(object obj) => this == obj;
-            public override int GetHashCode() => Value?.GetHashCode() ?? 0;
         }
 
         public long Id { get; internal set; }
