@@ -110,8 +110,9 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
         }
 
         /// <summary>
-        /// Reads the clicked control's text; a LinkLabel is a Label, so the cast holds. The text is
-        /// prefixed with GeneralStrings.Link_Http unless it already starts with it, and the shell
+        /// Reads the clicked control's text; a LinkLabel is a Label, so the cast holds. A text with
+        /// an @ is a mail address and is prefixed with GeneralStrings.Link_Mail, any other text
+        /// with GeneralStrings.Link_Http, unless it already starts with that prefix; the shell
         /// then opens the result. Any exception from building or starting the process is shown as
         /// an error box instead of propagating.
         /// </summary>
@@ -120,8 +121,9 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             try
             {
                 string strText = ((Label)sender).Text;
-                if (!strText.StartsWith(GeneralStrings.Link_Http))
-                    strText = GeneralStrings.Link_Http + strText;
+                string prefix = strText.Contains("@") ? GeneralStrings.Link_Mail : GeneralStrings.Link_Http;
+                if (!strText.StartsWith(prefix))
+                    strText = prefix + strText;
                 // UseShellExecute lets the shell pick the handler for the address; the temp folder
                 // becomes the started process's working directory.
                 ProcessStartInfo start = new ProcessStartInfo

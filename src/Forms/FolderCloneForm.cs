@@ -46,6 +46,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
         bool _AllowToEnterProjectNumberText = true;
         // if false we don't allow playing with the target path
         bool _AllowToSelectTargetFldr = true;
+        // set in Shown; if false the ACL check box stays locked
+        bool _UserIsAdministrator;
 
         // If false, we don't transfer the properties from the source to the target
         private bool includeProperties = true;
@@ -244,7 +246,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             this.checkBoxIncludingACL.Visible = this._ShowIncludeACLCheckBox;
             // Non-administrators can never copy permissions: the box is cleared and locked even
             // when saved settings said otherwise, so FormClosing then saves false.
-            if (!PermissionMaster.UserIsAdministrator(this._Connection, -1L))
+            this._UserIsAdministrator = PermissionMaster.UserIsAdministrator(this._Connection, -1L);
+            if (!this._UserIsAdministrator)
             {
                 this.checkBoxIncludingACL.Checked = false;
                 this.checkBoxIncludingACL.Enabled = false;
@@ -307,13 +310,14 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
         /// <summary>
         /// Walks only the form's direct children, which here are all its controls, since the
-        /// designer adds every control to the form itself.
+        /// designer adds every control to the form itself. The permission box stays locked for a
+        /// non-administrator.
         /// </summary>
         private void EnableComponents(bool enable)
         {
             this.Cursor = Cursors.WaitCursor;
             foreach (Control c in this.Controls)
-                c.Enabled = enable;
+                c.Enabled = enable && (c != this.checkBoxIncludingACL || this._UserIsAdministrator);
             this.Cursor = Cursors.Default;
         }
 

@@ -133,7 +133,12 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
         private void OnClipboardClick(object sender, EventArgs e)
         {
-            Clipboard.SetText(GetDataGridViewContent());
+            // An empty grid gives empty text, which SetText refuses; the clipboard is emptied instead.
+            string content = GetDataGridViewContent();
+            if (content.Length == 0)
+                Clipboard.Clear();
+            else
+                Clipboard.SetText(content);
         }
 
         [SuppressMessage("Minor Code Smell", "S3267:Loops should be simplified with \"LINQ\" expressions", Justification = "<Pending>")]

@@ -117,11 +117,11 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			treeNode.ImageIndex = folder.IsLib ? 1 : 0;
 			treeNode.SelectedImageIndex = treeNode.ImageIndex;
 			treeNode.Tag = (object)folder;
-			// Children are fetched only for nodes whose full path occurs within the preferred
-			// path, so loading follows that one branch; with an empty preferred path only the root
-			// node is added. A node is selected when its path equals the preferred path; otherwise it
-			// is expanded.
-			if (!preferedSelectedPath.Contains(treeNode.FullPath))
+			// Children are fetched only for nodes whose full path is the preferred path or one of
+			// its parent folders, compared by whole names, so loading follows that one branch; with
+			// an empty preferred path only the root node is added. A node is selected when its path
+			// equals the preferred path; otherwise it is expanded.
+			if (!(preferedSelectedPath + "\\").StartsWith(treeNode.FullPath + "\\", StringComparison.Ordinal))
 				return;
 			this.getSubFolderFolder(treeNode, folder, preferedSelectedPath);
 			if (treeNode.FullPath == preferedSelectedPath)

@@ -10,6 +10,7 @@ namespace UiResources
 	internal static class GeneralStrings
 	{
 		internal const string Link_Http = "http://";
+		internal const string Link_Mail = "mailto:";
 		internal const string Link_MailTo = "www.ixsato.example";
 		internal static string MsgBox_Title => Resources.About_Product;
 	}

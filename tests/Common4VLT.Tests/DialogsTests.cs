@@ -123,9 +123,10 @@ namespace Common4VLT.Tests
             Assert.Equal(2, Restrictions.GetAdminDialogResultRestrictions(list, true, "Check").Count);
             Assert.Equal("Check", shownText);
 
+            ContextMenuStrip Menu(RestrictionsResultForm f) => (ContextMenuStrip)typeof(RestrictionsResultForm).GetField("_dataGridTextContextMenuStrip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
             WhenShown<RestrictionsResultForm>(f =>
             {
-                var menu = (ContextMenuStrip)typeof(RestrictionsResultForm).GetField("_dataGridTextContextMenuStrip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                var menu = Menu(f);
                 menu.Items[0].PerformClick();
                 WhenShown<Form>(d => { d.Controls.OfType<ComboBox>().First(c => c.Text == "").Text = file; d.AcceptButton.PerformClick(); }, d => d.Text == "Save As");
                 menu.Items[1].PerformClick();
@@ -136,6 +137,9 @@ namespace Common4VLT.Tests
             string grid = "F1\tlocked; no rights" + Environment.NewLine + "F2\tchecked out" + Environment.NewLine;
             Assert.Equal(grid, Clipboard.GetText());
             Assert.Equal(grid, File.ReadAllText(file, System.Text.Encoding.UTF8));
+            using (var empty = Shown(new RestrictionsResultForm("None", "", new Dictionary<string, string>())))
+                Menu(empty).Items[0].PerformClick();
+            Assert.Equal("", Clipboard.GetText());
         }
 
         class Selection : ISelection { public long Id { get; set; } public string Label { get; set; } public SelectionTypeId TypeId { get; set; } }
@@ -221,7 +225,14 @@ namespace Common4VLT.Tests
             }
             server.UserRoles[server.LoggedInUserId] = new string[0];
             using (var form = Shown(new FolderCloneForm(null, cn)))
+            {
                 Assert.False(((CheckBox)C(form, "checkBoxIncludingACL")).Checked || C(form, "checkBoxIncludingACL").Enabled);
+                C(form, "textBoxProjectNumber").Text = "P-8";
+                C(form, "textBoxTargetPath").Text = "$/Missing";
+                WhenShown<Form>(box => box.Close(), f => f != form);
+                ((Button)C(form, "buttonOK")).PerformClick();
+                Assert.Equal((true, false), (C(form, "buttonOK").Enabled, C(form, "checkBoxIncludingACL").Enabled));
+            }
         }
 
         [Fact]
