@@ -47,6 +47,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
         public string JobType { get => _JobType; set => _JobType = value; }
         public Dictionary<string, string> Params { get => _Params; set => _Params = value; }
+        IDictionary<string, string> IJob.Params => Params;
         public string Description { get => _Description; set => _Description = value; }
         public int Priority { get => _Priority; set => _Priority = value; }
         public long Id { get => _Id; set => _Id = value; }

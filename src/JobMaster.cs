@@ -233,7 +233,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 		/// <param name="jobParams"></param>
 		/// <param name="ent_id"></param>
 		/// <returns></returns>
-		public static Enums.ClassIds GetEntClassByJobParms(Dictionary<string, string> jobParams, out long ent_id)
+		public static Enums.ClassIds GetEntClassByJobParms(IDictionary<string, string> jobParams, out long ent_id)
 		{
 			Enums.ClassIds retVal = Enums.ClassIds.N_A;
 			ent_id = -1;
@@ -486,9 +486,8 @@ namespace Ixsato.EVVETIA.Common4VLT
 		public static string GetJobProcessorConfigFfnByVaultProduct()
 		{
 			string retVal = "Vault.Job.Processor.exe.Config";
-			// Resolves to the Program Files folder of the running process, e.g. C:\Program
-			// Files\Vault.Job.Processor.exe.Config.
-			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), retVal);
+			// Resolves to the product's folder that the running process started from.
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, retVal);
 		}
 
 		/// <summary>

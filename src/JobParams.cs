@@ -90,7 +90,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// creates a dictionaries with the input parameters
         /// </summary>
         /// <param name="jobParameters">the parameters that will be in the dictionary you are creating</param>
-        public JobParams(Dictionary<string, string> jobParameters)
+        public JobParams(IDictionary<string, string> jobParameters)
         {
             _dict = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
 
@@ -349,7 +349,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // case-insensitive dictionary. "EntityId" and "entityid" are different here.
                     var jp2 = jps2.FirstOrDefault(e => e.Name.Equals(jps1[i].Name));
 
-                    if (jp2 == null || !jp2.Val.Equals(jps1[i].Val))
+                    if (jp2 == null || !string.Equals(jp2.Val, jps1[i].Val))
                     {
                         same = false;
                         break;
@@ -358,7 +358,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // This is the reverse lookup for the same index. It catches a name that exists
                     // only in jps2 even when jps1's names all find a match.
                     var jp1 = jps1.FirstOrDefault(e => e.Name.Equals(jps2[i].Name));
-                    if (jp1 == null || !jp1.Val.Equals(jps2[i].Val))
+                    if (jp1 == null || !string.Equals(jp1.Val, jps2[i].Val))
                     {
                         same = false;
                         break;

@@ -403,8 +403,9 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 
                 strBlock = Tools.BlockID7;
                 // Cleared so that calling ReportJob again on the same instance does not keep link
-                // types from an earlier job.
+                // types or published files from an earlier job.
                 _ecPublishedLinkTypes.Clear();
+                _publishedFiles.Clear();
                 // Entries are separated by '|', and empty entries are skipped; any entry that is
                 // not an integer aborts the whole job.
                 foreach (string clientLinkType in parms[JobParmNamesEC.VaultClientLinkTypes].Split(['|'], StringSplitOptions.RemoveEmptyEntries))
@@ -565,8 +566,9 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             // separately.
             sb.AppendLine($"  ,@DI_VeLinkType   = {-1}");
             sb.AppendLine($"  ,@VaultClientLinkType = {publishedFileData.LinkType}");
-            sb.AppendLine($"  ,@VaultObjectType = {Conversions.ToSqlSyntax(publishedFileData.Vault, DI_UseUnicode)}");
-            sb.AppendLine($"  ,@VaultObjectID   = {Conversions.ToSqlSyntax(publishedFileData.ObjectType, DI_UseUnicode)}");
+            // Only a compose row carries an object type; its ObjectName holds the object id.
+            sb.AppendLine($"  ,@VaultObjectType = {Conversions.ToSqlSyntax(publishedFileData.ObjectType, DI_UseUnicode)}");
+            sb.AppendLine($"  ,@VaultObjectID   = {Conversions.ToSqlSyntax(publishedFileData.ObjectType == null ? null : publishedFileData.ObjectName, DI_UseUnicode)}");
             sb.AppendLine($"  ,@VaultFileName   = {Conversions.ToSqlSyntax(publishedFileData.ObjectName, DI_UseUnicode)}");
             sb.AppendLine(); //adding blank line
             sb.AppendLine($"IF OBJECT_ID('tempDb..#Results') IS NULL");
@@ -582,7 +584,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             sb.AppendLine($"    ,VaultObjectType  NVARCHAR(50)");
             sb.AppendLine($"    ,VaultObjectID    NVARCHAR(MAX)");
             sb.AppendLine($"    ,VaultFileName    NVARCHAR(Max)");
-            sb.AppendLine($"    ,IntRes base      BIGINT");
+            sb.AppendLine($"    ,IntRes           BIGINT");
             sb.AppendLine($"    ,StringRes        NVARCHAR(Max)");
             sb.AppendLine($"  )");
             sb.AppendLine($"END");

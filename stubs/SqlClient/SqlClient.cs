@@ -49,6 +49,10 @@ namespace Microsoft.Data.SqlClient
             var call = Regex.Match(_text, @"^\s*EXEC\s+(\S+)\s*\n((?:[ \t]*,?@\w+\s*=.*\n)*)");
             if (!call.Success || !call.Groups[1].Value.Equals("dbo.pEcStandardQuery", StringComparison.OrdinalIgnoreCase))
                 throw new SqlException("Could not find stored procedure '" + (call.Success ? call.Groups[1].Value : _text.Trim()) + "'.", 1);
+            // The batch compiles as a whole: a column definition other than "name TYPE" or "name TYPE(size)" fails it.
+            foreach (Match column in Regex.Matches(Regex.Match(_text, @"CREATE TABLE[^(]*\(\s*\n((?:.*\n)*?)\s*\)\s*\n").Groups[1].Value, @"^\s*,?(.*?)\s*$", RegexOptions.Multiline))
+                if (column.Groups[1].Value != "" && !Regex.IsMatch(column.Groups[1].Value, @"^\w+\s+\w+(\(\w+\))?$"))
+                    throw new SqlException("Incorrect syntax near '" + column.Groups[1].Value + "'.", 1);
             var row = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (Match p in Regex.Matches(call.Groups[2].Value, @",?@(\w+)\s*=\s*(.*?)\s*\n"))
                 row[p.Groups[1].Value] = Value(p.Groups[2].Value);

@@ -142,7 +142,7 @@ namespace Common4VLT.Tests
         public void JobProcessorSettingsComeFromItsConfigFile()
         {
             string ffn = JobMaster.GetJobProcessorConfigFfnByVaultProduct();
-            Assert.Equal("Vault.Job.Processor.exe.Config", Path.GetFileName(ffn));
+            Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vault.Job.Processor.exe.Config"), ffn);
             Assert.Contains(ffn, Assert.Throws<Exception>(() => JobMaster.GetJobProcessorAppSettings(cn)).Message);
             try
             {
@@ -189,20 +189,26 @@ namespace Common4VLT.Tests
             job.AddParam(PublishersKeyWords.PublishedEntityIds, "-1|" + file.Id);
             SqlConnection.Databases.Remove("EcJobs");
 
-            var post = new PendingReporter(cn).ReportJob(job, JobOutcome.Success, "done");
+            var reporter = new PendingReporter(cn);
+            var post = reporter.ReportJob(job, JobOutcome.Success, "done");
             var rows = SqlConnection.Databases["EcJobs"];
-            Assert.Equal(new[] { "1|done|31|41|-1|30|NULL|NULL|C:\\Pub\\it's.pdf", "1|done|31|41|-1|4|Vault|OBJECT_TYPE_FILE|$/a.ipt", "1|done|31|41|-1|12|NULL|NULL|" + new LinkMaster(cn, new Ent.FileIteration(cn, file)).TcLinkMaster },
+            Assert.Equal(new[] { "1|done|31|41|-1|30|NULL|NULL|C:\\Pub\\it's.pdf", "1|done|31|41|-1|4|OBJECT_TYPE_FILE|$/a.ipt|$/a.ipt", "1|done|31|41|-1|12|NULL|NULL|" + new LinkMaster(cn, new Ent.FileIteration(cn, file)).TcLinkMaster },
                 rows.Select(r => string.Join("|", r.Values.Select(v => v ?? "NULL"))));
             Assert.Equal(new[] { "Ixsato.Export.PostProcess 4 EcJob_id=3" }, server.JobQueue.Select(q => q.JobType + " " + q.Priority + " " + string.Join(",", q.ParamArray.Select(p => p.Name + "=" + p.Val))));
             Assert.Equal(post.Description, server.JobQueue[0].Description);
             Assert.Contains("sql01/EcJobs", post.Description);
+            job = new Job(job.JobType, new JobParams(job.Params), "Publish", 5);
+            job.AddParam(PublishersKeyWords.PublishedFullFileNames, "C:\\Pub\\b.pdf");
+            job.AddParam(PublishersKeyWords.PublishedEntityIds, "-1");
+            reporter.ReportJob(job, JobOutcome.Success, "done");
+            Assert.Equal(new[] { "C:\\Pub\\b.pdf" }, rows.Skip(3).Select(r => r["VaultFileName"]));
 
             job.AddParam(PublishersKeyWords.PendingPublication, "False");
             Assert.Null(new PendingReporter(cn).ReportJob(job));
             job.Params.Remove("DI_EcLink_id");
             Assert.Contains("The job parameter DI_EcLink_id is missing.", Assert.Throws<Exception>(() => new PendingReporter(cn).ReportJob(job)).Message);
-            Assert.Equal(3, rows.Count);
-            Assert.Single(server.JobQueue);
+            Assert.Equal(4, rows.Count);
+            Assert.Equal(2, server.JobQueue.Count);
         }
 
         [Fact]

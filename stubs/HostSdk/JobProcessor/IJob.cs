@@ -10,6 +10,6 @@ namespace Autodesk.Connectivity.JobProcessor.Extensibility
         string JobType { get; }
         string Description { get; }
         int Priority { get; }
-        Dictionary<string, string> Params { get; }
+        IDictionary<string, string> Params { get; }
     }
 }
