@@ -62,8 +62,8 @@ namespace Ixsato.EVVETIA.Common4VLT
         }
 
         /// <summary>
-        /// quantity is never read in this method. Reference-structure sub-BOMs get their
-        /// multiplicity only through the rows they return.
+        /// quantity is how many times this file is placed in the BOM that expands it; every
+        /// row's quantities are multiplied by it.
         /// </summary>
         private IEnumerable<FileBOMRow> GetFileBOMRows(long fileId, int quantity)
         {
@@ -114,12 +114,12 @@ namespace Ixsato.EVVETIA.Common4VLT
                                 // instead of being listed itself. This throws if no top-level
                                 // instance (ParId 0) exists for the component.
                                 int refQuantity = xRefBOM.InstArray.FirstOrDefault(n => n.CldId == bomComp.Id && n.ParId == 0).Quant;
-                                FileBOMRow[] refRows = this.GetFileBOMRows(bomComp.XRefId, refQuantity).ToArray();
+                                FileBOMRow[] refRows = this.GetFileBOMRows(bomComp.XRefId, quantity * refQuantity).ToArray();
                                 this.MergeFileToBomCompRows(fileToBomCompRows, refRows);
                                 break;
                             default:
                                 logMsg = Strings.fileBOMRetrData_pocatekCreateFiletoBomCompRow;
-                                FileBOMRow fileToBomCompRow = new FileBOMRow(bomComp.XRefId, xRefComp);
+                                FileBOMRow fileToBomCompRow = new FileBOMRow(bomComp.XRefId, xRefComp ?? bomComp);
                                 logMsg = Strings.fileBOMRetrData_pocatekMapovaniValuesToRow;
                                 fileToBomCompRow.DtlId = topSchmOccur.DtlId;
                                 fileToBomCompRow.Order = topSchmOccur.Order;
@@ -127,8 +127,8 @@ namespace Ixsato.EVVETIA.Common4VLT
                                 double overdeQuant = 0;
                                 // Returns the summed instance quantity and, through overdeQuant,
                                 // the override-aware total that is stored as TotalQty.
-                                fileToBomCompRow.Quant = GetQuant(xRefBOM, fileToBomCompRow.BOMComp, topSchmOccur, ref overdeQuant);
-                                fileToBomCompRow.TotalQty = overdeQuant;
+                                fileToBomCompRow.Quant = quantity * GetQuant(xRefBOM, fileToBomCompRow.BOMComp, topSchmOccur, ref overdeQuant);
+                                fileToBomCompRow.TotalQty = quantity * overdeQuant;
                                 logMsg = Strings.fileBOMRetrData_pocatekPopulateCompAttr;
                                 fileToBomCompRow.PopulateBOMCompAttrs(topSchmOccur.CompId, xRefBOM);
 
@@ -157,9 +157,8 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Sums the quantities of every instance of the component, then multiplies each one up
         /// through any reference-structure parents. Example: an instance of 2 under a reference
-        /// parent instanced 3 gives 6. overrideQuant holds the first override met, otherwise
-        /// result×BaseQty scaled the same way. It is reassigned on each instance, so with several
-        /// instances it reflects only the last one.
+        /// parent instanced 3 gives 6. overrideQuant adds, for each instance, the first override
+        /// met, otherwise the instance quantity×BaseQty, scaled the same way.
         /// </summary>
         private int GetQuant(BOM xRefBOM, BOMComp compToFind, Autodesk.Connectivity.WebServices.BOMSchmOccur topOcc, ref double overrideQuant)
         {
@@ -174,39 +173,32 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 foreach (BOMInst inst in xRefBOM.InstArray.Where(n => n.CldId == comp.Id))
                 {
-                    result += inst.Quant;
+                    int quant = inst.Quant;
                     bool overriden = inst.QuantOverde > -1;
                     double baseQty = compToFind == null ? 1 : compToFind.BaseQty;
-                    overrideQuant = overriden ? inst.QuantOverde : result * baseQty;
-                    // An inseparable instance zeroes the whole result and skips the rest of that
-                    // component's instances.
+                    double overde = overriden ? inst.QuantOverde : quant * baseQty;
+                    // An inseparable instance counts zero.
                     if (GetBomStructure(xRefBOM, inst) == BOMStructureEnum.kInseperableBOMStructure)
-                    {
-                        result = 0;
-                        overrideQuant = 0;
-                        break;
-                    }
-                    // A direct child of the root has no parents to multiply through.
-                    if (inst.ParId == 0)
-                        break;
+                        continue;
                     var instUp = inst;
                     var compUp = xRefBOM.CompArray.FirstOrDefault(n => n.Id == instUp.ParId);
-                    while (GetBomStructure(compUp) == BOMStructureEnum.kReferenceBOMStructure)
+                    // A direct child of the root has no parents to multiply through.
+                    while (instUp.ParId != 0 && GetBomStructure(compUp) == BOMStructureEnum.kReferenceBOMStructure)
                     {
                         var instUpId = instUp.ParId;
                         instUp = xRefBOM.InstArray.FirstOrDefault(n => n.CldId == instUpId);
                         var compUpId = instUp.ParId;
                         compUp = xRefBOM.CompArray.FirstOrDefault(n => n.Id == compUpId);
-                        // result already holds earlier instances too, so with several instances
-                        // the earlier sums are scaled as well.
-                        result *= instUp.Quant;
+                        quant *= instUp.Quant;
                         if (!overriden && instUp.QuantOverde > -1)
                         {
-                            overrideQuant = instUp.QuantOverde;
+                            overde = instUp.QuantOverde;
                             overriden = true;
                         }
-                        else overrideQuant = overrideQuant * instUp.Quant;
+                        else overde = overde * instUp.Quant;
                     }
+                    result += quant;
+                    overrideQuant += overde;
                 }
             }
             // dostanu matku, ktera je predkem instance

@@ -197,6 +197,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool bHlp = true;
             errMsg = "";
             string step = "Init";
+            string tempFile = null;
             try
             {
                 step = "Check destination";
@@ -214,7 +215,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 step = "Get temporary file";
                 // GetTempFileName creates an empty file; it is deleted straight away so only a
                 // unique unused name is kept, and WriteAllBytes creates it again.
-                string tempFile = Path.GetTempFileName();
+                tempFile = Path.GetTempFileName();
                 step = "Get temporary directory";
                 // má file na disku neexistující jméno!
                 System.IO.File.Delete(tempFile);
@@ -296,6 +297,8 @@ namespace Ixsato.EVVETIA.Common4VLT
             }
             catch (Exception e)
             {
+                // The temp copy is not left behind when a later step fails.
+                Filer.DeleteFile(tempFile, ref errMsg);
                 errMsg = AdminMaster.GetExceptionMessage(e
                         , method: MethodBase.GetCurrentMethod()
                         , step: step);
@@ -492,17 +495,18 @@ namespace Ixsato.EVVETIA.Common4VLT
                 if (bSaveFile)
                 {
                     // Ulož soubor
-                    Stream fileStream = System.IO.File.Open(sourceFullFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    vltCn.FileManager.AddFile(vaultFld
-                                            , vaultFileName
-                                            , vaultComment
-                                            , lastWrite
-                                            , null
-                                            , null
-                                            , mFileType
-                                            , false
-                                            , fileStream);
-                    fileStream.Dispose();
+                    using (Stream fileStream = System.IO.File.Open(sourceFullFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        vltCn.FileManager.AddFile(vaultFld
+                                                , vaultFileName
+                                                , vaultComment
+                                                , lastWrite
+                                                , null
+                                                , null
+                                                , mFileType
+                                                , false
+                                                , fileStream);
+                    }
 
                     bHlp = true;
                 }
@@ -586,7 +590,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             if (fileAssocs != null)
             {
                 // Only the first association set is read, because a single file ID was requested.
-                FileAssoc[] fileAssoc = fileAssocs.FirstOrDefault().FileAssocs;
+                FileAssoc[] fileAssoc = fileAssocs.FirstOrDefault()?.FileAssocs ?? new FileAssoc[0];
 
                 foreach (FileAssoc fileAssoci in fileAssoc)
                 {
@@ -759,6 +763,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             File mFile = file;
             string step = "Init";
+            bool bCheckedOut = false;
             try
             {
                 if (string.IsNullOrWhiteSpace(checkinComment))
@@ -926,6 +931,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                                                     , file.Name
                                                                     , Resources.CheckoutForPropertyUpdate
                                                                     , out ByteArray byteArray);
+                        bCheckedOut = true;
 
 
                         ByteArray uploadTicket = null;
@@ -982,12 +988,13 @@ namespace Ixsato.EVVETIA.Common4VLT
             }
             catch (Exception e)
             {
-                // On failure the check-out is undone so the file is not left locked; errors from
-                // the undo are ignored so the original error is the one thrown.
+                // On failure the check-out made here is undone so the file is not left locked;
+                // errors from the undo are ignored so the original error is the one thrown.
                 try
                 {
-                    // Undo check-out the file
-                    vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
+                    // Undo check-out the file, only one this method made
+                    if (bCheckedOut)
+                        vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
                 }
                 catch { }
 
@@ -1013,6 +1020,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             File mFile = file;
             string step = "Init";
+            bool bCheckedOut = false;
             try
             {
                 step = "Get content source provider";
@@ -1179,6 +1187,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                                                     , file.Name
                                                                     , Resources.CheckoutForPropertyUpdate
                                                                     , out ByteArray byteArray);
+                        bCheckedOut = true;
 
                         ByteArray uploadTicket = null;
                         BOM bom = null;
@@ -1289,8 +1298,9 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 try
                 {
-                    // Undo check-out the file
-                    vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
+                    // Undo check-out the file, only one this method made
+                    if (bCheckedOut)
+                        vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
                 }
                 catch { }
 
@@ -1439,6 +1449,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             File mFile = file;
             string step = "Init";
+            bool bCheckedOut = false;
             try
             {
                 step = "Get content source provider";
@@ -1575,6 +1586,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                                                     , file.Name
                                                                     , "Checkout for property update"
                                                                     , out ByteArray byteArray);
+                        bCheckedOut = true;
 
 
                         ByteArray uploadTicket = null;
@@ -1632,8 +1644,9 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 try
                 {
-                    // Undo check-out the file
-                    vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
+                    // Undo check-out the file, only one this method made
+                    if (bCheckedOut)
+                        vltCn.WebServiceManager.DocumentService.UndoCheckoutFile(file.MasterId, out ByteArray byteArray);
                 }
                 catch { }
                 throw new Exception(AdminMaster.GetExceptionMessage(e

@@ -169,6 +169,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 						//создаем из найденных
 						if (!(CopyFolder(folder, newFolder, folder.Name, includeProperties, out errMsg)))
 						{
+							ret = false;
 							break;
 						}
 					}
@@ -176,6 +177,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 			}
 			catch (Exception ex)
 			{
+				ret = false;
 				errMsg = ex.Message;                
             }
 			mRecursionDepth--;
@@ -265,6 +267,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 						//создаем из найденных
 						if (!(CopyFolder(folder, newFolder, folder.Name, null, out errMsg)))
 						{
+							ret = false;
 							break;
 						}
 					}

@@ -108,7 +108,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
                 // The master ID is used, not the iteration, so the link leads to the entity rather
                 // than one version of it.
-                final += "/" + VltEnt.EntityMasterId;
+                final += VltEnt.EntityMasterId;
 
                 return final;
             }
@@ -126,7 +126,7 @@ namespace Ixsato.EVVETIA.Common4VLT
 
                 // EntityName is escaped for the URI fragment, and r= carries JobState to pick the
                 // entity type.
-                return uri.Scheme + "://" + uri.Host + "/AutodeskTC/" + VltCn.Vault + "/default.aspx#searchable=true&pg=1&cd=false&c=" + Uri.EscapeUriString(VltEnt.EntityName) + "&r=" + JobState;
+                return uri.Scheme + "://" + uri.Host + "/AutodeskTC/" + VltCn.Vault + "/default.aspx#searchable=true&pg=1&cd=false&c=" + Uri.EscapeDataString(VltEnt.EntityName) + "&r=" + JobState;
             }
         }
 

@@ -75,6 +75,12 @@ namespace Common4VLT.Tests
             Assert.Equal((copy.Id, "Jan"), (docs.GetFolderByPath("$/Copy").Id, Owner(copy)));
             Assert.True(FolderMaster.FolderExists(docs, "$/Copy/A/B", out var deep));
             Assert.False(server.EntityACLs.ContainsKey(deep.Id));
+
+            var gone = server.AddCategory("FLDR", "Gone");
+            ext.AddFolderWithCategory("G", src.Id, false, gone.ID);
+            server.Categories.Remove(gone);
+            Assert.False(new FolderCloner(cn, false, true).CopyFolder(src, root, "Part", out err));
+            Assert.False(new FolderCloner(cn, false, true).CopyFolder(src, root, "Part", null, out err));
         }
 
         [Fact]
@@ -172,7 +178,7 @@ namespace Common4VLT.Tests
             var b = Add(cn, "$/M", "b.iam", "", a.Id);
             var c = Add(cn, "$/M", "c.ipt");
             var sub = Add(cn, "$/M", "sub.idw", "", c.Id, a.Id);
-            var top = Add(cn, "$/M", "top.idw", "", b.Id, sub.Id);
+            var top = Add(cn, "$/M", "top.idw", "", b.Id, sub.Id, Add(cn, "$/M", "e.idw").Id);
             foreach (bool recurse in new[] { false, true })
             {
                 List<File> models = null;
@@ -222,6 +228,9 @@ namespace Common4VLT.Tests
             server.FileContents[v3.Id].Bom.PropArray = new BOMProp[0];
             Assert.Throws<Exception>(() => FileMaster.UpdatePropertiesAndBOM(cn, v3, new Dictionary<long, object> { [defs[0].Id] = "x" }));
             Assert.Equal((3, false), (Latest(cn, file).VerNum, Latest(cn, file).CheckedOut));
+            cn.WebServiceManager.DocumentService.CheckoutFile(v3.Id, CheckoutFileOptions.Master, "PC", "p.ipt", "", out _);
+            Assert.Throws<Exception>(() => FileMaster.UpdateProperties(cn, v3, values));
+            Assert.True(Latest(cn, file).CheckedOut);
         }
 
         [Fact]
@@ -269,6 +278,15 @@ namespace Common4VLT.Tests
 
             var row = new FileBOMRetriever(cn).GetFileBOMRows(a.Id).Single();
             Assert.Equal((p1.Id, "P1", 5.0, 7.0), (row.FileId, row.BOMComp.UniqueId, row.Quant, row.TotalQty));
+            var m = Asm("m.iam", BOMStructureEnum.kNormalBOMStructure, (1, "P1", p1.Id, BOMStructureEnum.kNormalBOMStructure, 2, -1),
+                (2, "s.iam", s.Id, BOMStructureEnum.kReferenceBOMStructure, 2, -1), (3, "ph.iam", ph.Id, BOMStructureEnum.kReferenceBOMStructure, 3, -1),
+                (4, "P1", p1.Id, BOMStructureEnum.kNormalBOMStructure, 2, 5), (5, "X", s.Id, BOMStructureEnum.kNormalBOMStructure, 1, -1));
+            var mb = server.FileContents[m.Id].Bom;
+            mb.InstArray[3].ParId = 3;
+            mb.InstArray = mb.InstArray.Append(new BOMInst { ParId = 3, CldId = 1, Quant = 1, QuantOverde = -1 }).ToArray();
+            mb.SchmOccArray = mb.SchmOccArray.Where(o => o.CompId != 4).ToArray();
+            Assert.Equal(new[] { (p1.Id, "P1", 17.0, 30.0), (s.Id, "X", 1.0, 1.0) },
+                new FileBOMRetriever(cn).GetFileBOMRows(m.Id).Select(r => (r.FileId, r.BOMComp.UniqueId, r.Quant, r.TotalQty)));
 
             var bom = cn.WebServiceManager.DocumentService.GetBOMByFileId(a.Id);
             Bomings.GetFileBomChildData(cn.WebServiceManager.DocumentService, bom, bom.SchmOccArray[0], true, out string pos, out double qty, out string uom);
@@ -292,7 +310,7 @@ namespace Common4VLT.Tests
             var file = Add(cn, "$/L", "a b.ipt");
             var lm = new LinkMaster(cn, new FileIteration(cn, file));
             Assert.Equal("$/L/a b.ipt", lm.VeLinkObjectID);
-            Assert.Equal("http://localhost/AutodeskTC/Vault/default.aspx#currentfolder=file//" + file.MasterId, lm.TcLinkMaster);
+            Assert.Equal("http://localhost/AutodeskTC/Vault/default.aspx#currentfolder=file/" + file.MasterId, lm.TcLinkMaster);
             Assert.Equal("http://localhost/ExportToVault/GetFile.aspx?vaultName=Vault&file=%24%2fL%2fa+b.ipt&type=OBJECT_TYPE_FILE", lm.VeLinkAsHttp);
             Assert.Contains("ServerName=localhost" + Environment.NewLine + "VaultName=Vault", lm.VeLinkAcrContents);
             Assert.Contains("RefType=OBJECT_TYPE_FILE" + Environment.NewLine + "RefString=$/L/a b.ipt", lm.VeLinkAcrContents);
@@ -301,7 +319,7 @@ namespace Common4VLT.Tests
             var item = new LinkMaster(cn, new Ent { EntityClass = new EntityClass("ITEM") });
             Assert.Equal(("OBJECT_TYPE_ITEM", "100-2"), (item.VeLinkObjectType, item.VeLinkObjectID));
             Assert.EndsWith("#searchable=true&pg=1&cd=false&c=100-2&r=1", item.TcSearchResult);
-            Assert.EndsWith("currentfolder=co//8", new LinkMaster(cn, new Ent { EntityClass = new EntityClass("CO") }).TcLinkMaster);
+            Assert.EndsWith("currentfolder=co/8", new LinkMaster(cn, new Ent { EntityClass = new EntityClass("CO") }).TcLinkMaster);
             Assert.Throws<Exception>(() => new LinkMaster(cn, new Autodesk.DataManagement.Client.Framework.Vault.Currency.Entities.Folder(cn, cn.WebServiceManager.DocumentService.GetFolderRoot())));
         }
     }

@@ -226,8 +226,10 @@ namespace Autodesk.Connectivity.WebServices
                 Typ = a.Typ, Source = a.Source, RefId = a.RefId, ExpectedVaultPath = a.ExpectedVaultPath,
             }).ToArray();
 
+        /// <summary>A file with no children gets a null FileAssocs, as an empty array arrives off the wire.</summary>
         public FileAssocArray[] GetRevisionFileAssociationsByIds(long[] fileIds, FileAssociationTypeEnum parentAssociationType, bool parentRecurse, FileAssociationTypeEnum childAssociationType, bool childRecurse, bool includeRelatedDocuments, bool includeLibraryContents, bool includeHidden)
-            => fileIds.Select(id => new FileAssocArray { FileAssocs = Children(id, childAssociationType, childRecurse, includeHidden).Select(a => new FileAssoc { CldFile = _server.FileById(a.CldFileId) }).ToArray() }).ToArray();
+            => fileIds.Select(id => Children(id, childAssociationType, childRecurse, includeHidden).Select(a => new FileAssoc { CldFile = _server.FileById(a.CldFileId) }).ToArray())
+                .Select(assocs => new FileAssocArray { FileAssocs = assocs.Length == 0 ? null : assocs }).ToArray();
 
         IEnumerable<FileAssocParam> Children(long fileId, FileAssociationTypeEnum type, bool recurse, bool includeHidden)
         {
