@@ -177,9 +177,14 @@ namespace Ixsato.EVVETIA.Common4VLT
                     bool overriden = inst.QuantOverde > -1;
                     double baseQty = compToFind == null ? 1 : compToFind.BaseQty;
                     double overde = overriden ? inst.QuantOverde : quant * baseQty;
-                    // An inseparable instance counts zero.
+                    // An inseparable instance zeroes the whole result and skips the rest of that
+                    // component's instances.
                     if (GetBomStructure(xRefBOM, inst) == BOMStructureEnum.kInseperableBOMStructure)
-                        continue;
+                    {
+                        result = 0;
+                        overrideQuant = 0;
+                        break;
+                    }
                     var instUp = inst;
                     var compUp = xRefBOM.CompArray.FirstOrDefault(n => n.Id == instUp.ParId);
                     // A direct child of the root has no parents to multiply through.
