@@ -646,7 +646,8 @@ namespace Ixsato.EVVETIA.Common4VLT
             Folder rootFolder = vltCn.WebServiceManager.DocumentService.GetFolderRoot();
 
             // Pages through results with the bookmark until the collected count reaches the
-            // server's total; status is null only before the first call.
+            // server's total; status is null only before the first call. A null page (e.g. hits
+            // hidden by permissions) ends the search.
             while ((status == null) || (foundFiles.Count < status.TotalHits))
             {
                 FileFolder[] results = vltCn.WebServiceManager.DocumentService.FindFileFoldersBySearchConditions(
@@ -667,6 +668,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         folderList.Add(results[i].Folder.FullName);
                     }
                 }
+                else { break; }
             }
             return foundFiles.Count;
         }
@@ -740,6 +742,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 {
                     mFls.AddRange(mHlp);
                 }
+                else { break; }
             }
             if (mFls.Count > 0)
             {

@@ -145,7 +145,7 @@ namespace Common4VLT.Tests
         }
 
         [Fact]
-        public void SearchesPageByBookmarkAndMissingPathsGiveIdMinusOne()
+        public async System.Threading.Tasks.Task SearchesPageByBookmarkAndMissingPathsGiveIdMinusOne()
         {
             var server = new VaultServer { SearchPageSize = 1 };
             var cn = TestServer.Connect(server);
@@ -168,6 +168,12 @@ namespace Common4VLT.Tests
             Assert.Equal(2, files.Length);
             cond.SrchTxt = "none";
             Assert.False(FileMaster.FilesFoundInVault(docs, new[] { cond }, null, out files));
+
+            cond.SrchTxt = "x.ipt";
+            cn.WebServiceManager.SecurityService.UpdateACL(a.MasterId, new[] { new ACE { UserGrpId = server.LoggedInUserId, PermisArray = new[] { new AccessPermis { Id = 1 } } } }, PrpgType.ROOT);
+            var hidden = System.Threading.Tasks.Task.Run(() => (FileMaster.GetFoldersContainingFile(cn, "x.ipt", out folders), FileMaster.FilesFoundInVault(docs, new[] { cond }, null, out files)));
+            Assert.Same(hidden, await System.Threading.Tasks.Task.WhenAny(hidden, System.Threading.Tasks.Task.Delay(5000)));
+            Assert.Equal(((1, true), "$/B/C", 1), (await hidden, folders.Single(), files.Length));
         }
 
         [Fact]

@@ -94,14 +94,18 @@ namespace Autodesk.Connectivity.WebServicesTools
         internal IEnumerable<long> ChildFileIds(long fileId) => FileAssociations.TryGetValue(fileId, out var a) ? a.Select(c => c.CldFileId) : new long[0];
 
         /// <summary>One page of the hits from the position in the bookmark; the bookmark then points past it.</summary>
-        internal T[] Page<T>(IEnumerable<T> hits, ref string bookmark, out SrchStatus status)
+        internal T[] Page<T>(IEnumerable<T> hits, ref string bookmark, out SrchStatus status, Func<T, long> masterId = null)
         {
             var all = hits.ToList();
+            // Hits whose master's ACL denies the logged-in user read (permission 1) count in TotalHits but are left out of
+            // the pages; an empty page then comes back null.
+            var visible = masterId == null ? all : all.Where(h => !(EntityACLs.TryGetValue(masterId(h), out var acl)
+                && acl.ACEArray.Any(e => e.UserGrpId == LoggedInUserId && e.PermisArray?.Any(p => p.Id == 1 && !p.Val) == true))).ToList();
             int from = string.IsNullOrEmpty(bookmark) ? 0 : int.Parse(bookmark);
-            var page = all.Skip(from).Take(SearchPageSize).ToArray();
+            var page = visible.Skip(from).Take(SearchPageSize).ToArray();
             bookmark = (from + page.Length).ToString();
             status = new SrchStatus { TotalHits = all.Count };
-            return page;
+            return page.Length == 0 && masterId != null ? null : page;
         }
     }
 }

@@ -88,16 +88,17 @@ namespace Autodesk.Connectivity.WebServices
         }
 
         /// <summary>The files under the folders whose property values equal each condition's text, one page per call; the bookmark
-        /// tells where the next page starts.</summary>
+        /// tells where the next page starts. Files the logged-in user may not read count in TotalHits but are left out of their
+        /// page; an empty page comes back null.</summary>
         public File[] FindFilesBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus)
-            => FindFileFoldersBySearchConditions(conditions, sortConditions, folderIds, recurseFolders, latestOnly, ref bookmark, out searchStatus).Select(ff => ff.File).ToArray();
+            => FindFileFoldersBySearchConditions(conditions, sortConditions, folderIds, recurseFolders, latestOnly, ref bookmark, out searchStatus)?.Select(ff => ff.File).ToArray();
 
         public FileFolder[] FindFileFoldersBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, long[] folderIds, bool recurseFolders, bool latestOnly, ref string bookmark, out SrchStatus searchStatus)
         {
             var folders = GetFoldersByIds(folderIds).Concat(recurseFolders ? folderIds.SelectMany(id => GetFoldersByParentId(id, true)) : new Folder[0]).ToArray();
             var hits = _server.Files.Where(f => folders.Any(d => d.Id == f.FolderId) && (!latestOnly || _server.LatestFile(f.MasterId) == f)
                 && _server.Matches(FILE.CLASS_ID, f.Id, conditions));
-            return _server.Page(hits.Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }), ref bookmark, out searchStatus);
+            return _server.Page(hits.Select(f => new FileFolder { File = f, Folder = folders.First(d => d.Id == f.FolderId) }), ref bookmark, out searchStatus, ff => ff.File.MasterId);
         }
         public Folder[] GetFoldersByFileMasterId(long fileMasterId) => GetFoldersByIds(new[] { _server.LatestFile(fileMasterId).FolderId });
         public bool GetUniqueFileNameRequired() { _server.Check(); return _server.UniqueFileNameRequired; }

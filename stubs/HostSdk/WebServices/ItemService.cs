@@ -14,13 +14,11 @@ namespace Autodesk.Connectivity.WebServices
         public UnitOfMeasure[] GetAllUnitsOfMeasure() => _server.Units.ToArray();
 
         /// <summary>Operator 3 (is exactly) on the item's stored property values; no conditions find every item.
-        /// Items whose master's ACL denies the logged-in user read (permission 1) count in TotalHits but are left out of their page; an empty page comes back null.</summary>
+        /// Items the logged-in user may not read count in TotalHits but are left out of their page; an empty page comes back null.</summary>
         public Item[] FindItemRevisionsBySearchConditions(SrchCond[] conditions, SrchSort[] sortConditions, bool latestOnly, ref string bookmark, out SrchStatus searchStatus)
         {
             var items = latestOnly ? _server.LatestItems : _server.Items.Where(i => !_server.ItemEdits.Contains(i));
-            var page = _server.Page(items.Where(i => _server.Matches("ITEM", i.Id, conditions)), ref bookmark, out searchStatus).Where(i => !(_server.EntityACLs.TryGetValue(i.MasterId, out var acl)
-                && acl.ACEArray.Any(e => e.UserGrpId == _server.LoggedInUserId && e.PermisArray?.Any(p => p.Id == 1 && !p.Val) == true))).ToArray();
-            return page.Length == 0 ? null : page;
+            return _server.Page(items.Where(i => _server.Matches("ITEM", i.Id, conditions)), ref bookmark, out searchStatus, i => i.MasterId);
         }
 
         public Item GetLatestItemByItemNumber(string itemNumber) =>
