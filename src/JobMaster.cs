@@ -458,9 +458,9 @@ namespace Ixsato.EVVETIA.Common4VLT
 				if (nodeList == null || nodeList.Count == 0)
 					throw new Exception(string.Format("No node found in xPath '{0}' in File '{1}'", xPath, ffnConfig));
 
-				foreach (object parentNode in nodeList)
+				foreach (XmlNode parentNode in nodeList)
 				{
-					foreach (XmlNode node in ((XmlNode)parentNode).ChildNodes)
+					foreach (XmlNode node in parentNode.ChildNodes)
 					{
 						// The element name is compared ignoring case. A duplicate key, compared
 						// ignoring case, makes Add throw.
@@ -485,9 +485,8 @@ namespace Ixsato.EVVETIA.Common4VLT
 		/// <returns></returns>
 		public static string GetJobProcessorConfigFfnByVaultProduct()
 		{
-			string retVal = "Vault.Job.Processor.exe.Config";
 			// Resolves to the product's folder that the running process started from.
-			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, retVal);
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vault.Job.Processor.exe.Config");
 		}
 
 		/// <summary>
