@@ -588,8 +588,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             sb.AppendLine($"    ,StringRes        NVARCHAR(Max)");
             sb.AppendLine($"  )");
             sb.AppendLine($"END");
-            string sb_String = sb.ToString();
-            return sb_String;
+            return sb.ToString();
         }
 
         #endregion Private Methods
