@@ -180,7 +180,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
         private bool _checkDb()
         {
             string strBlock = Tools.Block;
-            string pubFileName = string.Empty;
+            string query = string.Empty;
             try
             {
                 foreach (var itemPublishedFile in _publishedFiles)
@@ -189,8 +189,8 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                     foreach (var ecLinkData in _getDbData(itemPublishedFile.Key,itemPublishedFile.Value))
                     {
                         strBlock = Tools.BlockID5;
-                        pubFileName = _pubFileQuery(ecLinkData);
-                        using (SqlCommand cmd = new SqlCommand(pubFileName, DiSqlCn))
+                        query = _pubFileQuery(ecLinkData);
+                        using (SqlCommand cmd = new SqlCommand(query, DiSqlCn))
                         {
                             // The connection is opened on demand and closed after each call, so
                             // every link row runs on a fresh open.
@@ -216,7 +216,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             }
             catch (SqlException sqlex)
             {
-                throw new Exception(string.Format(Tools.ExceptionMessageTechnicalDetails, MethodBase.GetCurrentMethod().DeclaringType.FullName, strBlock, sqlex.LineNumber, sqlex.Message, pubFileName));
+                throw new Exception(string.Format(Tools.ExceptionMessageTechnicalDetails, MethodBase.GetCurrentMethod().DeclaringType.FullName, strBlock, sqlex.LineNumber, sqlex.Message, query));
             }
             
             catch (Exception ex)
