@@ -107,13 +107,13 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 // CompletedJob must be set before parsing, because the parser reads both its
                 // parameters and its job type.
                 CompletedJob = publishJob;
-                CompleteJob_AcrbtcPubsDiEc();
+                ReadCompletedJobParams();
                 // Outcome and message are stored after parsing and are used only later, when the
                 // stored procedure call is built.
                 _logMessage = logMessage;
                 _jobOutcome = jobOutcome;
                 // PendingPublication is set from the job parameters inside
-                // CompleteJob_AcrbtcPubsDiEc, so it has to run before this check.
+                // ReadCompletedJobParams, so it has to run before this check.
                 if (PendingPublication)
                 {
                     strBlock = Tools.BlockID4;
@@ -330,7 +330,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
         /// is required; a missing one throws. JobParmNamesVP entries fall back to placeholder
         /// values instead.
         /// </summary>
-        private void CompleteJob_AcrbtcPubsDiEc()
+        private void ReadCompletedJobParams()
         {
             string strBlock = Tools.Block;
             try
