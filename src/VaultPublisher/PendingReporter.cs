@@ -456,27 +456,26 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
         private int PublishedFileType(IJob job)
         {
             int clientLinkType = 0;
-            string sBuf = job.JobType;
-            sBuf = sBuf.Trim();
+            string jobType = job.JobType.Trim();
             //Autodesk.Connectivity.WebServices.LinkType
-            if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.Publish))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDXF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSTEP))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSAT))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorStl))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorJt))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorGEO))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventor3dPdf))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorRaster))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishOfficePDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishCopyNativeFiles))) clientLinkType = (int)LinkTypes_EcMirror.FfnNative;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishVisualization))) clientLinkType = (int)LinkTypes_EcMirror.FfnVisualization;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishThumbnail))) clientLinkType = (int)LinkTypes_EcMirror.FfnThumbnail;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishEPLAN))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.Publish))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDXF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSTEP))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSAT))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorStl))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorJt))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorGEO))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventor3dPdf))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorRaster))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishOfficePDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishCopyNativeFiles))) clientLinkType = (int)LinkTypes_EcMirror.FfnNative;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishVisualization))) clientLinkType = (int)LinkTypes_EcMirror.FfnVisualization;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishThumbnail))) clientLinkType = (int)LinkTypes_EcMirror.FfnThumbnail;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishEPLAN))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
             return clientLinkType;
         }
 
