@@ -102,7 +102,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 strBlock = Tools.BlockID;
                 if (publishJob == null) throw new Exception(Tools.BlockID1);
                 strBlock = Tools.BlockID2;
-                lgMsgJob(publishJob);
+                LogJob(publishJob);
                 strBlock = Tools.BlockID3;
                 // CompletedJob must be set before parsing, because the parser reads both its
                 // parameters and its job type.
@@ -167,12 +167,12 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 
         #region Private Methods
 
-        private void lgMsgJob(IJob e)
+        private void LogJob(IJob job)
         {
-            StringBuilder sb = new($"Job: [{e.Id}] [{e.VaultName}]");
-            sb.AppendLine($"Type: [{e.JobType}]\tDescription: {e.Description}");
+            StringBuilder sb = new($"Job: [{job.Id}] [{job.VaultName}]");
+            sb.AppendLine($"Type: [{job.JobType}]\tDescription: {job.Description}");
             sb.AppendLine("Job parameters (0): ");
-            foreach (KeyValuePair<string, string> kvp in e.Params)
+            foreach (KeyValuePair<string, string> kvp in job.Params)
                 sb.AppendLine($"\tName: [{kvp.Key}]\tValue: {(kvp.Key.Equals(JobParmNamesEC.DI_Cn.ToString(), StringComparison.InvariantCultureIgnoreCase) ? "***" : kvp.Value)}");
             _log.Log(sb.ToString(), TraceLevel.Info);
         }
