@@ -488,14 +488,14 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 strBlock = Tools.BlockID;
                 // The description shows the target server, catalog and tracking id so the queued
                 // job can be traced back to the database row.
-                string jobDescripton = String.Format(Tools.JobDescriptionECexport, JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), DiServer, DiCatalog, EcJob_id);
+                string jobDescription = String.Format(Tools.JobDescriptionECexport, JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), DiServer, DiCatalog, EcJob_id);
 
                 strBlock = Tools.BlockID2;
                 JobParams jobParams = new(Tools.JobParamNameEcJobId, EcJob_id.ToString());
 
                 strBlock = Tools.BlockID3;
                 // The follow-up job gets the completed job's priority minus one.
-                jobEC = new(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), jobParams, jobDescripton, CompletedJob.Priority - 1);
+                jobEC = new(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), jobParams, jobDescription, CompletedJob.Priority - 1);
 
                 strBlock = Tools.BlockID4;
                 JobMaster.CreateJob(VltCn.WebServiceManager.JobService, jobEC);
