@@ -119,7 +119,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                     strBlock = Tools.BlockID4;
                     // The export job is queued only when the publish job flagged a pending
                     // publication and the database reported back a usable tracking id.
-                    if (_checkDb())
+                    if (_reportToDb())
                     {
                         strBlock = Tools.BlockID5;
                         jobEC = _createEcJob();
@@ -177,7 +177,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             _log.Log(sb.ToString(), TraceLevel.Info);
         }
 
-        private bool _checkDb()
+        private bool _reportToDb()
         {
             string strBlock = Tools.Block;
             string query = string.Empty;
