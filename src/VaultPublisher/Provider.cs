@@ -107,7 +107,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 		private object GetPublisherCfgProvider()
 		{
 			if (publisherConfigProvider == null)
-			{ publisherConfigProvider = getPublisherConfigProvider(); }
+			{ publisherConfigProvider = LoadPublisherConfigProvider(); }
 
 			return publisherConfigProvider;
 		}
@@ -116,7 +116,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 		/// Throws when the file is missing; returns null when the type is not found or is not
 		/// public.
 		/// </summary>
-		private object getPublisherConfigProvider()
+		private object LoadPublisherConfigProvider()
 		{
 			object provider = null;
 
