@@ -384,7 +384,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 // value is rejected.
                 string diCnString = parms[JobParmNamesEC.DI_Cn].StringDecode();
                 if (string.IsNullOrWhiteSpace(diCnString))
-                    throw new Exception(string.Format(Tools.BlockMissingJobParmsEC2, JobParmNamesEC.DI_Cn));
+                    throw new Exception(string.Format(Tools.BlockEmptyJobParmsEC, JobParmNamesEC.DI_Cn));
                 DiSqlCn = new SqlConnection(diCnString);
 
                 strBlock = Tools.BlockID4;
@@ -415,7 +415,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                     }
                     else
                     {
-                        throw new Exception(string.Format(Tools.BlockMissingParameter, JobParmNamesEC.VaultClientLinkTypes, clientLinkType, Tools.BlockWrongEcLinkType));
+                        throw new Exception(string.Format(Tools.BlockInvalidParameter, JobParmNamesEC.VaultClientLinkTypes, clientLinkType, Tools.BlockWrongEcLinkType));
                     }
 
                 strBlock = Tools.BlockID8;

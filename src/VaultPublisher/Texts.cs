@@ -50,12 +50,12 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 		/// <summary>{0} parameter name.</summary>
 		internal const string BlockMissingJobParmsEC = "The job parameter {0} is missing.";
 		/// <summary>{0} parameter name.</summary>
-		internal const string BlockMissingJobParmsEC2 = "The job parameter {0} is empty.";
+		internal const string BlockEmptyJobParmsEC = "The job parameter {0} is empty.";
 		/// <summary>Stand-in values of missing published file names and entity ids.</summary>
 		internal const string BlockMissingJobParms = "";
 		internal const string BlockMissingJobParmsEntityIds = "-1";
 		/// <summary>{0} parameter name, {1} value, {2} reason.</summary>
-		internal const string BlockMissingParameter = "The job parameter {0} has the invalid value '{1}': {2}";
+		internal const string BlockInvalidParameter = "The job parameter {0} has the invalid value '{1}': {2}";
 		internal const string BlockWrongEcLinkType = "a link type must be an integer.";
 		/// <summary>{0} class, {1} step, {2} line, {3} SQL error, {4} query.</summary>
 		internal const string ExceptionMessageTechnicalDetails = "{0} [{1}] SQL error in line {2}: {3}\r\n{4}";
