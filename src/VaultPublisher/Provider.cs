@@ -28,7 +28,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 		/// </summary>
 		public static string VpcDllFfn => Path.Combine(
 			Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-			Globals.PublisherConfigProvider);
+			Globals.PublisherConfigDll);
 
 		public List<IJob> GetPublisherJobsByEntityAndConfigNames(IEntity sourceEntity, List<string> configNames)
 		{

@@ -7,7 +7,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 	internal static class Globals
 	{
 		internal const string UnSet = "<UnSet>";
-		internal const string PublisherConfigProvider = "Ixsato.EVVETIA.PublisherConfig.dll";
+		internal const string PublisherConfigDll = "Ixsato.EVVETIA.PublisherConfig.dll";
 		internal const string PublisherConfigProviderFullName = "Ixsato.EVVETIA.PublisherConfig.PublisherConfigProvider";
 		internal const string General_Error_NoPublisherConfigDll = "The publisher configuration DLL was not found";
 		internal const string EntityClassId = nameof(EntityClassId);
