@@ -102,24 +102,24 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 strBlock = Tools.BlockID;
                 if (publishJob == null) throw new Exception(Tools.BlockID1);
                 strBlock = Tools.BlockID2;
-                lgMsgJob(publishJob);
+                LogJob(publishJob);
                 strBlock = Tools.BlockID3;
                 // CompletedJob must be set before parsing, because the parser reads both its
                 // parameters and its job type.
                 CompletedJob = publishJob;
-                CompleteJob_AcrbtcPubsDiEc();
+                ReadCompletedJobParams();
                 // Outcome and message are stored after parsing and are used only later, when the
                 // stored procedure call is built.
                 _logMessage = logMessage;
                 _jobOutcome = jobOutcome;
                 // PendingPublication is set from the job parameters inside
-                // CompleteJob_AcrbtcPubsDiEc, so it has to run before this check.
+                // ReadCompletedJobParams, so it has to run before this check.
                 if (PendingPublication)
                 {
                     strBlock = Tools.BlockID4;
                     // The export job is queued only when the publish job flagged a pending
                     // publication and the database reported back a usable tracking id.
-                    if (_checkDb())
+                    if (_reportToDb())
                     {
                         strBlock = Tools.BlockID5;
                         jobEC = _createEcJob();
@@ -167,20 +167,20 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
 
         #region Private Methods
 
-        private void lgMsgJob(IJob e)
+        private void LogJob(IJob job)
         {
-            StringBuilder sb = new($"Job: [{e.Id}] [{e.VaultName}]");
-            sb.AppendLine($"Type: [{e.JobType}]\tDescription: {e.Description}");
+            StringBuilder sb = new($"Job: [{job.Id}] [{job.VaultName}]");
+            sb.AppendLine($"Type: [{job.JobType}]\tDescription: {job.Description}");
             sb.AppendLine("Job parameters (0): ");
-            foreach (KeyValuePair<string, string> kvp in e.Params)
+            foreach (KeyValuePair<string, string> kvp in job.Params)
                 sb.AppendLine($"\tName: [{kvp.Key}]\tValue: {(kvp.Key.Equals(JobParmNamesEC.DI_Cn.ToString(), StringComparison.InvariantCultureIgnoreCase) ? "***" : kvp.Value)}");
             _log.Log(sb.ToString(), TraceLevel.Info);
         }
 
-        private bool _checkDb()
+        private bool _reportToDb()
         {
             string strBlock = Tools.Block;
-            string pubFileName = string.Empty;
+            string query = string.Empty;
             try
             {
                 foreach (var itemPublishedFile in _publishedFiles)
@@ -189,8 +189,8 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                     foreach (var ecLinkData in _getDbData(itemPublishedFile.Key,itemPublishedFile.Value))
                     {
                         strBlock = Tools.BlockID5;
-                        pubFileName = _pubFileQuery(ecLinkData);
-                        using (SqlCommand cmd = new SqlCommand(pubFileName, DiSqlCn))
+                        query = _pubFileQuery(ecLinkData);
+                        using (SqlCommand cmd = new SqlCommand(query, DiSqlCn))
                         {
                             // The connection is opened on demand and closed after each call, so
                             // every link row runs on a fresh open.
@@ -216,7 +216,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             }
             catch (SqlException sqlex)
             {
-                throw new Exception(string.Format(Tools.ExceptionMessageTechnicalDetails, MethodBase.GetCurrentMethod().DeclaringType.FullName, strBlock, sqlex.LineNumber, sqlex.Message, pubFileName));
+                throw new Exception(string.Format(Tools.ExceptionMessageTechnicalDetails, MethodBase.GetCurrentMethod().DeclaringType.FullName, strBlock, sqlex.LineNumber, sqlex.Message, query));
             }
             
             catch (Exception ex)
@@ -330,7 +330,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
         /// is required; a missing one throws. JobParmNamesVP entries fall back to placeholder
         /// values instead.
         /// </summary>
-        private void CompleteJob_AcrbtcPubsDiEc()
+        private void ReadCompletedJobParams()
         {
             string strBlock = Tools.Block;
             try
@@ -384,7 +384,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 // value is rejected.
                 string diCnString = parms[JobParmNamesEC.DI_Cn].StringDecode();
                 if (string.IsNullOrWhiteSpace(diCnString))
-                    throw new Exception(string.Format(Tools.BlockMissingJobParmsEC2, JobParmNamesEC.DI_Cn));
+                    throw new Exception(string.Format(Tools.BlockEmptyJobParmsEC, JobParmNamesEC.DI_Cn));
                 DiSqlCn = new SqlConnection(diCnString);
 
                 strBlock = Tools.BlockID4;
@@ -415,7 +415,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                     }
                     else
                     {
-                        throw new Exception(string.Format(Tools.BlockMissingParameter, JobParmNamesEC.VaultClientLinkTypes, clientLinkType, Tools.BlockWrongEcLinkType));
+                        throw new Exception(string.Format(Tools.BlockInvalidParameter, JobParmNamesEC.VaultClientLinkTypes, clientLinkType, Tools.BlockWrongEcLinkType));
                     }
 
                 strBlock = Tools.BlockID8;
@@ -456,27 +456,26 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
         private int PublishedFileType(IJob job)
         {
             int clientLinkType = 0;
-            string sBuf = job.JobType;
-            sBuf = sBuf.Trim();
+            string jobType = job.JobType.Trim();
             //Autodesk.Connectivity.WebServices.LinkType
-            if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.Publish))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDXF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSTEP))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSAT))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorStl))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorJt))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorGEO))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventor3dPdf))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorRaster))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishOfficePDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishCopyNativeFiles))) clientLinkType = (int)LinkTypes_EcMirror.FfnNative;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishVisualization))) clientLinkType = (int)LinkTypes_EcMirror.FfnVisualization;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishThumbnail))) clientLinkType = (int)LinkTypes_EcMirror.FfnThumbnail;
-            else if (sBuf.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishEPLAN))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.Publish))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishAutoCadDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDXF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorDWG))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorPDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSTEP))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorSAT))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorStl))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorJt))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorGEO))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventor3dPdf))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishInventorRaster))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishOfficePDF))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishCopyNativeFiles))) clientLinkType = (int)LinkTypes_EcMirror.FfnNative;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishVisualization))) clientLinkType = (int)LinkTypes_EcMirror.FfnVisualization;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishThumbnail))) clientLinkType = (int)LinkTypes_EcMirror.FfnThumbnail;
+            else if (jobType.Equals(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.PublishEPLAN))) clientLinkType = (int)LinkTypes_EcMirror.FfnPublished;
             return clientLinkType;
         }
 
@@ -489,14 +488,14 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
                 strBlock = Tools.BlockID;
                 // The description shows the target server, catalog and tracking id so the queued
                 // job can be traced back to the database row.
-                string jobDescripton = String.Format(Tools.JobDescriptionECexport, JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), DiServer, DiCatalog, EcJob_id);
+                string jobDescription = String.Format(Tools.JobDescriptionECexport, JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), DiServer, DiCatalog, EcJob_id);
 
                 strBlock = Tools.BlockID2;
                 JobParams jobParams = new(Tools.JobParamNameEcJobId, EcJob_id.ToString());
 
                 strBlock = Tools.BlockID3;
                 // The follow-up job gets the completed job's priority minus one.
-                jobEC = new(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), jobParams, jobDescripton, CompletedJob.Priority - 1);
+                jobEC = new(JobMaster.GetJobTypeStringByJobTypeEnum(JobMaster.JobTypes.ExportPostProcess), jobParams, jobDescription, CompletedJob.Priority - 1);
 
                 strBlock = Tools.BlockID4;
                 JobMaster.CreateJob(VltCn.WebServiceManager.JobService, jobEC);
@@ -588,8 +587,7 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultPublisher
             sb.AppendLine($"    ,StringRes        NVARCHAR(Max)");
             sb.AppendLine($"  )");
             sb.AppendLine($"END");
-            string sb_String = sb.ToString();
-            return sb_String;
+            return sb.ToString();
         }
 
         #endregion Private Methods
