@@ -100,7 +100,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                                 , bool allowSync = true)
 
         {
-            byte[] rButes = null;
+            byte[] fileBytes = null;
             string step = "Init";
             try
             {
@@ -138,15 +138,15 @@ namespace Ixsato.EVVETIA.Common4VLT
                             // advances the offset for the next request; a part reporting zero is
                             // not copied and the offset stays put, so the loop then depends on the
                             // server setting IsComplete.
-                            int fileTransferHeaderValue = vltCn.WebServiceManager.FilestoreService?.FileTransferHeaderValue?.UncompressedSize ?? 0;
-                            if (fileTransferHeaderValue > 0)
+                            int partSize = vltCn.WebServiceManager.FilestoreService?.FileTransferHeaderValue?.UncompressedSize ?? 0;
+                            if (partSize > 0)
                             {
                                 //Write the part to the memory stream
                                 step = "Copy to: " + nameof(memStr);
                                 filePart.CopyTo(memStr);
 
                                 //Update the byte counter
-                                byteCtr += fileTransferHeaderValue;
+                                byteCtr += partSize;
                             }
                         }
                     }
@@ -156,7 +156,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // byteCtr equals the total of all copied parts, so the array is sized to
                     // exactly the bytes held in the memory stream; an empty file yields a
                     // zero-length array.
-                    rButes = new byte[byteCtr];
+                    fileBytes = new byte[byteCtr];
                     if (byteCtr > 0)
                     {
                         //Get the byte array
@@ -166,7 +166,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         memStr.Seek(0, SeekOrigin.Begin);
                         // The cast to int limits this path to files under 2 GB, since byte arrays
                         // and MemoryStream are int-indexed.
-                        memStr.Read(rButes, 0, (int)byteCtr);
+                        memStr.Read(fileBytes, 0, (int)byteCtr);
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         , method: MethodBase.GetCurrentMethod()
                         , step: step));
             }
-            return rButes;
+            return fileBytes;
         }
 
         #endregion -- DownloadFile
