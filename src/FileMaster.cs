@@ -41,7 +41,6 @@ namespace Ixsato.EVVETIA.Common4VLT
                                         , string downloadAsFfn
                                         , bool allowSync = true)
         {
-            string fnName = MethodBase.GetCurrentMethod().Name;
             string step = "Init";
             try
             {
@@ -328,8 +327,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     throw new Exception(Resources.FileNotFound + ": " + vaultFileFullName);
                 }
 
-                string filer = Path.Combine(downloadPath, vf[0].Name);
-                bHlp = FileDownloadedToLocalDir(vltCn, vf[0], checkoutFile, filer, out errMsg);
+                bHlp = FileDownloadedToLocalDir(vltCn, vf[0], checkoutFile, Path.Combine(downloadPath, vf[0].Name), out errMsg);
             }
             catch (Exception e)
             {
@@ -527,10 +525,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                     }
                     else
                     {
-                        FileIteration fileIt = new FileIteration(vltCn, mFile);
                         AcquireFilesSettings aqSettings = new AcquireFilesSettings(vltCn, true);
                         aqSettings.DefaultAcquisitionOption = AcquireFilesSettings.AcquisitionOption.Checkout;
-                        aqSettings.AddFileToAcquire(fileIt, AcquireFilesSettings.AcquisitionOption.Checkout);
+                        aqSettings.AddFileToAcquire(fileIter, AcquireFilesSettings.AcquisitionOption.Checkout);
 
                         //Checkout the file
                         AcquireFilesResults acquireResults = vltCn.FileManager.AcquireFiles(aqSettings);
