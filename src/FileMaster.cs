@@ -627,7 +627,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 PropDefId = propertyDefinition.Id,
                 PropTyp = PropertySearchType.SingleProperty,
-                SrchOper = 3, // "is equal to"
+                SrchOper = (long)SearchOperator.Equals, // "is equal to"
                 SrchTxt = fileName,
             };
 
