@@ -1209,7 +1209,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             {
                                 step = "Update properties in BOM";
 
-                                foreach (long ctntSrcProp in propDefId_PropVal.Keys)
+                                foreach (long propDefId in propDefId_PropVal.Keys)
                                 {
                                     if (updateByMonikerOnly)
                                     {
@@ -1220,22 +1220,22 @@ namespace Ixsato.EVVETIA.Common4VLT
                                         // Only properties with writable content-source mappings
                                         // take part in moniker-only matching; the others are
                                         // skipped here.
-                                        if (ctntSrcPropDefs.TryGetValue(ctntSrcProp, out spdDefs))
+                                        if (ctntSrcPropDefs.TryGetValue(propDefId, out spdDefs))
                                         {
                                             foreach (var spdDef in spdDefs)
                                             {
                                                 foreach (var oldProp in oldCompProp.Where(e => e.Moniker == spdDef.Moniker))
                                                 {
-                                                    FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, ctntSrcProp, oldProp);
+                                                    FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, propDefId, oldProp);
                                                 }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        foreach (var oldProp in oldCompProp.Where(e => e.PropDefId == ctntSrcProp))
+                                        foreach (var oldProp in oldCompProp.Where(e => e.PropDefId == propDefId))
                                         {
-                                            FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, ctntSrcProp, oldProp);
+                                            FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, propDefId, oldProp);
                                         }
                                     }
                                 }
@@ -1317,13 +1317,13 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// string BOM property when the moniker is missing, and adds a value row when the property
         /// exists but has no top-level value. Null values are stored as empty strings.
         /// </summary>
-        private static void FillCompValuesAccordingPropertyDef(Dictionary<long, object> propDefId_PropVal, ref string step, ref BOM bom, long ctntSrcProp, CompProp oldProp)
+        private static void FillCompValuesAccordingPropertyDef(Dictionary<long, object> propDefId_PropVal, ref string step, ref BOM bom, long propDefId, CompProp oldProp)
         {
-            IEnumerable<BOMProp> backProp = bom.PropArray.Where(e => e.Moniker.Equals(oldProp.Moniker));
-            if (backProp != null)
+            IEnumerable<BOMProp> bomProps = bom.PropArray.Where(e => e.Moniker.Equals(oldProp.Moniker));
+            if (bomProps != null)
             {
                 //Update BOM single property
-                if (backProp.Count() == 0)
+                if (bomProps.Count() == 0)
                 {
                     // Add BOM property
 
@@ -1351,7 +1351,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         Id = ++maxBomAttrId,
                         CompId = 0,
                         PropId = maxPropId,
-                        Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString()
+                        Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString()
                     };
 
                     List<BOMCompAttr> bomAttrLst = bom.CompAttrArray.ToList();
@@ -1362,7 +1362,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 {
                     bool updateSingle = true;
 
-                    foreach (BOMProp prop in backProp)
+                    foreach (BOMProp prop in bomProps)
                     {
                         for (int i = 0; i < bom.CompAttrArray.Length; i++)
                         {
@@ -1370,7 +1370,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             // components are left alone.
                             if (bom.CompAttrArray[i].CompId == 0 && bom.CompAttrArray[i].PropId == prop.Id)
                             {
-                                bom.CompAttrArray[i].Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString();
+                                bom.CompAttrArray[i].Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString();
                                 updateSingle = false;
                             }
                         }
@@ -1379,7 +1379,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // the last match.
                     if (updateSingle)
                     {
-                        BOMProp lastPropDev = backProp.LastOrDefault();
+                        BOMProp lastBomProp = bomProps.LastOrDefault();
 
                         step = "Update component properties";
                         long maxBomAttrId = bom.CompAttrArray.Max(e => e.Id);
@@ -1387,8 +1387,8 @@ namespace Ixsato.EVVETIA.Common4VLT
                         {
                             Id = ++maxBomAttrId,
                             CompId = 0,
-                            PropId = lastPropDev.Id,
-                            Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString()
+                            PropId = lastBomProp.Id,
+                            Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString()
                         };
 
                         List<BOMCompAttr> bomAttrLst = bom.CompAttrArray.ToList();
