@@ -116,12 +116,12 @@ namespace Ixsato.EVVETIA.Common4VLT
 					if (entsAndAcLsByEntityIds != null && entsAndAcLsByEntityIds.ACLArray != null)
 					{
 						//если получены, то прописать на папку-копию
-						System.Collections.Generic.List<ACE> linkOfType = new System.Collections.Generic.List<ACE>();
-						foreach (ACL ACLArray in entsAndAcLsByEntityIds.ACLArray)
+						System.Collections.Generic.List<ACE> aces = new System.Collections.Generic.List<ACE>();
+						foreach (ACL acl in entsAndAcLsByEntityIds.ACLArray)
 						{
-							linkOfType.AddRange(ACLArray.ACEArray);
+							aces.AddRange(acl.ACEArray);
 						}
-						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, linkOfType.ToArray(), PrpgType.ROOT);
+						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, aces.ToArray(), PrpgType.ROOT);
 					}
 				}
 
@@ -228,12 +228,12 @@ namespace Ixsato.EVVETIA.Common4VLT
 					if (entsAndAcLsByEntityIds != null && entsAndAcLsByEntityIds.ACLArray != null)
 					{
 						//если получены, то прописать на папку-копию-
-						System.Collections.Generic.List<ACE> linkOfType = new System.Collections.Generic.List<ACE>();
-						foreach (ACL ACLArray in entsAndAcLsByEntityIds.ACLArray)
+						System.Collections.Generic.List<ACE> aces = new System.Collections.Generic.List<ACE>();
+						foreach (ACL acl in entsAndAcLsByEntityIds.ACLArray)
 						{
-							linkOfType.AddRange(ACLArray.ACEArray);
+							aces.AddRange(acl.ACEArray);
 						}
-						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, linkOfType.ToArray(), PrpgType.ROOT);
+						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, aces.ToArray(), PrpgType.ROOT);
 					}
 				}
 
