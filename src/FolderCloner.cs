@@ -129,9 +129,8 @@ namespace Ixsato.EVVETIA.Common4VLT
 				if (includeProperties)
 				{
 					System.Collections.Generic.List<PropInstParam> propInstPar = new System.Collections.Generic.List<PropInstParam>();
-					Enums.ClassIds folder = Enums.ClassIds.FLDR;
 					PropInst[] propByEntityIds = this.VaultConnection.WebServiceManager.PropertyService
-						.GetPropertiesByEntityIds(folder.ToString(), new long[] { sourceFolder.Id });
+						.GetPropertiesByEntityIds(Enums.ClassIds.FLDR.ToString(), new long[] { sourceFolder.Id });
 					foreach (PropInst propInst in propByEntityIds)
 					{
 						PropDef propDef = GetEntClassFolderPropDefs().FirstOrDefault(pd => pd.Id == propInst.PropDefId);
