@@ -110,10 +110,10 @@ namespace Ixsato.EVVETIA.Common4VLT
 
             // Only the first instance of each matching component counts; every branch of the inner
             // loop ends with a break except the nested-parent branch.
-            foreach (var schmOccInner in bom.CompArray.Where(p => p.UniqueId == fUid && p.XRefId == fRid))
+            foreach (var matchingComp in bom.CompArray.Where(p => p.UniqueId == fUid && p.XRefId == fRid))
             {
                 double tmpQty = 0;
-                foreach (var inst in bom.InstArray.Where(p => p.CldId == schmOccInner.Id))
+                foreach (var inst in bom.InstArray.Where(p => p.CldId == matchingComp.Id))
                 {
                     if (inst.BOMStructOverde == BomPhantomOverride)
                     {
@@ -128,39 +128,39 @@ namespace Ixsato.EVVETIA.Common4VLT
                     }
                     else
                     {
-                        var bomcomp = bom.CompArray.Single(p => p.Id == inst.ParId);
+                        var parentComp = bom.CompArray.Single(p => p.Id == inst.ParId);
 
                         var parId = inst.ParId; //unikatni ID rodic instance
 
                         // HasParent is a server call per step and returns false on any error, so a
                         // failed lookup leaves the instance at 0.
-                        if (bomcomp.XRefId >= 0 && HasParent(docSvc, bom, parId))
+                        if (parentComp.XRefId >= 0 && HasParent(docSvc, bom, parId))
                         {
                             double qty = GetInstanceQty(inst);
                             while (true)
                             {
-                                bool innerMaybe = false;
+                                bool parentFollowed = false;
                                 // Only the first instance of the current parent is followed. A
                                 // phantom parent or a non-managed parent stops the walk without
                                 // adding anything.
-                                foreach (var rowi in bom.InstArray.Where(p => p.CldId == parId))
+                                foreach (var parentInst in bom.InstArray.Where(p => p.CldId == parId))
                                 {
-                                    if (rowi.BOMStructOverde == BomPhantomOverride)
+                                    if (parentInst.BOMStructOverde == BomPhantomOverride)
                                     {
                                         break;
                                     }
-                                    else if (rowi.ParId == 0)
+                                    else if (parentInst.ParId == 0)
                                     {
                                         // The chain reached a top-level row, so the accumulated
                                         // product is added and the walk ends.
-                                        tmpQty += qty * GetInstanceQty(rowi);
+                                        tmpQty += qty * GetInstanceQty(parentInst);
                                         break;
                                     }
-                                    else if (HasParent(docSvc, bom, rowi.ParId))
+                                    else if (HasParent(docSvc, bom, parentInst.ParId))
                                     {
-                                        qty *= GetInstanceQty(rowi);
-                                        parId = rowi.ParId;
-                                        innerMaybe = true;
+                                        qty *= GetInstanceQty(parentInst);
+                                        parId = parentInst.ParId;
+                                        parentFollowed = true;
                                         break;
                                     }
                                     else
@@ -168,7 +168,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                         break;
                                     }
                                 }
-                                if (!innerMaybe)
+                                if (!parentFollowed)
                                 {
                                     break;
                                 }
