@@ -206,8 +206,8 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool retval = false;
             try
             {
-                Int64 compId = bom.CompArray.Single(p => p.Id == cmpId).XRefId;
-                retval = docSvc.GetBOMByFileId(compId).CompArray[0].BOMStruct == BomStructureManaged;
+                Int64 xRefId = bom.CompArray.Single(p => p.Id == cmpId).XRefId;
+                retval = docSvc.GetBOMByFileId(xRefId).CompArray[0].BOMStruct == BomStructureManaged;
             }
             catch
             {
@@ -223,8 +223,8 @@ namespace Ixsato.EVVETIA.Common4VLT
             bool retval = false;
             try
             {
-                Int64 compId = bom.CompArray.Single(p => p.Id == cmpId).XRefId;
-                retval = docSvc.GetBOMByFileId(compId).CompArray[0].BOMStruct == BomStructureManufacturing;
+                Int64 xRefId = bom.CompArray.Single(p => p.Id == cmpId).XRefId;
+                retval = docSvc.GetBOMByFileId(xRefId).CompArray[0].BOMStruct == BomStructureManufacturing;
             }
             catch
             {
