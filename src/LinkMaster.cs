@@ -21,7 +21,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         private Connection _vltCn;
         private IEntity _vltEnt;
         private string _webServiceURL = string.Empty;
-        private int _jobState = -1;
+        private int _entityTypeCode = -1;
         private readonly string _tcLinkVersion;
         private readonly string _webLinkDwfFileView;
 
@@ -32,7 +32,7 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// 0 = file, 1 = item, 2 = change order. TcSearchResult sends this as its r= value.
         /// </summary>
-        internal int JobState { get => _jobState; private set => _jobState = value; }
+        internal int EntityTypeCode { get => _entityTypeCode; private set => _entityTypeCode = value; }
 
         /// <summary>
         /// Create a link in the active Vault view
@@ -55,19 +55,19 @@ namespace Ixsato.EVVETIA.Common4VLT
             switch (Enums.ParseClassId(vltEntity.EntityClass.ServerId))
             {
                 case Enums.ClassIds.FILE:
-                    JobState = 0;
+                    EntityTypeCode = 0;
                     VeLinkObjectType = "OBJECT_TYPE_FILE";
                     // Uses the first folder returned for the file master. A file with no folder
                     // makes the [0] index throw.
                     VeLinkObjectID = VltCn.WebServiceManager.DocumentService.GetFoldersByFileMasterId(VltEnt.EntityMasterId)[0].FullName + "/" + VltEnt.EntityName;
                     break;
                 case Enums.ClassIds.ITEM:
-                    JobState = 1;
+                    EntityTypeCode = 1;
                     VeLinkObjectType = "OBJECT_TYPE_ITEM";
                     VeLinkObjectID = VltEnt.EntityName;
                     break;
                 case Enums.ClassIds.CO:
-                    JobState = 2;
+                    EntityTypeCode = 2;
                     VeLinkObjectType = "OBJECT_TYPE_CO";
                     VeLinkObjectID = VltEnt.EntityName;
                     break;
@@ -124,9 +124,9 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 var uri = new Uri(VltCn.WebServiceManager.InformationService.Url);
 
-                // EntityName is escaped for the URI fragment, and r= carries JobState to pick the
+                // EntityName is escaped for the URI fragment, and r= carries EntityTypeCode to pick the
                 // entity type.
-                return uri.Scheme + "://" + uri.Host + "/AutodeskTC/" + VltCn.Vault + "/default.aspx#searchable=true&pg=1&cd=false&c=" + Uri.EscapeDataString(VltEnt.EntityName) + "&r=" + JobState;
+                return uri.Scheme + "://" + uri.Host + "/AutodeskTC/" + VltCn.Vault + "/default.aspx#searchable=true&pg=1&cd=false&c=" + Uri.EscapeDataString(VltEnt.EntityName) + "&r=" + EntityTypeCode;
             }
         }
 
