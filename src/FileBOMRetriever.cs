@@ -167,9 +167,9 @@ namespace Ixsato.EVVETIA.Common4VLT
             /// for each parent comp to occur najit quant
             int result = 0;
 
-            string compId = xRefBOM.CompArray.First(n => n.Id == topOcc.CompId).UniqueId;
+            string uniqueId = xRefBOM.CompArray.First(n => n.Id == topOcc.CompId).UniqueId;
             long xrefId = xRefBOM.CompArray.First(n => n.Id == topOcc.CompId).XRefId;
-            foreach (BOMComp comp in xRefBOM.CompArray.Where(n => n.UniqueId == compId && n.XRefId == xrefId))
+            foreach (BOMComp comp in xRefBOM.CompArray.Where(n => n.UniqueId == uniqueId && n.XRefId == xrefId))
             {
                 foreach (BOMInst inst in xRefBOM.InstArray.Where(n => n.CldId == comp.Id))
                 {
