@@ -42,12 +42,12 @@ namespace Ixsato.EVVETIA.Common4VLT
             VltCn = vltCn;
             VltEnt = vltEntity;
 
-            var serverPC = VltCn.WebServiceManager.DocumentService.Url.Split('/');
-            WebServiceURL = string.Join("/", serverPC, 0, 3) + "/";
+            var urlParts = VltCn.WebServiceManager.DocumentService.Url.Split('/');
+            WebServiceURL = string.Join("/", urlParts, 0, 3) + "/";
 
             // Part 2 is host plus port if one is present, for example "srv:80". The shortcut
             // ServerName uses it as it stands.
-            VeLinkServer = serverPC[2];
+            VeLinkServer = urlParts[2];
             VeLinkVault = VltCn.Vault;
             // Default for the object ID. Each supported class below replaces it.
             VeLinkObjectID = VltEnt.EntityName;
