@@ -41,7 +41,6 @@ namespace Ixsato.EVVETIA.Common4VLT
                                         , string downloadAsFfn
                                         , bool allowSync = true)
         {
-            string fnName = MethodBase.GetCurrentMethod().Name;
             string step = "Init";
             try
             {
@@ -100,7 +99,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                                                 , bool allowSync = true)
 
         {
-            byte[] rButes = null;
+            byte[] fileBytes = null;
             string step = "Init";
             try
             {
@@ -138,15 +137,15 @@ namespace Ixsato.EVVETIA.Common4VLT
                             // advances the offset for the next request; a part reporting zero is
                             // not copied and the offset stays put, so the loop then depends on the
                             // server setting IsComplete.
-                            int fileTransferHeaderValue = vltCn.WebServiceManager.FilestoreService?.FileTransferHeaderValue?.UncompressedSize ?? 0;
-                            if (fileTransferHeaderValue > 0)
+                            int partSize = vltCn.WebServiceManager.FilestoreService?.FileTransferHeaderValue?.UncompressedSize ?? 0;
+                            if (partSize > 0)
                             {
                                 //Write the part to the memory stream
                                 step = "Copy to: " + nameof(memStr);
                                 filePart.CopyTo(memStr);
 
                                 //Update the byte counter
-                                byteCtr += fileTransferHeaderValue;
+                                byteCtr += partSize;
                             }
                         }
                     }
@@ -156,7 +155,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // byteCtr equals the total of all copied parts, so the array is sized to
                     // exactly the bytes held in the memory stream; an empty file yields a
                     // zero-length array.
-                    rButes = new byte[byteCtr];
+                    fileBytes = new byte[byteCtr];
                     if (byteCtr > 0)
                     {
                         //Get the byte array
@@ -166,7 +165,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         memStr.Seek(0, SeekOrigin.Begin);
                         // The cast to int limits this path to files under 2 GB, since byte arrays
                         // and MemoryStream are int-indexed.
-                        memStr.Read(rButes, 0, (int)byteCtr);
+                        memStr.Read(fileBytes, 0, (int)byteCtr);
                     }
                 }
             }
@@ -176,7 +175,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         , method: MethodBase.GetCurrentMethod()
                         , step: step));
             }
-            return rButes;
+            return fileBytes;
         }
 
         #endregion -- DownloadFile
@@ -328,8 +327,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     throw new Exception(Resources.FileNotFound + ": " + vaultFileFullName);
                 }
 
-                string filer = Path.Combine(downloadPath, vf[0].Name);
-                bHlp = FileDownloadedToLocalDir(vltCn, vf[0], checkoutFile, filer, out errMsg);
+                bHlp = FileDownloadedToLocalDir(vltCn, vf[0], checkoutFile, Path.Combine(downloadPath, vf[0].Name), out errMsg);
             }
             catch (Exception e)
             {
@@ -527,10 +525,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                     }
                     else
                     {
-                        FileIteration fileIt = new FileIteration(vltCn, mFile);
                         AcquireFilesSettings aqSettings = new AcquireFilesSettings(vltCn, true);
                         aqSettings.DefaultAcquisitionOption = AcquireFilesSettings.AcquisitionOption.Checkout;
-                        aqSettings.AddFileToAcquire(fileIt, AcquireFilesSettings.AcquisitionOption.Checkout);
+                        aqSettings.AddFileToAcquire(fileIter, AcquireFilesSettings.AcquisitionOption.Checkout);
 
                         //Checkout the file
                         AcquireFilesResults acquireResults = vltCn.FileManager.AcquireFiles(aqSettings);
@@ -630,7 +627,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 PropDefId = propertyDefinition.Id,
                 PropTyp = PropertySearchType.SingleProperty,
-                SrchOper = 3, // "is equal to"
+                SrchOper = (long)SearchOperator.Equals, // "is equal to"
                 SrchTxt = fileName,
             };
 
@@ -1212,7 +1209,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             {
                                 step = "Update properties in BOM";
 
-                                foreach (long ctntSrcProp in propDefId_PropVal.Keys)
+                                foreach (long propDefId in propDefId_PropVal.Keys)
                                 {
                                     if (updateByMonikerOnly)
                                     {
@@ -1223,22 +1220,22 @@ namespace Ixsato.EVVETIA.Common4VLT
                                         // Only properties with writable content-source mappings
                                         // take part in moniker-only matching; the others are
                                         // skipped here.
-                                        if (ctntSrcPropDefs.TryGetValue(ctntSrcProp, out spdDefs))
+                                        if (ctntSrcPropDefs.TryGetValue(propDefId, out spdDefs))
                                         {
                                             foreach (var spdDef in spdDefs)
                                             {
                                                 foreach (var oldProp in oldCompProp.Where(e => e.Moniker == spdDef.Moniker))
                                                 {
-                                                    FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, ctntSrcProp, oldProp);
+                                                    FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, propDefId, oldProp);
                                                 }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        foreach (var oldProp in oldCompProp.Where(e => e.PropDefId == ctntSrcProp))
+                                        foreach (var oldProp in oldCompProp.Where(e => e.PropDefId == propDefId))
                                         {
-                                            FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, ctntSrcProp, oldProp);
+                                            FillCompValuesAccordingPropertyDef(propDefId_PropVal, ref step, ref bom, propDefId, oldProp);
                                         }
                                     }
                                 }
@@ -1320,13 +1317,13 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// string BOM property when the moniker is missing, and adds a value row when the property
         /// exists but has no top-level value. Null values are stored as empty strings.
         /// </summary>
-        private static void FillCompValuesAccordingPropertyDef(Dictionary<long, object> propDefId_PropVal, ref string step, ref BOM bom, long ctntSrcProp, CompProp oldProp)
+        private static void FillCompValuesAccordingPropertyDef(Dictionary<long, object> propDefId_PropVal, ref string step, ref BOM bom, long propDefId, CompProp oldProp)
         {
-            IEnumerable<BOMProp> backProp = bom.PropArray.Where(e => e.Moniker.Equals(oldProp.Moniker));
-            if (backProp != null)
+            IEnumerable<BOMProp> bomProps = bom.PropArray.Where(e => e.Moniker.Equals(oldProp.Moniker));
+            if (bomProps != null)
             {
                 //Update BOM single property
-                if (backProp.Count() == 0)
+                if (bomProps.Count() == 0)
                 {
                     // Add BOM property
 
@@ -1354,7 +1351,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         Id = ++maxBomAttrId,
                         CompId = 0,
                         PropId = maxPropId,
-                        Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString()
+                        Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString()
                     };
 
                     List<BOMCompAttr> bomAttrLst = bom.CompAttrArray.ToList();
@@ -1365,7 +1362,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 {
                     bool updateSingle = true;
 
-                    foreach (BOMProp prop in backProp)
+                    foreach (BOMProp prop in bomProps)
                     {
                         for (int i = 0; i < bom.CompAttrArray.Length; i++)
                         {
@@ -1373,7 +1370,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             // components are left alone.
                             if (bom.CompAttrArray[i].CompId == 0 && bom.CompAttrArray[i].PropId == prop.Id)
                             {
-                                bom.CompAttrArray[i].Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString();
+                                bom.CompAttrArray[i].Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString();
                                 updateSingle = false;
                             }
                         }
@@ -1382,7 +1379,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     // the last match.
                     if (updateSingle)
                     {
-                        BOMProp lastPropDev = backProp.LastOrDefault();
+                        BOMProp lastBomProp = bomProps.LastOrDefault();
 
                         step = "Update component properties";
                         long maxBomAttrId = bom.CompAttrArray.Max(e => e.Id);
@@ -1390,8 +1387,8 @@ namespace Ixsato.EVVETIA.Common4VLT
                         {
                             Id = ++maxBomAttrId,
                             CompId = 0,
-                            PropId = lastPropDev.Id,
-                            Val = propDefId_PropVal[ctntSrcProp] == null ? string.Empty : propDefId_PropVal[ctntSrcProp].ToString()
+                            PropId = lastBomProp.Id,
+                            Val = propDefId_PropVal[propDefId] == null ? string.Empty : propDefId_PropVal[propDefId].ToString()
                         };
 
                         List<BOMCompAttr> bomAttrLst = bom.CompAttrArray.ToList();

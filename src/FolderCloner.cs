@@ -116,12 +116,12 @@ namespace Ixsato.EVVETIA.Common4VLT
 					if (entsAndAcLsByEntityIds != null && entsAndAcLsByEntityIds.ACLArray != null)
 					{
 						//если получены, то прописать на папку-копию
-						System.Collections.Generic.List<ACE> linkOfType = new System.Collections.Generic.List<ACE>();
-						foreach (ACL ACLArray in entsAndAcLsByEntityIds.ACLArray)
+						System.Collections.Generic.List<ACE> aces = new System.Collections.Generic.List<ACE>();
+						foreach (ACL acl in entsAndAcLsByEntityIds.ACLArray)
 						{
-							linkOfType.AddRange(ACLArray.ACEArray);
+							aces.AddRange(acl.ACEArray);
 						}
-						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, linkOfType.ToArray(), PrpgType.ROOT);
+						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, aces.ToArray(), PrpgType.ROOT);
 					}
 				}
 
@@ -129,9 +129,8 @@ namespace Ixsato.EVVETIA.Common4VLT
 				if (includeProperties)
 				{
 					System.Collections.Generic.List<PropInstParam> propInstPar = new System.Collections.Generic.List<PropInstParam>();
-					Enums.ClassIds folder = Enums.ClassIds.FLDR;
 					PropInst[] propByEntityIds = this.VaultConnection.WebServiceManager.PropertyService
-						.GetPropertiesByEntityIds(folder.ToString(), new long[] { sourceFolder.Id });
+						.GetPropertiesByEntityIds(Enums.ClassIds.FLDR.ToString(), new long[] { sourceFolder.Id });
 					foreach (PropInst propInst in propByEntityIds)
 					{
 						PropDef propDef = GetEntClassFolderPropDefs().FirstOrDefault(pd => pd.Id == propInst.PropDefId);
@@ -228,12 +227,12 @@ namespace Ixsato.EVVETIA.Common4VLT
 					if (entsAndAcLsByEntityIds != null && entsAndAcLsByEntityIds.ACLArray != null)
 					{
 						//если получены, то прописать на папку-копию-
-						System.Collections.Generic.List<ACE> linkOfType = new System.Collections.Generic.List<ACE>();
-						foreach (ACL ACLArray in entsAndAcLsByEntityIds.ACLArray)
+						System.Collections.Generic.List<ACE> aces = new System.Collections.Generic.List<ACE>();
+						foreach (ACL acl in entsAndAcLsByEntityIds.ACLArray)
 						{
-							linkOfType.AddRange(ACLArray.ACEArray);
+							aces.AddRange(acl.ACEArray);
 						}
-						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, linkOfType.ToArray(), PrpgType.ROOT);
+						this.VaultConnection.WebServiceManager.SecurityService.UpdateACL(newFolder.Id, aces.ToArray(), PrpgType.ROOT);
 					}
 				}
 
