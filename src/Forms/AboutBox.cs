@@ -104,7 +104,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             if (string.IsNullOrWhiteSpace(this.TitleText))
                 this.TitleText = Resources.About_TitleTextDefault;
             if (this.Logo == null)
-                this.Logo = LocalizedResources.GetBitmap5();
+                this.Logo = LocalizedResources.GetNewEmailIcon();
             this.Text = this.TitleText;
             this.m_PictureBoxLogo.Image = this.Logo;
         }
@@ -378,7 +378,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             // logoPictureBox
             // 
             resources.ApplyResources(this.m_PictureBoxLogo, "logoPictureBox");
-            this.m_PictureBoxLogo.Image = LocalizedResources.GetBitmap5();
+            this.m_PictureBoxLogo.Image = LocalizedResources.GetNewEmailIcon();
             this.m_PictureBoxLogo.Name = "logoPictureBox";
             this.m_PictureBoxLogo.TabStop = false;
             // 

@@ -47,35 +47,35 @@ namespace UiResources
         {
             return ((System.Drawing.Icon)(ResourceSource.GetObject("Icon1", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap1()
+        internal static System.Drawing.Bitmap GetPropertiesImage()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("images-properties", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap2()
+        internal static System.Drawing.Bitmap GetEmailIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_email", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap3()
+        internal static System.Drawing.Bitmap GetFileIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_file", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap4()
+        internal static System.Drawing.Bitmap GetLinkIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_link", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap5()
+        internal static System.Drawing.Bitmap GetNewEmailIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_new_email", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap6()
+        internal static System.Drawing.Bitmap GetPrintIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_print", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap7()
+        internal static System.Drawing.Bitmap GetUploadIcon()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("p-td-icon_upload", resourceCulture)));
         }
-        internal static System.Drawing.Bitmap GetBitmap8()
+        internal static System.Drawing.Bitmap GetToolsImage()
         {
             return ((System.Drawing.Bitmap)(ResourceSource.GetObject("tools", resourceCulture)));
         }
