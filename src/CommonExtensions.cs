@@ -109,13 +109,13 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Parses any string into the enum.
         /// </summary>
-        public static T ParseEnum<T>(this string _)
+        public static T ParseEnum<T>(this string me)
         {
             // Text that is not a member name or number of T falls back to the member named by
             // bea(); if that also fails to parse, the second exception propagates.
             try
             {
-                return (T)Enum.Parse(typeof(T), _);
+                return (T)Enum.Parse(typeof(T), me);
             }
             catch
             {
@@ -151,11 +151,11 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Deserialize an XML string to T object
         /// </summary>
-        public static T DeserializeXml<T>(this string _)
+        public static T DeserializeXml<T>(this string me)
         {
             // Throws if T cannot be handled by XmlSerializer or the text is not valid XML for T.
             XmlSerializer xmlSerialiser = new XmlSerializer(typeof(T));
-            using (StringReader reader = new StringReader(_))
+            using (StringReader reader = new StringReader(me))
             {
                 return (T)xmlSerialiser.Deserialize(reader);
             }
@@ -164,12 +164,12 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// <summary>
         /// Serialize T object to xml string
         /// </summary>
-        public static string SerializeXml<T>(this T _)
+        public static string SerializeXml<T>(this T me)
         {
             XmlSerializer xs = new XmlSerializer(typeof(T));
             using (StringWriter writer = new StringWriter())
             {
-                xs.Serialize(writer, _);
+                xs.Serialize(writer, me);
                 return writer.ToString();
             }
         }
@@ -178,14 +178,14 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// Use serialization to deep clone an object.
         /// Type needs to be serializable.
         /// </summary>
-        public static T DeepClone<T>(this T _)
+        public static T DeepClone<T>(this T me)
         {
             using (MemoryStream ms = new MemoryStream())
             {
                 DataContractSerializer serializer = new DataContractSerializer(typeof(T));
                 // The object is written and read back through DataContractSerializer, so the copy
                 // holds only members that serializer writes.
-                serializer.WriteObject(ms, _);
+                serializer.WriteObject(ms, me);
                 // Rewind so ReadObject starts at the first written byte rather than at the end of
                 // the stream.
                 ms.Position = 0;
