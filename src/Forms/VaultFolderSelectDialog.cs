@@ -68,8 +68,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			get
 			{
 				TreeNode selectedNode = SelectedNode;
-				if ((object)SelectedNode == null)
-					return (Folder)null;
+				if (SelectedNode == null)
+					return null;
 				// A node whose Tag is not a Folder yields its parent's Folder instead.
 				return selectedNode.Tag is Folder ? (Folder)selectedNode.Tag : (Folder)SelectedNode.Parent.Tag;
 			}
@@ -88,11 +88,11 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			try
 			{
 				Folder folderRoot = this.VaultConnection.WebServiceManager.DocumentService.GetFolderRoot();
-				this.addVaultFolder((TreeNode)null, folderRoot, this.m_prefferedFolder);
+				this.addVaultFolder(null, folderRoot, this.m_prefferedFolder);
 			}
 			catch (Exception ex)
 			{
-				int num = (int)MessageBox.Show(ex.Message, Common4VLT.Properties.Resources.Error);
+				MessageBox.Show(ex.Message, Common4VLT.Properties.Resources.Error);
 			}
 			this.btnCancel.Enabled = true;
 			this.btnOk.Enabled = true;
@@ -116,7 +116,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// key order in icoLst.
 			treeNode.ImageIndex = folder.IsLib ? 1 : 0;
 			treeNode.SelectedImageIndex = treeNode.ImageIndex;
-			treeNode.Tag = (object)folder;
+			treeNode.Tag = folder;
 			// Children are fetched only for nodes whose full path is the preferred path or one of
 			// its parent folders, compared by whole names, so loading follows that one branch; with
 			// an empty preferred path only the root node is added. A node is selected when its path
@@ -179,7 +179,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// succeeds or fails. Only a name containing invalid file-name characters reopens the
 			// prompt, pre-filled with the trimmed name.
 			string folderName = Common4VLT.Properties.Resources.NewFolder;
-			while (Common4VLT.Utilities.Forms.InputBox(this, folderName, string.Format("{0}:", (object)Common4VLT.Properties.Resources.Folder), ref folderName) == DialogResult.OK)
+			while (Common4VLT.Utilities.Forms.InputBox(this, folderName, string.Format("{0}:", Common4VLT.Properties.Resources.Folder), ref folderName) == DialogResult.OK)
 			{
 				folderName = folderName.Trim();
 				if (folderName.Length == 0)
@@ -208,18 +208,18 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 					{
 						StringBuilder stringBuilder = new StringBuilder(Common4VLT.Properties.Resources.CannotCreateNewFolder + Environment.NewLine);
 						stringBuilder.AppendLine(AdminMaster.GetExceptionMessage(ex));
-						int num = (int)MessageBox.Show(stringBuilder.ToString(), Common4VLT.Properties.Resources.NewFolder, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						MessageBox.Show(stringBuilder.ToString(), Common4VLT.Properties.Resources.NewFolder, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						break;
 					}
 				}
 				else
 				{
-					int num = (int) MessageBox.Show(string.Format("{0}\"{1}\"{2}{3}{4}{5}",
-						(object) Common4VLT.Properties.Resources.TheNameOfNewFolder,
+					MessageBox.Show(string.Format("{0}\"{1}\"{2}{3}{4}{5}",
+						Common4VLT.Properties.Resources.TheNameOfNewFolder,
 						folderName,
-						(object) Environment.NewLine,
-						(object) Common4VLT.Properties.Resources.FolderNameContainsInvalidCharacters,
-						(object) Environment.NewLine, (object) empty),
+						Environment.NewLine,
+						Common4VLT.Properties.Resources.FolderNameContainsInvalidCharacters,
+						Environment.NewLine, empty),
 						Common4VLT.Properties.Resources.InvalidName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
@@ -247,7 +247,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
 		private void InitializeComponent()
 		{
-			this.components = (IContainer)new Container();
+			this.components = new Container();
 			ComponentResourceManager resources = new ComponentResourceManager(typeof(VaultFolderSelectDialog));
 			this.btnAdd = new Button();
 			this.btnOk = new Button();
@@ -259,21 +259,21 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.tsslStatus = new ToolStripStatusLabel();
 			this.statusStrip1.SuspendLayout();
 			this.SuspendLayout();
-			resources.ApplyResources((object)this.btnAdd, "btnAdd");
+			resources.ApplyResources(this.btnAdd, "btnAdd");
 			this.btnAdd.Name = "btnAdd";
 			this.btnAdd.UseVisualStyleBackColor = true;
 			this.btnAdd.Click += new EventHandler(this.btnAdd_Click);
-			resources.ApplyResources((object)this.btnOk, "btnOk");
+			resources.ApplyResources(this.btnOk, "btnOk");
 			this.btnOk.DialogResult = DialogResult.OK;
 			this.btnOk.Name = "btnOk";
 			this.btnOk.UseVisualStyleBackColor = true;
 			this.btnOk.Click += new EventHandler(this.btnOk_Click);
-			resources.ApplyResources((object)this.btnCancel, "btnCancel");
+			resources.ApplyResources(this.btnCancel, "btnCancel");
 			this.btnCancel.DialogResult = DialogResult.Cancel;
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.UseVisualStyleBackColor = true;
 			this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
-			resources.ApplyResources((object)this.treeVault, "treeVault");
+			resources.ApplyResources(this.treeVault, "treeVault");
 			this.treeVault.ImageList = this.icoLst;
 			this.treeVault.Name = "treeVault";
 			this.treeVault.BeforeExpand += new TreeViewCancelEventHandler(this.treeVault_BeforeExpand);
@@ -282,27 +282,27 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.icoLst.TransparentColor = Color.Transparent;
 			this.icoLst.Images.SetKeyName(0, "Folder.ico");
 			this.icoLst.Images.SetKeyName(1, "FolderArea_Colored.ico");
-			resources.ApplyResources((object)this.chkInclSubfolders, "chkInclSubfolders");
+			resources.ApplyResources(this.chkInclSubfolders, "chkInclSubfolders");
 			this.chkInclSubfolders.Name = "chkInclSubfolders";
 			this.chkInclSubfolders.UseVisualStyleBackColor = true;
 			this.statusStrip1.Items.AddRange(new ToolStripItem[1]
 			{
-		(ToolStripItem) this.tsslStatus
+		this.tsslStatus
 			});
-			resources.ApplyResources((object)this.statusStrip1, "statusStrip1");
+			resources.ApplyResources(this.statusStrip1, "statusStrip1");
 			this.statusStrip1.Name = "statusStrip1";
 			this.tsslStatus.Name = "tsslStatus";
-			resources.ApplyResources((object)this.tsslStatus, "tsslStatus");
-			this.AcceptButton = (IButtonControl)this.btnOk;
-			resources.ApplyResources((object)this, "$this");
+			resources.ApplyResources(this.tsslStatus, "tsslStatus");
+			this.AcceptButton = this.btnOk;
+			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.CancelButton = (IButtonControl)this.btnCancel;
-			this.Controls.Add((Control)this.statusStrip1);
-			this.Controls.Add((Control)this.chkInclSubfolders);
-			this.Controls.Add((Control)this.btnAdd);
-			this.Controls.Add((Control)this.btnOk);
-			this.Controls.Add((Control)this.btnCancel);
-			this.Controls.Add((Control)this.treeVault);
+			this.CancelButton = this.btnCancel;
+			this.Controls.Add(this.statusStrip1);
+			this.Controls.Add(this.chkInclSubfolders);
+			this.Controls.Add(this.btnAdd);
+			this.Controls.Add(this.btnOk);
+			this.Controls.Add(this.btnCancel);
+			this.Controls.Add(this.treeVault);
 			this.Name = "VaultFolderSelectDialog";
 			this.FormClosing += new FormClosingEventHandler(this.formVaultSelect_FormClosing);
 			this.Load += new EventHandler(this.formVaultSelect_Load);
