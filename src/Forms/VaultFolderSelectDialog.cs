@@ -184,13 +184,13 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 				folderName = folderName.Trim();
 				if (folderName.Length == 0)
 					break;
-				string empty = string.Empty;
+				string invalidChars = string.Empty;
 				foreach (char invalidFileNameChar in Path.GetInvalidFileNameChars())
 				{
 					if (folderName.Contains(invalidFileNameChar.ToString()))
-						empty += invalidFileNameChar;
+						invalidChars += invalidFileNameChar;
 				}
-				if (empty.Length <= 0)
+				if (invalidChars.Length <= 0)
 				{
 					try
 					{
@@ -219,7 +219,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 						folderName,
 						Environment.NewLine,
 						Common4VLT.Properties.Resources.FolderNameContainsInvalidCharacters,
-						Environment.NewLine, empty),
+						Environment.NewLine, invalidChars),
 						Common4VLT.Properties.Resources.InvalidName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
