@@ -1,7 +1,7 @@
 /*
  * Lets the user pick a folder from a Vault server's folder tree, read through the connection's
  * DocumentService. On load, only the branch leading to the preferred path is fetched, through the
- * mutual recursion of addVaultFolder and getSubFolderFolder; other folders fetch their children
+ * mutual recursion of addVaultFolder and addSubFolders; other folders fetch their children
  * when double-clicked. After the dialog closes, SelectedFolder returns the Folder stored in the
  * chosen node's Tag. The public fields _allowAddFolder and _showIncludeSubfoldersCheckbox must be
  * set before the form loads, because Load reads them.
@@ -123,14 +123,14 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// equals the preferred path; otherwise it is expanded.
 			if (!(preferedSelectedPath + "\\").StartsWith(treeNode.FullPath + "\\", StringComparison.Ordinal))
 				return;
-			this.getSubFolderFolder(treeNode, folder, preferedSelectedPath);
+			this.addSubFolders(treeNode, folder, preferedSelectedPath);
 			if (treeNode.FullPath == preferedSelectedPath)
 				this.treeVault.SelectedNode = treeNode;
 			else
 				treeNode.Expand();
 		}
 
-		private void getSubFolderFolder(
+		private void addSubFolders(
 			TreeNode parentNode,
 			Folder folder,
 			string preferedSelectedPath)
@@ -138,8 +138,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			Folder[] foldersByParentId = this.VaultConnection.WebServiceManager.DocumentService.GetFoldersByParentId(folder.Id, false);
 			if (foldersByParentId == null)
 				return;
-			foreach (Folder folder1 in foldersByParentId)
-				this.addVaultFolder(parentNode, folder1, preferedSelectedPath);
+			foreach (Folder subFolder in foldersByParentId)
+				this.addVaultFolder(parentNode, subFolder, preferedSelectedPath);
 		}
 
 		private void btnCancel_Click(object sender, EventArgs e)
@@ -169,7 +169,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// subtree.
 			if (e.Node.Nodes.Count != 0)
 				return;
-			this.getSubFolderFolder(e.Node, (Folder)e.Node.Tag, this.m_prefferedFolder);
+			this.addSubFolders(e.Node, (Folder)e.Node.Tag, this.m_prefferedFolder);
 			e.Node.ExpandAll();
 		}
 
@@ -201,7 +201,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 						// Child nodes are cleared and re-read from the server so that the new
 						// folder appears alongside the existing ones.
 						this.treeVault.SelectedNode.Nodes.Clear();
-						this.getSubFolderFolder(this.treeVault.SelectedNode, folderByPath, this.treeVault.SelectedNode.FullPath + "/" + folderName);
+						this.addSubFolders(this.treeVault.SelectedNode, folderByPath, this.treeVault.SelectedNode.FullPath + "/" + folderName);
 						break;
 					}
 					catch (Exception ex)
@@ -235,7 +235,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			if (e.Node.Nodes.Count != 1 || e.Node.Nodes[0].Tag.ToString() != "##FAKE##")
 				return;
 			e.Node.Nodes.Clear();
-			this.getSubFolderFolder(e.Node, (Folder)e.Node.Tag, e.Node.FullPath);
+			this.addSubFolders(e.Node, (Folder)e.Node.Tag, e.Node.FullPath);
 		}
 
 		protected override void Dispose(bool disposing)
