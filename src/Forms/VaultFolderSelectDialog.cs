@@ -160,7 +160,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.Close();
 		}
 
-		private void treeVault_NodeMouseClick(
+		private void treeVault_NodeMouseDoubleClick(
 			object sender,
 			TreeNodeMouseClickEventArgs e)
 		{
@@ -277,7 +277,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.treeVault.ImageList = this.icoLst;
 			this.treeVault.Name = "treeVault";
 			this.treeVault.BeforeExpand += new TreeViewCancelEventHandler(this.treeVault_BeforeExpand);
-			this.treeVault.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.treeVault_NodeMouseClick);
+			this.treeVault.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.treeVault_NodeMouseDoubleClick);
 			this.icoLst.ImageStream = (ImageListStreamer)resources.GetObject("icoLst.ImageStream");
 			this.icoLst.TransparentColor = Color.Transparent;
 			this.icoLst.Images.SetKeyName(0, "Folder.ico");
