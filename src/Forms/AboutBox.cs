@@ -82,11 +82,11 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             this.m_TableLayoutPanelText.Controls.Add(this.getLabel(this.getCopyright()), 1, 4);
 
             this.m_TableLayoutPanelText.Controls.Add(this.getLabel(GeneralResources.TextBox_FolderText, FontStyle.Bold), 0, 5);
-            // The link's own text is the target that TestLinkLabelClick starts, so the label must
+            // The link's own text is the target that ContactLinkLabelClick starts, so the label must
             // show a usable address.
-            Control test = this.getLinkLabel(GeneralStrings.Link_MailTo);
-            test.Click += new EventHandler(TestLinkLabelClick);
-            this.m_TableLayoutPanelText.Controls.Add(test, 1, 5);
+            Control contactLink = this.getLinkLabel(GeneralStrings.Link_MailTo);
+            contactLink.Click += new EventHandler(ContactLinkLabelClick);
+            this.m_TableLayoutPanelText.Controls.Add(contactLink, 1, 5);
 
             // The help button is made visible only here, when a non-blank help link was passed to
             // the constructor.
@@ -116,7 +116,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
         /// then opens the result. Any exception from building or starting the process is shown as
         /// an error box instead of propagating.
         /// </summary>
-        private void TestLinkLabelClick(object sender, EventArgs e)
+        private void ContactLinkLabelClick(object sender, EventArgs e)
         {
             try
             {
