@@ -30,7 +30,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
         private ToolTip _toolTip;
         private Label _resultTextLabel;
         private Button _closeButton;
-        private Button _cancelButton;
+        private Button _ignoreButton;
         private DataGridView _resultDataGridView;
         private ContextMenuStrip _dataGridTextContextMenuStrip;
         private ToolStripMenuItem _clipboardToolStripMenuItem;
@@ -91,7 +91,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             Close();
         }
 
-        private void OnCancelButtonClick(object sender, EventArgs e)
+        private void OnIgnoreButtonClick(object sender, EventArgs e)
         {
             Close();
         }
@@ -177,7 +177,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             _components = new System.ComponentModel.Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(RestrictionsResultForm));
             _closeButton = new Button();
-            _cancelButton = new Button();
+            _ignoreButton = new Button();
             _resultDataGridView = new DataGridView();
             _toolTip = new ToolTip(_components);
             _resultTextLabel = new Label();
@@ -199,12 +199,12 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             // 
             // cancelButton
             // 
-            resources.ApplyResources(_cancelButton, "cancelButton");
-            _cancelButton.DialogResult = DialogResult.Ignore;
-            _cancelButton.Name = "cancelButton";
-            _toolTip.SetToolTip(_cancelButton, resources.GetString("cancelButton.ToolTip"));
-            _cancelButton.UseVisualStyleBackColor = true;
-            _cancelButton.Click += new EventHandler(OnCancelButtonClick);
+            resources.ApplyResources(_ignoreButton, "cancelButton");
+            _ignoreButton.DialogResult = DialogResult.Ignore;
+            _ignoreButton.Name = "cancelButton";
+            _toolTip.SetToolTip(_ignoreButton, resources.GetString("cancelButton.ToolTip"));
+            _ignoreButton.UseVisualStyleBackColor = true;
+            _ignoreButton.Click += new EventHandler(OnIgnoreButtonClick);
             // 
             // resultDataGridView
             // 
@@ -247,12 +247,12 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             // 
             // RestrictionsResultForm
             // 
-            AcceptButton = _cancelButton;
+            AcceptButton = _ignoreButton;
             resources.ApplyResources(this, "$this");
             AutoScaleMode = AutoScaleMode.Font;
             CancelButton = _closeButton;
             Controls.Add(_resultDataGridView);
-            Controls.Add(_cancelButton);
+            Controls.Add(_ignoreButton);
             Controls.Add(_closeButton);
             Controls.Add(_resultTextLabel);
             Name = "RestrictionsResultForm";
