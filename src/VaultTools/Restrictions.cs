@@ -27,10 +27,9 @@ namespace Ixsato.EVVETIA.Common4VLT.VaultTools
         {
             get
             {
-                string iniFileName = Resources.RestrictionsDLL;
                 // The assembly is expected directly in the common application data folder, shared
                 // by all users of the machine.
-                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), iniFileName);
+                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Resources.RestrictionsDLL);
             }
         }
 
