@@ -16,7 +16,6 @@ using Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections;
 using Ixsato.EVVETIA.Common4VLT.Properties;
 using Ixsato.EVVETIA.Common4VLT.Utilities;
 using UiResources;
-using ACET = Ixsato.EVVETIA.Common4VLT;
 using AC = Ixsato.EVVETIA.Common4VLT.Utilities;
 
 namespace Ixsato.EVVETIA.Common4VLT.Forms
@@ -135,11 +134,11 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
             this._DialogCaption = dialogCaption;
             this._Connection = vltCn;
 
-            this._CloneIncludingACL = ACET.Utilities.Conversions.ToBool(Registry.GetUserSetting(null, EVVETIA.Common4VLT.resARVltStrings.CloneOptions.Item2, EVVETIA.Common4VLT.resARVltStrings.CloneOptions.Item3));
+            this._CloneIncludingACL = Conversions.ToBool(Registry.GetUserSetting(null, resARVltStrings.CloneOptions.Item2, resARVltStrings.CloneOptions.Item3));
             this._CloneToDepth = 0;
             // A value that does not parse gives 0, which selects the first depth entry; OK_Click
             // turns that entry into depth 99.
-            if (!int.TryParse(Registry.GetUserSetting(null, EVVETIA.Common4VLT.resARVltStrings.CloneDeepOptions.Item2, EVVETIA.Common4VLT.resARVltStrings.CloneDeepOptions.Item3), out this._CloneToDepth))
+            if (!int.TryParse(Registry.GetUserSetting(null, resARVltStrings.CloneDeepOptions.Item2, resARVltStrings.CloneDeepOptions.Item3), out this._CloneToDepth))
                 this._CloneToDepth = 0;
         }
         #endregion Constructor
