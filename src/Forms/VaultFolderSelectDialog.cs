@@ -1,7 +1,7 @@
 /*
  * Lets the user pick a folder from a Vault server's folder tree, read through the connection's
  * DocumentService. On load, only the branch leading to the preferred path is fetched, through the
- * mutual recursion of addVaultFolder and getSubFolderFolder; other folders fetch their children
+ * mutual recursion of addVaultFolder and addSubFolders; other folders fetch their children
  * when double-clicked. After the dialog closes, SelectedFolder returns the Folder stored in the
  * chosen node's Tag. The public fields _allowAddFolder and _showIncludeSubfoldersCheckbox must be
  * set before the form loads, because Load reads them.
@@ -68,8 +68,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			get
 			{
 				TreeNode selectedNode = SelectedNode;
-				if ((object)SelectedNode == null)
-					return (Folder)null;
+				if (SelectedNode == null)
+					return null;
 				// A node whose Tag is not a Folder yields its parent's Folder instead.
 				return selectedNode.Tag is Folder ? (Folder)selectedNode.Tag : (Folder)SelectedNode.Parent.Tag;
 			}
@@ -88,11 +88,11 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			try
 			{
 				Folder folderRoot = this.VaultConnection.WebServiceManager.DocumentService.GetFolderRoot();
-				this.addVaultFolder((TreeNode)null, folderRoot, this.m_prefferedFolder);
+				this.addVaultFolder(null, folderRoot, this.m_prefferedFolder);
 			}
 			catch (Exception ex)
 			{
-				int num = (int)MessageBox.Show(ex.Message, Common4VLT.Properties.Resources.Error);
+				MessageBox.Show(ex.Message, Common4VLT.Properties.Resources.Error);
 			}
 			this.btnCancel.Enabled = true;
 			this.btnOk.Enabled = true;
@@ -116,21 +116,21 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// key order in icoLst.
 			treeNode.ImageIndex = folder.IsLib ? 1 : 0;
 			treeNode.SelectedImageIndex = treeNode.ImageIndex;
-			treeNode.Tag = (object)folder;
+			treeNode.Tag = folder;
 			// Children are fetched only for nodes whose full path is the preferred path or one of
 			// its parent folders, compared by whole names, so loading follows that one branch; with
 			// an empty preferred path only the root node is added. A node is selected when its path
 			// equals the preferred path; otherwise it is expanded.
 			if (!(preferedSelectedPath + "\\").StartsWith(treeNode.FullPath + "\\", StringComparison.Ordinal))
 				return;
-			this.getSubFolderFolder(treeNode, folder, preferedSelectedPath);
+			this.addSubFolders(treeNode, folder, preferedSelectedPath);
 			if (treeNode.FullPath == preferedSelectedPath)
 				this.treeVault.SelectedNode = treeNode;
 			else
 				treeNode.Expand();
 		}
 
-		private void getSubFolderFolder(
+		private void addSubFolders(
 			TreeNode parentNode,
 			Folder folder,
 			string preferedSelectedPath)
@@ -138,8 +138,8 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			Folder[] foldersByParentId = this.VaultConnection.WebServiceManager.DocumentService.GetFoldersByParentId(folder.Id, false);
 			if (foldersByParentId == null)
 				return;
-			foreach (Folder folder1 in foldersByParentId)
-				this.addVaultFolder(parentNode, folder1, preferedSelectedPath);
+			foreach (Folder subFolder in foldersByParentId)
+				this.addVaultFolder(parentNode, subFolder, preferedSelectedPath);
 		}
 
 		private void btnCancel_Click(object sender, EventArgs e)
@@ -160,7 +160,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.Close();
 		}
 
-		private void treeVault_NodeMouseClick(
+		private void treeVault_NodeMouseDoubleClick(
 			object sender,
 			TreeNodeMouseClickEventArgs e)
 		{
@@ -169,7 +169,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// subtree.
 			if (e.Node.Nodes.Count != 0)
 				return;
-			this.getSubFolderFolder(e.Node, (Folder)e.Node.Tag, this.m_prefferedFolder);
+			this.addSubFolders(e.Node, (Folder)e.Node.Tag, this.m_prefferedFolder);
 			e.Node.ExpandAll();
 		}
 
@@ -179,18 +179,18 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			// succeeds or fails. Only a name containing invalid file-name characters reopens the
 			// prompt, pre-filled with the trimmed name.
 			string folderName = Common4VLT.Properties.Resources.NewFolder;
-			while (Common4VLT.Utilities.Forms.InputBox(this, folderName, string.Format("{0}:", (object)Common4VLT.Properties.Resources.Folder), ref folderName) == DialogResult.OK)
+			while (Common4VLT.Utilities.Forms.InputBox(this, folderName, string.Format("{0}:", Common4VLT.Properties.Resources.Folder), ref folderName) == DialogResult.OK)
 			{
 				folderName = folderName.Trim();
 				if (folderName.Length == 0)
 					break;
-				string empty = string.Empty;
+				string invalidChars = string.Empty;
 				foreach (char invalidFileNameChar in Path.GetInvalidFileNameChars())
 				{
 					if (folderName.Contains(invalidFileNameChar.ToString()))
-						empty += invalidFileNameChar;
+						invalidChars += invalidFileNameChar;
 				}
-				if (empty.Length <= 0)
+				if (invalidChars.Length <= 0)
 				{
 					try
 					{
@@ -201,25 +201,25 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 						// Child nodes are cleared and re-read from the server so that the new
 						// folder appears alongside the existing ones.
 						this.treeVault.SelectedNode.Nodes.Clear();
-						this.getSubFolderFolder(this.treeVault.SelectedNode, folderByPath, this.treeVault.SelectedNode.FullPath + "/" + folderName);
+						this.addSubFolders(this.treeVault.SelectedNode, folderByPath, this.treeVault.SelectedNode.FullPath + "/" + folderName);
 						break;
 					}
 					catch (Exception ex)
 					{
 						StringBuilder stringBuilder = new StringBuilder(Common4VLT.Properties.Resources.CannotCreateNewFolder + Environment.NewLine);
 						stringBuilder.AppendLine(AdminMaster.GetExceptionMessage(ex));
-						int num = (int)MessageBox.Show(stringBuilder.ToString(), Common4VLT.Properties.Resources.NewFolder, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						MessageBox.Show(stringBuilder.ToString(), Common4VLT.Properties.Resources.NewFolder, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						break;
 					}
 				}
 				else
 				{
-					int num = (int) MessageBox.Show(string.Format("{0}\"{1}\"{2}{3}{4}{5}",
-						(object) Common4VLT.Properties.Resources.TheNameOfNewFolder,
+					MessageBox.Show(string.Format("{0}\"{1}\"{2}{3}{4}{5}",
+						Common4VLT.Properties.Resources.TheNameOfNewFolder,
 						folderName,
-						(object) Environment.NewLine,
-						(object) Common4VLT.Properties.Resources.FolderNameContainsInvalidCharacters,
-						(object) Environment.NewLine, (object) empty),
+						Environment.NewLine,
+						Common4VLT.Properties.Resources.FolderNameContainsInvalidCharacters,
+						Environment.NewLine, invalidChars),
 						Common4VLT.Properties.Resources.InvalidName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
@@ -235,7 +235,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			if (e.Node.Nodes.Count != 1 || e.Node.Nodes[0].Tag.ToString() != "##FAKE##")
 				return;
 			e.Node.Nodes.Clear();
-			this.getSubFolderFolder(e.Node, (Folder)e.Node.Tag, e.Node.FullPath);
+			this.addSubFolders(e.Node, (Folder)e.Node.Tag, e.Node.FullPath);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -247,7 +247,7 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 
 		private void InitializeComponent()
 		{
-			this.components = (IContainer)new Container();
+			this.components = new Container();
 			ComponentResourceManager resources = new ComponentResourceManager(typeof(VaultFolderSelectDialog));
 			this.btnAdd = new Button();
 			this.btnOk = new Button();
@@ -259,50 +259,50 @@ namespace Ixsato.EVVETIA.Common4VLT.Forms
 			this.tsslStatus = new ToolStripStatusLabel();
 			this.statusStrip1.SuspendLayout();
 			this.SuspendLayout();
-			resources.ApplyResources((object)this.btnAdd, "btnAdd");
+			resources.ApplyResources(this.btnAdd, "btnAdd");
 			this.btnAdd.Name = "btnAdd";
 			this.btnAdd.UseVisualStyleBackColor = true;
 			this.btnAdd.Click += new EventHandler(this.btnAdd_Click);
-			resources.ApplyResources((object)this.btnOk, "btnOk");
+			resources.ApplyResources(this.btnOk, "btnOk");
 			this.btnOk.DialogResult = DialogResult.OK;
 			this.btnOk.Name = "btnOk";
 			this.btnOk.UseVisualStyleBackColor = true;
 			this.btnOk.Click += new EventHandler(this.btnOk_Click);
-			resources.ApplyResources((object)this.btnCancel, "btnCancel");
+			resources.ApplyResources(this.btnCancel, "btnCancel");
 			this.btnCancel.DialogResult = DialogResult.Cancel;
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.UseVisualStyleBackColor = true;
 			this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
-			resources.ApplyResources((object)this.treeVault, "treeVault");
+			resources.ApplyResources(this.treeVault, "treeVault");
 			this.treeVault.ImageList = this.icoLst;
 			this.treeVault.Name = "treeVault";
 			this.treeVault.BeforeExpand += new TreeViewCancelEventHandler(this.treeVault_BeforeExpand);
-			this.treeVault.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.treeVault_NodeMouseClick);
+			this.treeVault.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.treeVault_NodeMouseDoubleClick);
 			this.icoLst.ImageStream = (ImageListStreamer)resources.GetObject("icoLst.ImageStream");
 			this.icoLst.TransparentColor = Color.Transparent;
 			this.icoLst.Images.SetKeyName(0, "Folder.ico");
 			this.icoLst.Images.SetKeyName(1, "FolderArea_Colored.ico");
-			resources.ApplyResources((object)this.chkInclSubfolders, "chkInclSubfolders");
+			resources.ApplyResources(this.chkInclSubfolders, "chkInclSubfolders");
 			this.chkInclSubfolders.Name = "chkInclSubfolders";
 			this.chkInclSubfolders.UseVisualStyleBackColor = true;
 			this.statusStrip1.Items.AddRange(new ToolStripItem[1]
 			{
-		(ToolStripItem) this.tsslStatus
+		this.tsslStatus
 			});
-			resources.ApplyResources((object)this.statusStrip1, "statusStrip1");
+			resources.ApplyResources(this.statusStrip1, "statusStrip1");
 			this.statusStrip1.Name = "statusStrip1";
 			this.tsslStatus.Name = "tsslStatus";
-			resources.ApplyResources((object)this.tsslStatus, "tsslStatus");
-			this.AcceptButton = (IButtonControl)this.btnOk;
-			resources.ApplyResources((object)this, "$this");
+			resources.ApplyResources(this.tsslStatus, "tsslStatus");
+			this.AcceptButton = this.btnOk;
+			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.CancelButton = (IButtonControl)this.btnCancel;
-			this.Controls.Add((Control)this.statusStrip1);
-			this.Controls.Add((Control)this.chkInclSubfolders);
-			this.Controls.Add((Control)this.btnAdd);
-			this.Controls.Add((Control)this.btnOk);
-			this.Controls.Add((Control)this.btnCancel);
-			this.Controls.Add((Control)this.treeVault);
+			this.CancelButton = this.btnCancel;
+			this.Controls.Add(this.statusStrip1);
+			this.Controls.Add(this.chkInclSubfolders);
+			this.Controls.Add(this.btnAdd);
+			this.Controls.Add(this.btnOk);
+			this.Controls.Add(this.btnCancel);
+			this.Controls.Add(this.treeVault);
 			this.Name = "VaultFolderSelectDialog";
 			this.FormClosing += new FormClosingEventHandler(this.formVaultSelect_FormClosing);
 			this.Load += new EventHandler(this.formVaultSelect_Load);
