@@ -373,7 +373,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 // Permission id 111 is the one tested here; an error is rethrown with a localized
                 // prefix and only the original message text, losing its stack trace.
-                retVal = vltCn.WebServiceManager.AdminService.GetPermissionsByUserId(userID).Any(p => p.Id == 111);
+                retVal = vltCn.WebServiceManager.AdminService.GetPermissionsByUserId(userID).Any(p => p.Id == (long)PermissionMaster.Permissions.ManageSite);
             }
             catch (Exception ex)
             {
