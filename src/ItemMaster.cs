@@ -115,7 +115,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 srchCond.PropTyp = PropertySearchType.SingleProperty;
                 // Operator 3 asks for an exact match on the item number, as the trailing note
                 // says.
-                srchCond.SrchOper = 3; // is exactly
+                srchCond.SrchOper = (long)SearchOperator.Equals; // is exactly
                 srchCond.SrchRule = SearchRuleType.Must;
                 srchCond.SrchTxt = itemNumber;
 
