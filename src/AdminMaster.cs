@@ -58,10 +58,10 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// </summary>
         public static string GetUserNameByUserId(Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection cn, long userID)
         {
-            Autodesk.Connectivity.WebServices.User userX = null;
-            if (GetUserByUserId(cn, userID, out userX))
+            Autodesk.Connectivity.WebServices.User user = null;
+            if (GetUserByUserId(cn, userID, out user))
             {
-                return userX.Name;
+                return user.Name;
             }
             return Properties.Resources.Gen_UnknownUser;
         }
