@@ -70,22 +70,22 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             // Rights left as NotDefined are skipped, so the array holds from zero to four items in
             // read, write, delete, download order.
-            List<AccessPermis> accportPermisList = new List<AccessPermis>();
+            List<AccessPermis> accessPermisList = new List<AccessPermis>();
 
             if (rightToRead != AccessPermissRights.NotDefined)
-                accportPermisList.Add(CreateAccessPermis(AccessPermissTypes.Read, rightToRead));
+                accessPermisList.Add(CreateAccessPermis(AccessPermissTypes.Read, rightToRead));
 
             if (rightToWrite != AccessPermissRights.NotDefined)
-                accportPermisList.Add(CreateAccessPermis(AccessPermissTypes.Write, rightToWrite));
+                accessPermisList.Add(CreateAccessPermis(AccessPermissTypes.Write, rightToWrite));
 
             if (rightToDelete != AccessPermissRights.NotDefined)
-                accportPermisList.Add(CreateAccessPermis(AccessPermissTypes.Delete, rightToDelete));
+                accessPermisList.Add(CreateAccessPermis(AccessPermissTypes.Delete, rightToDelete));
 
             if (rightToDownload != AccessPermissRights.NotDefined)
-                accportPermisList.Add(CreateAccessPermis(AccessPermissTypes.Download, rightToDownload));
+                accessPermisList.Add(CreateAccessPermis(AccessPermissTypes.Download, rightToDownload));
 
             // If every right is NotDefined, the array is empty, never null.
-            return accportPermisList.ToArray();
+            return accessPermisList.ToArray();
         }
 
         /// <summary>
