@@ -603,19 +603,19 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             // Recursion walks the flat association array by parent id. A child reached from
             // several parents is listed once, but its subtree is walked again each time.
-            foreach (var ItemAssocId in allBOMComponents.Where(x => x.ParItemID == parItemId))
+            foreach (var itemAssoc in allBOMComponents.Where(x => x.ParItemID == parItemId))
             {
                 // With onlyIncludedChildren, an excluded child is skipped together with its whole
                 // subtree.
-                if (onlyIncludedChildren && !ItemAssocId.IsIncluded) { continue; }
+                if (onlyIncludedChildren && !itemAssoc.IsIncluded) { continue; }
 
-                if (!listItemIds.Contains(ItemAssocId.CldItemID))
+                if (!listItemIds.Contains(itemAssoc.CldItemID))
                 {
-                    listItemIds.Add(ItemAssocId.CldItemID);
+                    listItemIds.Add(itemAssoc.CldItemID);
                 }
-                if (ItemAssocId.CldHasCldren) // If Item has Children, call method again
+                if (itemAssoc.CldHasCldren) // If Item has Children, call method again
                 {
-                    AddCldItemsToList(ItemAssocId.CldItemID, allBOMComponents, ref listItemIds, onlyIncludedChildren);
+                    AddCldItemsToList(itemAssoc.CldItemID, allBOMComponents, ref listItemIds, onlyIncludedChildren);
                 }
             }
         }
