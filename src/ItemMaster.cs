@@ -495,9 +495,9 @@ namespace Ixsato.EVVETIA.Common4VLT
 
             string sMessage = string.Empty; // used for collecting error messages
 
-            foreach (var itemFileAssos2 in itemFileAssos)
+            foreach (var itemFileAssoc in itemFileAssos)
             {
-                var file = files.First(fi => fi.Id == itemFileAssos2.CldFileId);
+                var file = files.First(fi => fi.Id == itemFileAssoc.CldFileId);
                 // Files whose visualization is already synchronized, or that are attachments, are
                 // skipped.
                 if (file.DesignVisAttmtStatus == Autodesk.Connectivity.WebServices.DesignVisualizationAttachmentStatus.Syncronized
@@ -508,7 +508,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 string jobType = null;
                 foreach (string fileExtension in checkFileType)
                 {
-                    if (itemFileAssos2.FileName.ToLower().EndsWith(fileExtension))
+                    if (itemFileAssoc.FileName.ToLower().EndsWith(fileExtension))
                     {
                         // The extension, including its dot, becomes the job-type suffix. Files
                         // with other extensions get no job.
@@ -522,7 +522,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     var jobParam = new JobParam();
                     jobParam.Name = "FileVersionIterationId";
                     // The association's child file id is passed as the file version id.
-                    jobParam.Val = itemFileAssos2.CldFileId.ToString();
+                    jobParam.Val = itemFileAssoc.CldFileId.ToString();
 
                     string msg = string.Empty;
                     bool newJobCreated = JobMaster.CreateJob(
@@ -530,14 +530,14 @@ namespace Ixsato.EVVETIA.Common4VLT
                         jobType,
                         new JobParam[] { jobParam },
                         9,
-                        "Ixsato DWF. " + itemFileAssos2.FileName,
+                        "Ixsato DWF. " + itemFileAssoc.FileName,
                         out msg);
 
                     if (!newJobCreated)
                     {
                         // Failures are collected per file and reported together, so one failed job
                         // does not stop the rest.
-                        sMessage = sMessage + Environment.NewLine + itemFileAssos2.FileName + ": " + msg; 
+                        sMessage = sMessage + Environment.NewLine + itemFileAssoc.FileName + ": " + msg; 
                     }
                 }
             }
