@@ -827,9 +827,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                     var contentSourceId = Connection.WebServiceManager.DocumentService.GetContentSourceIdsByFileIds(new long[] { file.Id }).FirstOrDefault();
                     
                     src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
-                    var contentPorpDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null);
-                    Dictionary<string, Autodesk.Connectivity.WebServices.CompProp> contentPorpDefsDictionary = contentPorpDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
-                        : contentPorpDefs.ToDictionary(cp => cp.Moniker);
+                    var contentPropDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null);
+                    Dictionary<string, Autodesk.Connectivity.WebServices.CompProp> contentPropDefsDictionary = contentPropDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
+                        : contentPropDefs.ToDictionary(cp => cp.Moniker);
 
                     src2VltAct = Common4VLT.Properties.Resources.Getcontentsourceid;
                     var propertyDefinitionInfos = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionInfosByEntityClassId(Common4VLT.EVVETIAStatic.VaultClassName.item, itemPropVals.Keys.Select(pd => pd.Id).ToArray());
@@ -860,7 +860,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             {
                                 foreach (string externalMoniker in dicLocalPropDefId2XtrnPropMonikers[itemPropDef.Id])
                                 {
-                                    if (contentPorpDefsDictionary.ContainsKey(externalMoniker))
+                                    if (contentPropDefsDictionary.ContainsKey(externalMoniker))
                                     {
                                         src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                                         Autodesk.Connectivity.WebServices.PropDef[] ctntPropDefs = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionsByContentSourceIdAndMoniker(contentSourceId, externalMoniker);
@@ -917,9 +917,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                 var contentSourceId = Connection.WebServiceManager.DocumentService.GetContentSourceIdsByFileIds(new long[] { file.Id }).FirstOrDefault();
                 src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                 
-                var contentPorpDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null); 
-                var contentPorpDefsDictionary = contentPorpDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
-                    : contentPorpDefs.ToDictionary(cp => cp.Moniker);
+                var contentPropDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null); 
+                var contentPropDefsDictionary = contentPropDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
+                    : contentPropDefs.ToDictionary(cp => cp.Moniker);
 
                 src2VltAct = Common4VLT.Properties.Resources.Getcontentsourceid;
                 var propertyDefinitionInfos = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionInfosByEntityClassId(Common4VLT.EVVETIAStatic.VaultClassName.item, itemProps.Keys.Select(id => id.Id).ToArray());
@@ -946,7 +946,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         {
                             foreach (var externalMoniker in dicLocalPropDefId2XtrnPropMonikers[pDef.Id])
                             {
-                                if (contentPorpDefsDictionary.ContainsKey(externalMoniker))
+                                if (contentPropDefsDictionary.ContainsKey(externalMoniker))
                                 {
                                     src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                                     var ctntPropDefs = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionsByContentSourceIdAndMoniker(contentSourceId, externalMoniker);
