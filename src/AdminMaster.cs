@@ -58,10 +58,10 @@ namespace Ixsato.EVVETIA.Common4VLT
         /// </summary>
         public static string GetUserNameByUserId(Autodesk.DataManagement.Client.Framework.Vault.Currency.Connections.Connection cn, long userID)
         {
-            Autodesk.Connectivity.WebServices.User userX = null;
-            if (GetUserByUserId(cn, userID, out userX))
+            Autodesk.Connectivity.WebServices.User user = null;
+            if (GetUserByUserId(cn, userID, out user))
             {
-                return userX.Name;
+                return user.Name;
             }
             return Properties.Resources.Gen_UnknownUser;
         }
@@ -373,7 +373,7 @@ namespace Ixsato.EVVETIA.Common4VLT
             {
                 // Permission id 111 is the one tested here; an error is rethrown with a localized
                 // prefix and only the original message text, losing its stack trace.
-                retVal = vltCn.WebServiceManager.AdminService.GetPermissionsByUserId(userID).Any(p => p.Id == 111);
+                retVal = vltCn.WebServiceManager.AdminService.GetPermissionsByUserId(userID).Any(p => p.Id == (long)PermissionMaster.Permissions.ManageSite);
             }
             catch (Exception ex)
             {

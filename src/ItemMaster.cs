@@ -115,7 +115,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 srchCond.PropTyp = PropertySearchType.SingleProperty;
                 // Operator 3 asks for an exact match on the item number, as the trailing note
                 // says.
-                srchCond.SrchOper = 3; // is exactly
+                srchCond.SrchOper = (long)SearchOperator.Equals; // is exactly
                 srchCond.SrchRule = SearchRuleType.Must;
                 srchCond.SrchTxt = itemNumber;
 
@@ -495,9 +495,9 @@ namespace Ixsato.EVVETIA.Common4VLT
 
             string sMessage = string.Empty; // used for collecting error messages
 
-            foreach (var itemFileAssos2 in itemFileAssos)
+            foreach (var itemFileAssoc in itemFileAssos)
             {
-                var file = files.First(fi => fi.Id == itemFileAssos2.CldFileId);
+                var file = files.First(fi => fi.Id == itemFileAssoc.CldFileId);
                 // Files whose visualization is already synchronized, or that are attachments, are
                 // skipped.
                 if (file.DesignVisAttmtStatus == Autodesk.Connectivity.WebServices.DesignVisualizationAttachmentStatus.Syncronized
@@ -508,7 +508,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                 string jobType = null;
                 foreach (string fileExtension in checkFileType)
                 {
-                    if (itemFileAssos2.FileName.ToLower().EndsWith(fileExtension))
+                    if (itemFileAssoc.FileName.ToLower().EndsWith(fileExtension))
                     {
                         // The extension, including its dot, becomes the job-type suffix. Files
                         // with other extensions get no job.
@@ -522,7 +522,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                     var jobParam = new JobParam();
                     jobParam.Name = "FileVersionIterationId";
                     // The association's child file id is passed as the file version id.
-                    jobParam.Val = itemFileAssos2.CldFileId.ToString();
+                    jobParam.Val = itemFileAssoc.CldFileId.ToString();
 
                     string msg = string.Empty;
                     bool newJobCreated = JobMaster.CreateJob(
@@ -530,14 +530,14 @@ namespace Ixsato.EVVETIA.Common4VLT
                         jobType,
                         new JobParam[] { jobParam },
                         9,
-                        "Ixsato DWF. " + itemFileAssos2.FileName,
+                        "Ixsato DWF. " + itemFileAssoc.FileName,
                         out msg);
 
                     if (!newJobCreated)
                     {
                         // Failures are collected per file and reported together, so one failed job
                         // does not stop the rest.
-                        sMessage = sMessage + Environment.NewLine + itemFileAssos2.FileName + ": " + msg; 
+                        sMessage = sMessage + Environment.NewLine + itemFileAssoc.FileName + ": " + msg; 
                     }
                 }
             }
@@ -603,19 +603,19 @@ namespace Ixsato.EVVETIA.Common4VLT
         {
             // Recursion walks the flat association array by parent id. A child reached from
             // several parents is listed once, but its subtree is walked again each time.
-            foreach (var ItemAssocId in allBOMComponents.Where(x => x.ParItemID == parItemId))
+            foreach (var itemAssoc in allBOMComponents.Where(x => x.ParItemID == parItemId))
             {
                 // With onlyIncludedChildren, an excluded child is skipped together with its whole
                 // subtree.
-                if (onlyIncludedChildren && !ItemAssocId.IsIncluded) { continue; }
+                if (onlyIncludedChildren && !itemAssoc.IsIncluded) { continue; }
 
-                if (!listItemIds.Contains(ItemAssocId.CldItemID))
+                if (!listItemIds.Contains(itemAssoc.CldItemID))
                 {
-                    listItemIds.Add(ItemAssocId.CldItemID);
+                    listItemIds.Add(itemAssoc.CldItemID);
                 }
-                if (ItemAssocId.CldHasCldren) // If Item has Children, call method again
+                if (itemAssoc.CldHasCldren) // If Item has Children, call method again
                 {
-                    AddCldItemsToList(ItemAssocId.CldItemID, allBOMComponents, ref listItemIds, onlyIncludedChildren);
+                    AddCldItemsToList(itemAssoc.CldItemID, allBOMComponents, ref listItemIds, onlyIncludedChildren);
                 }
             }
         }
@@ -827,9 +827,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                     var contentSourceId = Connection.WebServiceManager.DocumentService.GetContentSourceIdsByFileIds(new long[] { file.Id }).FirstOrDefault();
                     
                     src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
-                    var contentPorpDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null);
-                    Dictionary<string, Autodesk.Connectivity.WebServices.CompProp> contentPorpDefsDictionary = contentPorpDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
-                        : contentPorpDefs.ToDictionary(cp => cp.Moniker);
+                    var contentPropDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null);
+                    Dictionary<string, Autodesk.Connectivity.WebServices.CompProp> contentPropDefsDictionary = contentPropDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
+                        : contentPropDefs.ToDictionary(cp => cp.Moniker);
 
                     src2VltAct = Common4VLT.Properties.Resources.Getcontentsourceid;
                     var propertyDefinitionInfos = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionInfosByEntityClassId(Common4VLT.EVVETIAStatic.VaultClassName.item, itemPropVals.Keys.Select(pd => pd.Id).ToArray());
@@ -860,7 +860,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                             {
                                 foreach (string externalMoniker in dicLocalPropDefId2XtrnPropMonikers[itemPropDef.Id])
                                 {
-                                    if (contentPorpDefsDictionary.ContainsKey(externalMoniker))
+                                    if (contentPropDefsDictionary.ContainsKey(externalMoniker))
                                     {
                                         src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                                         Autodesk.Connectivity.WebServices.PropDef[] ctntPropDefs = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionsByContentSourceIdAndMoniker(contentSourceId, externalMoniker);
@@ -917,9 +917,9 @@ namespace Ixsato.EVVETIA.Common4VLT
                 var contentSourceId = Connection.WebServiceManager.DocumentService.GetContentSourceIdsByFileIds(new long[] { file.Id }).FirstOrDefault();
                 src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                 
-                var contentPorpDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null); 
-                var contentPorpDefsDictionary = contentPorpDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
-                    : contentPorpDefs.ToDictionary(cp => cp.Moniker);
+                var contentPropDefs = Connection.WebServiceManager.DocumentService.GetComponentProperties(file.Id, null); 
+                var contentPropDefsDictionary = contentPropDefs == null ? new Dictionary<string, Autodesk.Connectivity.WebServices.CompProp>() 
+                    : contentPropDefs.ToDictionary(cp => cp.Moniker);
 
                 src2VltAct = Common4VLT.Properties.Resources.Getcontentsourceid;
                 var propertyDefinitionInfos = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionInfosByEntityClassId(Common4VLT.EVVETIAStatic.VaultClassName.item, itemProps.Keys.Select(id => id.Id).ToArray());
@@ -946,7 +946,7 @@ namespace Ixsato.EVVETIA.Common4VLT
                         {
                             foreach (var externalMoniker in dicLocalPropDefId2XtrnPropMonikers[pDef.Id])
                             {
-                                if (contentPorpDefsDictionary.ContainsKey(externalMoniker))
+                                if (contentPropDefsDictionary.ContainsKey(externalMoniker))
                                 {
                                     src2VltAct = Common4VLT.Properties.Resources.GetContentSourcePropertyDefinitions;
                                     var ctntPropDefs = Connection.WebServiceManager.PropertyService.GetPropertyDefinitionsByContentSourceIdAndMoniker(contentSourceId, externalMoniker);
