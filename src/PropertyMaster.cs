@@ -640,7 +640,7 @@ public class PropertyMaster
     public static List<PropertyDefinition> GetPropertyDefinitionsWithFriendlyDataType(Connection vltCn, Enums.ClassIds class_id)
     {
         List<PropertyDefinition> results = new();
-        var propDefs = vltCn.PropertyManager.GetPropertyDefinitions(class_id.ToString(), null, (PropertyDefinitionFilter)7).Values;
+        var propDefs = vltCn.PropertyManager.GetPropertyDefinitions(class_id.ToString(), null, PropertyDefinitionFilter.IncludeAll).Values;
         if (propDefs != null)
         {
             foreach (PropertyDefinition propDef in propDefs)
