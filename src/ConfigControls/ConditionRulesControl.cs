@@ -42,7 +42,7 @@ public class ConditionRulesControl : BaseConfigControl
     private ComboBox comboBoxFunction;
     private TextBox m_textbox_Value;
     private Panel panel_Grid;
-    private DataGridView grid_OpcReadWrite;
+    private DataGridView grid_ConditionRules;
     private TableLayoutPanel tableLayoutPanel_Main;
     private Label label_entityClassId;
     private ComboBox comboBoxEntityClassId;
@@ -284,35 +284,35 @@ public class ConditionRulesControl : BaseConfigControl
         FillComboBoxCondition();
     }
 
-    private void Grid_OpcReadWrite_CellContentClick(object? sender, DataGridViewCellEventArgs e)
+    private void Grid_ConditionRules_CellContentClick(object? sender, DataGridViewCellEventArgs e)
     {
         try
         {
-            int index = GetSelectedIndex(grid_OpcReadWrite);
+            int index = GetSelectedIndex(grid_ConditionRules);
 
             // The rule is taken from the selected row, while the cell and colour updates use the
             // clicked row. With full-row single selection these are normally the same.
             if (e.ColumnIndex == 0 && index >= 0)
             {
-                ConditionRule conditionRule = (ConditionRule)this.grid_OpcReadWrite.Rows[index].Tag!;
+                ConditionRule conditionRule = (ConditionRule)this.grid_ConditionRules.Rows[index].Tag!;
 
                 //when checkbox is clicked, data source will not yet be true (1st time)
-                bool boolValue = bool.Parse(this.grid_OpcReadWrite.Rows[index].Cells[this.col_checked.Index].Value.ToString()!);
+                bool boolValue = bool.Parse(this.grid_ConditionRules.Rows[index].Cells[this.col_checked.Index].Value.ToString()!);
 
                 //first click (value at false) will trigger true
                 if (boolValue)
                 {
                     conditionRule.Checked = false;
-                    this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = false;
-                    this.grid_OpcReadWrite.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.grid_OpcReadWrite.BackgroundColor;
+                    this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = false;
+                    this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.grid_ConditionRules.BackgroundColor;
                 }
                 else
                 {
                     conditionRule.Checked = true;
-                    this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
+                    this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
                     // Active rows get the alternate colour and inactive rows the grid background,
                     // the same rule UpgradeRow applies.
-                    this.grid_OpcReadWrite.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
+                    this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
 
                 }
             }
@@ -323,7 +323,7 @@ public class ConditionRulesControl : BaseConfigControl
         }
     }
 
-    private void Grid_OpcReadWrite_CellMouseDoubleClick(object? sender, DataGridViewCellMouseEventArgs e)
+    private void Grid_ConditionRules_CellMouseDoubleClick(object? sender, DataGridViewCellMouseEventArgs e)
     {
         //when checkbox is clicked, data source will not yet be true (1st time)
         bool boolValue = false;
@@ -338,12 +338,12 @@ public class ConditionRulesControl : BaseConfigControl
             }
 
             // Only for checkbox column
-            if (this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].EditedFormattedValue != null
-                && this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].EditedFormattedValue.Equals(true))
+            if (this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].EditedFormattedValue != null
+                && this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].EditedFormattedValue.Equals(true))
             {
                 boolValue = true;
             }
-            ConditionRule? task = this.grid_OpcReadWrite.Rows[e.RowIndex].Tag as ConditionRule;
+            ConditionRule? task = this.grid_ConditionRules.Rows[e.RowIndex].Tag as ConditionRule;
             if (task == null)
             {
                 return;
@@ -353,14 +353,14 @@ public class ConditionRulesControl : BaseConfigControl
             if (!boolValue)
             {
                 task.Checked = true;
-                this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
-                this.grid_OpcReadWrite.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
+                this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
+                this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
             }
             else
             {
                 task.Checked = false;
-                this.grid_OpcReadWrite.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = false;
-                this.grid_OpcReadWrite.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.grid_OpcReadWrite.BackgroundColor;
+                this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = false;
+                this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.grid_ConditionRules.BackgroundColor;
             }
         }
         catch (Exception ex)
@@ -369,11 +369,11 @@ public class ConditionRulesControl : BaseConfigControl
         }
     }
 
-    private void Grid_OpcReadWrite_SelectionChanged(object? sender, EventArgs e)
+    private void Grid_ConditionRules_SelectionChanged(object? sender, EventArgs e)
     {
         try
         {
-            int index = GetSelectedIndex(this.grid_OpcReadWrite);
+            int index = GetSelectedIndex(this.grid_ConditionRules);
             bool isSelected = index >= 0;
             SetControlStateToRowIsSelected(isSelected);
         }
@@ -383,16 +383,16 @@ public class ConditionRulesControl : BaseConfigControl
         }
     }
 
-    private void Grid_OpcReadWrite_MouseDown(object? sender, MouseEventArgs e)
+    private void Grid_ConditionRules_MouseDown(object? sender, MouseEventArgs e)
     {
-        MouseDownNutTree(this.grid_OpcReadWrite, e);
+        MouseDownNutTree(this.grid_ConditionRules, e);
     }
 
-    private void Grid_OpcReadWrite_Sorted(object? sender, EventArgs e)
+    private void Grid_ConditionRules_Sorted(object? sender, EventArgs e)
     {
         // A click on the Active column header sorts the rows, so the rule list takes the rows'
         // order and row indexes keep matching list positions.
-        _conditionRules = this.grid_OpcReadWrite.Rows.Cast<DataGridViewRow>().Select(r => (ConditionRule)r.Tag!).ToList();
+        _conditionRules = this.grid_ConditionRules.Rows.Cast<DataGridViewRow>().Select(r => (ConditionRule)r.Tag!).ToList();
     }
 
     private void Button_MoveDown_Click(object? sender, EventArgs e)
@@ -412,7 +412,7 @@ public class ConditionRulesControl : BaseConfigControl
             AddConditionRule();
             // After an add the buttons are enabled whenever the grid has any row, even if none is
             // selected.
-            SetControlStateToRowIsSelected(this.grid_OpcReadWrite.Rows.Count > 0);
+            SetControlStateToRowIsSelected(this.grid_ConditionRules.Rows.Count > 0);
         }
         catch (Exception ex)
         {
@@ -425,7 +425,7 @@ public class ConditionRulesControl : BaseConfigControl
         try
         {
             EditConditionRule();
-            SetControlStateToRowIsSelected(this.grid_OpcReadWrite.Rows.Count > 0);
+            SetControlStateToRowIsSelected(this.grid_ConditionRules.Rows.Count > 0);
         }
         catch (Exception ex)
         {
@@ -438,7 +438,7 @@ public class ConditionRulesControl : BaseConfigControl
         try
         {
             DeleteConditionRule();
-            SetControlStateToRowIsSelected(this.grid_OpcReadWrite.Rows.Count > 0);
+            SetControlStateToRowIsSelected(this.grid_ConditionRules.Rows.Count > 0);
         }
         catch (Exception ex)
         {
@@ -450,7 +450,7 @@ public class ConditionRulesControl : BaseConfigControl
     {
         try
         {
-            this.grid_OpcReadWrite?.ClearSelection();
+            this.grid_ConditionRules?.ClearSelection();
             // No row is selected on load, so Move, Edit and Delete start disabled.
             SetControlStateToRowIsSelected(false);
         }
@@ -539,7 +539,7 @@ public class ConditionRulesControl : BaseConfigControl
             this._config.ConditionRules.ForEach(AddConditionRuleAndRow);
             // Loading rows would otherwise leave the first row selected and enable the row
             // buttons.
-            grid_OpcReadWrite.ClearSelection();
+            grid_ConditionRules.ClearSelection();
         }
         catch (Exception ex)
         {
@@ -623,7 +623,7 @@ public class ConditionRulesControl : BaseConfigControl
 
             //add this created list to the existing list
             _conditionRules.Add(newConditionRule);
-            this.grid_OpcReadWrite.Refresh();
+            this.grid_ConditionRules.Refresh();
         }
         catch (Exception ex)
         {
@@ -661,9 +661,9 @@ public class ConditionRulesControl : BaseConfigControl
                 Tag = conditionRule,
                 Height = GetRowHeight()
             };
-            row.CreateCells(this.grid_OpcReadWrite);
+            row.CreateCells(this.grid_ConditionRules);
             UpgradeRow(conditionRule, row);
-            this.grid_OpcReadWrite.Rows.Add(row);
+            this.grid_ConditionRules.Rows.Add(row);
         }
         catch (Exception ex)
         {
@@ -676,20 +676,20 @@ public class ConditionRulesControl : BaseConfigControl
     {
         try
         {
-            int index = GetSelectedIndex(grid_OpcReadWrite);
+            int index = GetSelectedIndex(grid_ConditionRules);
             if (index < 0)
             {
                 return;
             }
 
-            ConditionRule conditionRule = (ConditionRule)this.grid_OpcReadWrite.Rows[index].Tag!;
+            ConditionRule conditionRule = (ConditionRule)this.grid_ConditionRules.Rows[index].Tag!;
             // The rule object is changed in place. Because the row's Tag and _conditionRules hold
             // the same reference, both see the edit.
             UpdateConditionRule(conditionRule);
 
             //within this table the rows has to be updated only
-            UpgradeRow(conditionRule, this.grid_OpcReadWrite.Rows[index]);
-            this.grid_OpcReadWrite.Refresh();
+            UpgradeRow(conditionRule, this.grid_ConditionRules.Rows[index]);
+            this.grid_ConditionRules.Refresh();
         }
         catch (Exception ex)
         {
@@ -728,26 +728,26 @@ public class ConditionRulesControl : BaseConfigControl
         row.Cells[this.col_function.Index].Value = conditionRule.Condition;
         row.Cells[this.col_value.Index].Value = conditionRule.Value;
 
-        row.DefaultCellStyle.BackColor = conditionRule.Checked ? this.AlternateColor() : this.grid_OpcReadWrite.BackgroundColor;
+        row.DefaultCellStyle.BackColor = conditionRule.Checked ? this.AlternateColor() : this.grid_ConditionRules.BackgroundColor;
     }
 
     private void DeleteConditionRule()
     {
         try
         {
-            int index = GetSelectedIndex(this.grid_OpcReadWrite);
+            int index = GetSelectedIndex(this.grid_ConditionRules);
             if (index < 0)
             {
                 return;
             }
 
             //within this table the rows has to be updated only
-            ConditionRule conditionRule = (ConditionRule)this.grid_OpcReadWrite.Rows[index].Tag!;
+            ConditionRule conditionRule = (ConditionRule)this.grid_ConditionRules.Rows[index].Tag!;
             // The rule is removed by reference, using the object held in the row's Tag.
             _conditionRules.Remove(conditionRule);
 
-            this.grid_OpcReadWrite.Rows.RemoveAt(index);
-            this.grid_OpcReadWrite.Refresh();
+            this.grid_ConditionRules.Rows.RemoveAt(index);
+            this.grid_ConditionRules.Refresh();
         }
         catch (Exception ex)
         {
@@ -760,7 +760,7 @@ public class ConditionRulesControl : BaseConfigControl
     {
         try
         {
-            int index = GetSelectedIndex(this.grid_OpcReadWrite);
+            int index = GetSelectedIndex(this.grid_ConditionRules);
             if (index < 0)
             {
                 return;
@@ -768,8 +768,8 @@ public class ConditionRulesControl : BaseConfigControl
 
             // The list is reordered using the row index, so this relies on grid order and
             // _conditionRules order matching.
-            ConditionRule conditionRuleMoveFromTo = (ConditionRule)this.grid_OpcReadWrite.Rows[index].Tag!;
-            bool isValid = IsDirectionValid(this.grid_OpcReadWrite, direction);
+            ConditionRule conditionRuleMoveFromTo = (ConditionRule)this.grid_ConditionRules.Rows[index].Tag!;
+            bool isValid = IsDirectionValid(this.grid_ConditionRules, direction);
 
             if (isValid)
             {
@@ -829,7 +829,7 @@ public class ConditionRulesControl : BaseConfigControl
         this.label_entityClassId = new Label();
         this.comboBoxEntityClassId = new ComboBox();
         this.panel_Grid = new Panel();
-        this.grid_OpcReadWrite = new DataGridView();
+        this.grid_ConditionRules = new DataGridView();
         this.col_checked = new DataGridViewCheckBoxColumn();
         this.col_displayName = new DataGridViewTextBoxColumn();
         this.col_class = new DataGridViewTextBoxColumn();
@@ -848,7 +848,7 @@ public class ConditionRulesControl : BaseConfigControl
         this.tableLayoutPanel_AddEdit.SuspendLayout();
         this.tableLayoutPanel_Input.SuspendLayout();
         this.panel_Grid.SuspendLayout();
-        ((ISupportInitialize)this.grid_OpcReadWrite).BeginInit();
+        ((ISupportInitialize)this.grid_ConditionRules).BeginInit();
         this.tableLayoutPanel_Buttons.SuspendLayout();
         this.tableLayoutPanel_Main.SuspendLayout();
         this.SuspendLayout();
@@ -1000,7 +1000,7 @@ public class ConditionRulesControl : BaseConfigControl
         // 
         // panel_Grid
         // 
-        this.panel_Grid.Controls.Add(this.grid_OpcReadWrite);
+        this.panel_Grid.Controls.Add(this.grid_ConditionRules);
         this.panel_Grid.Dock = DockStyle.Fill;
         this.panel_Grid.Location = new Point(2, 98);
         this.panel_Grid.Margin = new Padding(2);
@@ -1008,32 +1008,32 @@ public class ConditionRulesControl : BaseConfigControl
         this.panel_Grid.Size = new Size(479, 101);
         this.panel_Grid.TabIndex = 1;
         // 
-        // grid_OpcReadWrite
+        // grid_ConditionRules
         // 
-        this.grid_OpcReadWrite.AllowUserToAddRows = false;
-        this.grid_OpcReadWrite.AllowUserToDeleteRows = false;
-        this.grid_OpcReadWrite.AllowUserToResizeRows = false;
-        this.grid_OpcReadWrite.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-        this.grid_OpcReadWrite.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-        this.grid_OpcReadWrite.BackgroundColor = Color.White;
-        this.grid_OpcReadWrite.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-        this.grid_OpcReadWrite.Columns.AddRange(new DataGridViewColumn[] { this.col_checked, this.col_displayName, this.col_class, this.col_dataType, this.col_function, this.col_value });
-        this.grid_OpcReadWrite.Location = new Point(0, 1);
-        this.grid_OpcReadWrite.MultiSelect = false;
-        this.grid_OpcReadWrite.Name = "grid_OpcReadWrite";
-        this.grid_OpcReadWrite.RowHeadersVisible = false;
-        this.grid_OpcReadWrite.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-        this.grid_OpcReadWrite.ShowCellErrors = false;
-        this.grid_OpcReadWrite.ShowCellToolTips = false;
-        this.grid_OpcReadWrite.ShowEditingIcon = false;
-        this.grid_OpcReadWrite.ShowRowErrors = false;
-        this.grid_OpcReadWrite.Size = new Size(475, 97);
-        this.grid_OpcReadWrite.TabIndex = 0;
-        this.grid_OpcReadWrite.CellContentClick += new DataGridViewCellEventHandler(this.Grid_OpcReadWrite_CellContentClick);
-        this.grid_OpcReadWrite.CellMouseDoubleClick += new DataGridViewCellMouseEventHandler(this.Grid_OpcReadWrite_CellMouseDoubleClick);
-        this.grid_OpcReadWrite.SelectionChanged += new EventHandler(this.Grid_OpcReadWrite_SelectionChanged);
-        this.grid_OpcReadWrite.MouseDown += new MouseEventHandler(this.Grid_OpcReadWrite_MouseDown);
-        this.grid_OpcReadWrite.Sorted += new EventHandler(this.Grid_OpcReadWrite_Sorted);
+        this.grid_ConditionRules.AllowUserToAddRows = false;
+        this.grid_ConditionRules.AllowUserToDeleteRows = false;
+        this.grid_ConditionRules.AllowUserToResizeRows = false;
+        this.grid_ConditionRules.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+        this.grid_ConditionRules.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+        this.grid_ConditionRules.BackgroundColor = Color.White;
+        this.grid_ConditionRules.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+        this.grid_ConditionRules.Columns.AddRange(new DataGridViewColumn[] { this.col_checked, this.col_displayName, this.col_class, this.col_dataType, this.col_function, this.col_value });
+        this.grid_ConditionRules.Location = new Point(0, 1);
+        this.grid_ConditionRules.MultiSelect = false;
+        this.grid_ConditionRules.Name = "grid_ConditionRules";
+        this.grid_ConditionRules.RowHeadersVisible = false;
+        this.grid_ConditionRules.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+        this.grid_ConditionRules.ShowCellErrors = false;
+        this.grid_ConditionRules.ShowCellToolTips = false;
+        this.grid_ConditionRules.ShowEditingIcon = false;
+        this.grid_ConditionRules.ShowRowErrors = false;
+        this.grid_ConditionRules.Size = new Size(475, 97);
+        this.grid_ConditionRules.TabIndex = 0;
+        this.grid_ConditionRules.CellContentClick += new DataGridViewCellEventHandler(this.Grid_ConditionRules_CellContentClick);
+        this.grid_ConditionRules.CellMouseDoubleClick += new DataGridViewCellMouseEventHandler(this.Grid_ConditionRules_CellMouseDoubleClick);
+        this.grid_ConditionRules.SelectionChanged += new EventHandler(this.Grid_ConditionRules_SelectionChanged);
+        this.grid_ConditionRules.MouseDown += new MouseEventHandler(this.Grid_ConditionRules_MouseDown);
+        this.grid_ConditionRules.Sorted += new EventHandler(this.Grid_ConditionRules_Sorted);
         // 
         // col_checked
         // 
@@ -1192,7 +1192,7 @@ public class ConditionRulesControl : BaseConfigControl
         this.tableLayoutPanel_Input.ResumeLayout(false);
         this.tableLayoutPanel_Input.PerformLayout();
         this.panel_Grid.ResumeLayout(false);
-        ((ISupportInitialize)this.grid_OpcReadWrite).EndInit();
+        ((ISupportInitialize)this.grid_ConditionRules).EndInit();
         this.tableLayoutPanel_Buttons.ResumeLayout(false);
         this.tableLayoutPanel_Buttons.PerformLayout();
         this.tableLayoutPanel_Main.ResumeLayout(false);

@@ -55,7 +55,7 @@ namespace Common4VLT.Tests
             var saved = new ConditionRulesConfig { AtLeastOne = true, ConditionRules = { ConditionTests.Rule(ClassIds.FLDR, text, "Contains", "b") } };
             var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due, weight, grade }, [ClassIds.FILE] = new List<PropertyDefinition> { text } }, saved);
             using var form = Show(control);
-            var grid = F<DataGridView>(control, "grid_OpcReadWrite");
+            var grid = F<DataGridView>(control, "grid_ConditionRules");
             Assert.Equal("b", grid.Rows[0].Cells[5].Value);
 
             void Add(PropertyDefinition def, string function, Action<Control> setValue)
@@ -83,7 +83,7 @@ namespace Common4VLT.Tests
             Select(grid, 0);
             F<Button>(control, "button_DeleteRow").PerformClick();
             Select(grid, 0);
-            Call(control, "Grid_OpcReadWrite_CellContentClick", grid, new DataGridViewCellEventArgs(0, 0));
+            Call(control, "Grid_ConditionRules_CellContentClick", grid, new DataGridViewCellEventArgs(0, 0));
             config = (ConditionRulesConfig)control.GetValues();
             Assert.Equal(new[] { "Flag", "Due", "Weight", "Text", "Grade" }, config.ConditionRules.Select(r => r.DisplayName));
             Assert.Equal("IsNotEqual", config.ConditionRules[3].Condition);
