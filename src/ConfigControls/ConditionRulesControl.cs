@@ -35,10 +35,10 @@ public class ConditionRulesControl : BaseConfigControl
     private GroupBox groupBox_AddEdit;
     private TableLayoutPanel tableLayoutPanel_AddEdit;
     private TableLayoutPanel tableLayoutPanel_Input;
-    private Label label_condition;
+    private Label label_property;
     private Label label_function;
     private Label label_value;
-    private ComboBox comboBoxCondition;
+    private ComboBox comboBoxProperty;
     private ComboBox comboBoxFunction;
     private TextBox m_textbox_Value;
     private Panel panel_Grid;
@@ -249,7 +249,7 @@ public class ConditionRulesControl : BaseConfigControl
 
                     break;
                 default:
-                    // An unsupported data type throws. ComboBoxCondition_SelectedIndexChanged
+                    // An unsupported data type throws. ComboBoxProperty_SelectedIndexChanged
                     // catches it and shows the message, leaving the old value control removed.
                     throw new NotImplementedException(string.Format(Localization.Resources.R.PropertyTypeUnknown, propDef.DataType, propDef.DisplayName));
             }
@@ -257,7 +257,7 @@ public class ConditionRulesControl : BaseConfigControl
         return retVal;
     }
 
-    private void ComboBoxCondition_SelectedIndexChanged(object? sender, EventArgs e)
+    private void ComboBoxProperty_SelectedIndexChanged(object? sender, EventArgs e)
     {
         try
         {
@@ -266,9 +266,9 @@ public class ConditionRulesControl : BaseConfigControl
             // the same cell.
             this.tableLayoutPanel_Input.Controls.Remove(_control);
             _control.Dispose();
-            // SelectedItem may be null when FillComboBoxCondition clears the list. The resulting
+            // SelectedItem may be null when FillComboBoxProperty clears the list. The resulting
             // exception is caught and shown below.
-            _control = GetInputControl((PropertyDefinition)this.comboBoxCondition.SelectedItem!);
+            _control = GetInputControl((PropertyDefinition)this.comboBoxProperty.SelectedItem!);
             // Column 3, row 1 is the Value cell under the "Value" label. The control for the
             // chosen property's type goes there.
             this.tableLayoutPanel_Input.Controls.Add(_control, 3, 1);
@@ -281,7 +281,7 @@ public class ConditionRulesControl : BaseConfigControl
 
     private void ComboBoxEntityClassId_SelectedIndexChanged(object? sender, EventArgs e)
     {
-        FillComboBoxCondition();
+        FillComboBoxProperty();
     }
 
     private void Grid_ConditionRules_CellContentClick(object? sender, DataGridViewCellEventArgs e)
@@ -479,19 +479,19 @@ public class ConditionRulesControl : BaseConfigControl
         }
     }
 
-    private void FillComboBoxCondition()
+    private void FillComboBoxProperty()
     {
         try
         {
-            this.comboBoxCondition.Items.Clear();
+            this.comboBoxProperty.Items.Clear();
             // A class missing from the dictionary simply leaves the property list empty.
             if (this.comboBoxEntityClassId.SelectedItem != null && _dictionaryProperties.TryGetValue((ClassIds)this.comboBoxEntityClassId.SelectedItem, out List<PropertyDefinition>? listOfModelProperies))
             {
-                this.comboBoxCondition.Items.AddRange(listOfModelProperies.ToArray());
+                this.comboBoxProperty.Items.AddRange(listOfModelProperies.ToArray());
             }
 
-            comboBoxCondition.SelectedIndex = -1;
-            comboBoxCondition.SelectedItem = null;
+            comboBoxProperty.SelectedIndex = -1;
+            comboBoxProperty.SelectedItem = null;
         }
         catch (Exception ex)
         {
@@ -504,9 +504,9 @@ public class ConditionRulesControl : BaseConfigControl
         try
         {
             this.comboBoxFunction.Items.Clear();
-            if (this.comboBoxCondition.SelectedItem != null)
+            if (this.comboBoxProperty.SelectedItem != null)
             {
-                PropertyDefinition propDef = (PropertyDefinition)this.comboBoxCondition.SelectedItem;
+                PropertyDefinition propDef = (PropertyDefinition)this.comboBoxProperty.SelectedItem;
                 List<string> funcsForYourDataType = GetFuncsForYourDataType(propDef);
                 this.comboBoxFunction.Items.AddRange([.. funcsForYourDataType]);
             }
@@ -704,7 +704,7 @@ public class ConditionRulesControl : BaseConfigControl
         // property combo at its DisplayName). The Add or Edit click handler then shows the error.
         string condition = this.comboBoxFunction.SelectedItem!.ToString();
         ClassIds entityClassId = (ClassIds)this.comboBoxEntityClassId.SelectedItem!;
-        PropertyDefinition propDefEx = ((PropertyDefinition)(this.comboBoxCondition.SelectedItem!));
+        PropertyDefinition propDefEx = ((PropertyDefinition)(this.comboBoxProperty.SelectedItem!));
         conditionRule.DisplayName = propDefEx.DisplayName;
         conditionRule.EntityClassId = entityClassId;
         conditionRule.Condition = condition;
@@ -820,10 +820,10 @@ public class ConditionRulesControl : BaseConfigControl
         this.groupBox_AddEdit = new GroupBox();
         this.tableLayoutPanel_AddEdit = new TableLayoutPanel();
         this.tableLayoutPanel_Input = new TableLayoutPanel();
-        this.label_condition = new Label();
+        this.label_property = new Label();
         this.label_function = new Label();
         this.label_value = new Label();
-        this.comboBoxCondition = new ComboBox();
+        this.comboBoxProperty = new ComboBox();
         this.comboBoxFunction = new ComboBox();
         this.m_textbox_Value = new TextBox();
         this.label_entityClassId = new Label();
@@ -892,10 +892,10 @@ public class ConditionRulesControl : BaseConfigControl
         this.tableLayoutPanel_Input.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 25F));
         this.tableLayoutPanel_Input.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 25F));
         this.tableLayoutPanel_Input.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 25F));
-        this.tableLayoutPanel_Input.Controls.Add(this.label_condition, 1, 0);
+        this.tableLayoutPanel_Input.Controls.Add(this.label_property, 1, 0);
         this.tableLayoutPanel_Input.Controls.Add(this.label_function, 2, 0);
         this.tableLayoutPanel_Input.Controls.Add(this.label_value, 3, 0);
-        this.tableLayoutPanel_Input.Controls.Add(this.comboBoxCondition, 1, 1);
+        this.tableLayoutPanel_Input.Controls.Add(this.comboBoxProperty, 1, 1);
         this.tableLayoutPanel_Input.Controls.Add(this.comboBoxFunction, 2, 1);
         this.tableLayoutPanel_Input.Controls.Add(this.m_textbox_Value, 3, 1);
         this.tableLayoutPanel_Input.Controls.Add(this.label_entityClassId, 0, 0);
@@ -909,15 +909,15 @@ public class ConditionRulesControl : BaseConfigControl
         this.tableLayoutPanel_Input.Size = new Size(479, 50);
         this.tableLayoutPanel_Input.TabIndex = 0;
         // 
-        // label_condition
+        // label_property
         // 
-        this.label_condition.AutoSize = true;
-        this.label_condition.Location = new Point(121, 2);
-        this.label_condition.Margin = new Padding(2, 2, 2, 0);
-        this.label_condition.Name = "label_condition";
-        this.label_condition.Size = new Size(46, 13);
-        this.label_condition.TabIndex = 0;
-        this.label_condition.Text = "Property";
+        this.label_property.AutoSize = true;
+        this.label_property.Location = new Point(121, 2);
+        this.label_property.Margin = new Padding(2, 2, 2, 0);
+        this.label_property.Name = "label_property";
+        this.label_property.Size = new Size(46, 13);
+        this.label_property.TabIndex = 0;
+        this.label_property.Text = "Property";
         // 
         // label_function
         // 
@@ -939,19 +939,19 @@ public class ConditionRulesControl : BaseConfigControl
         this.label_value.TabIndex = 2;
         this.label_value.Text = "Value";
         // 
-        // comboBoxCondition
+        // comboBoxProperty
         // 
-        this.comboBoxCondition.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-        this.comboBoxCondition.DropDownStyle = ComboBoxStyle.DropDownList;
-        this.comboBoxCondition.FormattingEnabled = true;
-        this.comboBoxCondition.Location = new Point(121, 22);
-        this.comboBoxCondition.Margin = new Padding(2);
-        this.comboBoxCondition.MaxDropDownItems = 15;
-        this.comboBoxCondition.Name = "comboBoxCondition";
-        this.comboBoxCondition.Size = new Size(115, 21);
-        this.comboBoxCondition.Sorted = true;
-        this.comboBoxCondition.TabIndex = 4;
-        this.comboBoxCondition.SelectedIndexChanged += new EventHandler(this.ComboBoxCondition_SelectedIndexChanged);
+        this.comboBoxProperty.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+        this.comboBoxProperty.DropDownStyle = ComboBoxStyle.DropDownList;
+        this.comboBoxProperty.FormattingEnabled = true;
+        this.comboBoxProperty.Location = new Point(121, 22);
+        this.comboBoxProperty.Margin = new Padding(2);
+        this.comboBoxProperty.MaxDropDownItems = 15;
+        this.comboBoxProperty.Name = "comboBoxProperty";
+        this.comboBoxProperty.Size = new Size(115, 21);
+        this.comboBoxProperty.Sorted = true;
+        this.comboBoxProperty.TabIndex = 4;
+        this.comboBoxProperty.SelectedIndexChanged += new EventHandler(this.ComboBoxProperty_SelectedIndexChanged);
         // 
         // comboBoxFunction
         // 

@@ -61,7 +61,7 @@ namespace Common4VLT.Tests
             void Add(PropertyDefinition def, string function, Action<Control> setValue)
             {
                 F<ComboBox>(control, "comboBoxEntityClassId").SelectedItem = ClassIds.FLDR;
-                F<ComboBox>(control, "comboBoxCondition").SelectedItem = def;
+                F<ComboBox>(control, "comboBoxProperty").SelectedItem = def;
                 F<ComboBox>(control, "comboBoxFunction").SelectedItem = function;
                 setValue(F<Control>(control, "_control"));
                 F<Button>(control, "button_AddRow").PerformClick();
