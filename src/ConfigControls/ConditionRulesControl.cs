@@ -343,8 +343,8 @@ public class ConditionRulesControl : BaseConfigControl
             {
                 boolValue = true;
             }
-            ConditionRule? task = this.grid_ConditionRules.Rows[e.RowIndex].Tag as ConditionRule;
-            if (task == null)
+            ConditionRule? conditionRule = this.grid_ConditionRules.Rows[e.RowIndex].Tag as ConditionRule;
+            if (conditionRule == null)
             {
                 return;
             }
@@ -352,13 +352,13 @@ public class ConditionRulesControl : BaseConfigControl
             //first click (value at false) will trigger true
             if (!boolValue)
             {
-                task.Checked = true;
+                conditionRule.Checked = true;
                 this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
                 this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
             }
             else
             {
-                task.Checked = false;
+                conditionRule.Checked = false;
                 this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = false;
                 this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = this.grid_ConditionRules.BackgroundColor;
             }
