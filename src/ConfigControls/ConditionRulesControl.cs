@@ -507,8 +507,8 @@ public class ConditionRulesControl : BaseConfigControl
             if (this.comboBoxProperty.SelectedItem != null)
             {
                 PropertyDefinition propDef = (PropertyDefinition)this.comboBoxProperty.SelectedItem;
-                List<string> funcsForYourDataType = GetFuncsForYourDataType(propDef);
-                this.comboBoxFunction.Items.AddRange([.. funcsForYourDataType]);
+                List<string> funcsForDataType = GetFuncsForDataType(propDef);
+                this.comboBoxFunction.Items.AddRange([.. funcsForDataType]);
             }
             comboBoxFunction.SelectedIndex = -1;
             comboBoxFunction.SelectedItem = null;
@@ -578,7 +578,7 @@ public class ConditionRulesControl : BaseConfigControl
         base.Dispose(disposing);
     }
 
-    private List<string> GetFuncsForYourDataType(PropertyDefinition propDef)
+    private List<string> GetFuncsForDataType(PropertyDefinition propDef)
     {
         List<string> retVal = [];
         if (propDef.HasListValues)
