@@ -311,7 +311,7 @@ public class ConditionRulesControl : BaseConfigControl
                     conditionRule.Checked = true;
                     this.grid_ConditionRules.Rows[e.RowIndex].Cells[this.col_checked.Index].Value = true;
                     // Active rows get the alternate colour and inactive rows the grid background,
-                    // the same rule UpgradeRow applies.
+                    // the same rule UpdateRow applies.
                     this.grid_ConditionRules.Rows[e.RowIndex].DefaultCellStyle.BackColor = AlternateColor();
 
                 }
@@ -662,7 +662,7 @@ public class ConditionRulesControl : BaseConfigControl
                 Height = GetRowHeight()
             };
             row.CreateCells(this.grid_ConditionRules);
-            UpgradeRow(conditionRule, row);
+            UpdateRow(conditionRule, row);
             this.grid_ConditionRules.Rows.Add(row);
         }
         catch (Exception ex)
@@ -688,7 +688,7 @@ public class ConditionRulesControl : BaseConfigControl
             UpdateConditionRule(conditionRule);
 
             //within this table the rows has to be updated only
-            UpgradeRow(conditionRule, this.grid_ConditionRules.Rows[index]);
+            UpdateRow(conditionRule, this.grid_ConditionRules.Rows[index]);
             this.grid_ConditionRules.Refresh();
         }
         catch (Exception ex)
@@ -719,7 +719,7 @@ public class ConditionRulesControl : BaseConfigControl
         conditionRule.DataType = (propDefEx.HasListValues ? PropertyDefinition.PropertyDataType.String : propDefEx.DataType).ToString();
     }
 
-    private void UpgradeRow(ConditionRule conditionRule, DataGridViewRow row)
+    private void UpdateRow(ConditionRule conditionRule, DataGridViewRow row)
     {
         row.Cells[this.col_checked.Index].Value = conditionRule.Checked;
         row.Cells[this.col_displayName.Index].Value = conditionRule.DisplayName;
