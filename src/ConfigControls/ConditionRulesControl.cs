@@ -485,9 +485,9 @@ public class ConditionRulesControl : BaseConfigControl
         {
             this.comboBoxProperty.Items.Clear();
             // A class missing from the dictionary simply leaves the property list empty.
-            if (this.comboBoxEntityClassId.SelectedItem != null && _dictionaryProperties.TryGetValue((ClassIds)this.comboBoxEntityClassId.SelectedItem, out List<PropertyDefinition>? listOfModelProperies))
+            if (this.comboBoxEntityClassId.SelectedItem != null && _dictionaryProperties.TryGetValue((ClassIds)this.comboBoxEntityClassId.SelectedItem, out List<PropertyDefinition>? propDefs))
             {
-                this.comboBoxProperty.Items.AddRange(listOfModelProperies.ToArray());
+                this.comboBoxProperty.Items.AddRange(propDefs.ToArray());
             }
 
             comboBoxProperty.SelectedIndex = -1;
