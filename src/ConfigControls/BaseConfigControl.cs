@@ -39,7 +39,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		}
 
 		/// <summary>A click beside the rows clears the selection.</summary>
-		protected static void MouseDownNutTree(DataGridView dgv, MouseEventArgs e)
+		protected static void ClearSelectionOnMouseDownBesideRows(DataGridView dgv, MouseEventArgs e)
 		{
 			if (dgv.HitTest(e.X, e.Y).RowIndex < 0)
 			{ dgv.ClearSelection(); }

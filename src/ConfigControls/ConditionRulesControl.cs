@@ -385,7 +385,7 @@ public class ConditionRulesControl : BaseConfigControl
 
     private void Grid_ConditionRules_MouseDown(object? sender, MouseEventArgs e)
     {
-        MouseDownNutTree(this.grid_ConditionRules, e);
+        ClearSelectionOnMouseDownBesideRows(this.grid_ConditionRules, e);
     }
 
     private void Grid_ConditionRules_Sorted(object? sender, EventArgs e)
