@@ -39,8 +39,8 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		#region Controls
 		private IContainer components;
 		private GroupBox groupBoxCategories;
-		private ComboBox comboBoxWorkflow;
-		private Label labelWorkflow;
+		private ComboBox comboBoxClassFilter;
+		private Label labelClassFilter;
 		private DataGridView dataGridViewCategories;
 		private TableLayoutPanel tableLayoutPanel1;
 		private ContextMenuStrip contextMenuStrip;
@@ -108,17 +108,17 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		{
 			try
 			{
-				comboBoxWorkflow.Items.Clear();
-				comboBoxWorkflow.Items.Add(Loc.CategoryRulesControl.AllCategories);
+				comboBoxClassFilter.Items.Clear();
+				comboBoxClassFilter.Items.Add(Loc.CategoryRulesControl.AllCategories);
 				// One entry per class that occurs among the categories. The text is the enum name,
 				// which ParseClassId turns back into the filter value when the selection changes.
 				foreach (string classes in list_categoryRules.Select(x => x.EntityClassId.ToString()).Distinct())
 				{
-					comboBoxWorkflow.Items.Add(classes);
+					comboBoxClassFilter.Items.Add(classes);
 				}
 				// Index 0 is the "all categories" entry. Setting it raises SelectedIndexChanged
 				// and fills the grid.
-				comboBoxWorkflow.SelectedIndex = 0;
+				comboBoxClassFilter.SelectedIndex = 0;
 			}
 			catch (Exception ex)
 			{
@@ -133,13 +133,13 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void comboBoxWorkflow_SelectedIndexChanged(object sender, EventArgs e)
+		private void comboBoxClassFilter_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			try
 			{
 				// The "all categories" text is passed to ParseClassId as well. Showing every row
 				// relies on it mapping to N_A.
-				ClassIds id = ParseClassId(comboBoxWorkflow.SelectedItem.ToString());
+				ClassIds id = ParseClassId(comboBoxClassFilter.SelectedItem.ToString());
 
 				UpdateGridCategories(id);
 			}
@@ -365,7 +365,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 					rule.Checked = _config.CategoryRules.FirstOrDefault(x => x.CategoryId == category.ID && x.Checked) != null;
 					list_categoryRules.Add(rule);
 				}
-				UpdateGridCategories(ParseClassId(comboBoxWorkflow.Text));
+				UpdateGridCategories(ParseClassId(comboBoxClassFilter.Text));
 			}
 			catch (Exception ex)
 			{
@@ -423,8 +423,8 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this._CategoryName = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this._EntityClassId = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this._Description = new System.Windows.Forms.DataGridViewTextBoxColumn();
-			this.comboBoxWorkflow = new System.Windows.Forms.ComboBox();
-			this.labelWorkflow = new System.Windows.Forms.Label();
+			this.comboBoxClassFilter = new System.Windows.Forms.ComboBox();
+			this.labelClassFilter = new System.Windows.Forms.Label();
 			this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
 			this.contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.menuSelectAll = new System.Windows.Forms.ToolStripMenuItem();
@@ -444,8 +444,8 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			| System.Windows.Forms.AnchorStyles.Left)
 			| System.Windows.Forms.AnchorStyles.Right)));
 			this.groupBoxCategories.Controls.Add(this.dataGridViewCategories);
-			this.groupBoxCategories.Controls.Add(this.comboBoxWorkflow);
-			this.groupBoxCategories.Controls.Add(this.labelWorkflow);
+			this.groupBoxCategories.Controls.Add(this.comboBoxClassFilter);
+			this.groupBoxCategories.Controls.Add(this.labelClassFilter);
 			this.groupBoxCategories.Location = new System.Drawing.Point(2, 2);
 			this.groupBoxCategories.Margin = new System.Windows.Forms.Padding(2);
 			this.groupBoxCategories.Name = "groupBoxCategories";
@@ -512,29 +512,29 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this._Description.Name = "_Description";
 			this._Description.ReadOnly = true;
 			// 
-			// comboBoxWorkflow
+			// comboBoxClassFilter
 			// 
-			this.comboBoxWorkflow.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+			this.comboBoxClassFilter.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
 			| System.Windows.Forms.AnchorStyles.Right)));
-			this.comboBoxWorkflow.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxWorkflow.FormattingEnabled = true;
-			this.comboBoxWorkflow.Location = new System.Drawing.Point(154, 21);
-			this.comboBoxWorkflow.Margin = new System.Windows.Forms.Padding(2);
-			this.comboBoxWorkflow.MaxDropDownItems = 5;
-			this.comboBoxWorkflow.Name = "comboBoxWorkflow";
-			this.comboBoxWorkflow.Size = new System.Drawing.Size(289, 21);
-			this.comboBoxWorkflow.TabIndex = 1;
-			this.comboBoxWorkflow.SelectedIndexChanged += new System.EventHandler(this.comboBoxWorkflow_SelectedIndexChanged);
+			this.comboBoxClassFilter.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.comboBoxClassFilter.FormattingEnabled = true;
+			this.comboBoxClassFilter.Location = new System.Drawing.Point(154, 21);
+			this.comboBoxClassFilter.Margin = new System.Windows.Forms.Padding(2);
+			this.comboBoxClassFilter.MaxDropDownItems = 5;
+			this.comboBoxClassFilter.Name = "comboBoxClassFilter";
+			this.comboBoxClassFilter.Size = new System.Drawing.Size(289, 21);
+			this.comboBoxClassFilter.TabIndex = 1;
+			this.comboBoxClassFilter.SelectedIndexChanged += new System.EventHandler(this.comboBoxClassFilter_SelectedIndexChanged);
 			// 
-			// labelWorkflow
+			// labelClassFilter
 			// 
-			this.labelWorkflow.AutoSize = true;
-			this.labelWorkflow.Location = new System.Drawing.Point(5, 23);
-			this.labelWorkflow.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
-			this.labelWorkflow.Name = "labelWorkflow";
-			this.labelWorkflow.Size = new System.Drawing.Size(134, 13);
-			this.labelWorkflow.TabIndex = 0;
-			this.labelWorkflow.Text = "Filter nach Klasse:";
+			this.labelClassFilter.AutoSize = true;
+			this.labelClassFilter.Location = new System.Drawing.Point(5, 23);
+			this.labelClassFilter.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+			this.labelClassFilter.Name = "labelClassFilter";
+			this.labelClassFilter.Size = new System.Drawing.Size(134, 13);
+			this.labelClassFilter.TabIndex = 0;
+			this.labelClassFilter.Text = "Filter nach Klasse:";
 			// 
 			// tableLayoutPanel1
 			// 

@@ -112,7 +112,7 @@ namespace Common4VLT.Tests
             Func<long[]> checkedIds = () => ((CategoryRulesConfig)control.GetValues()).CategoryRules.Select(r => r.CategoryId).ToArray();
             Assert.Equal(new[] { cats[1].ID }, checkedIds());
 
-            var filter = F<ComboBox>(control, "comboBoxWorkflow");
+            var filter = F<ComboBox>(control, "comboBoxClassFilter");
             Assert.Equal(new object[] { "(All categories)", "FILE", "ITEM" }, filter.Items.Cast<object>());
             filter.SelectedItem = "ITEM";
             Assert.Equal("Purchased", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
