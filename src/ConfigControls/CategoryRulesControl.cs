@@ -154,7 +154,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void menuCategories_Click(object sender, System.EventArgs e)
+		private void menuSelectAll_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -172,7 +172,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void menuCategoriesNot_Click(object sender, System.EventArgs e)
+		private void menuDeselectAll_Click(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -568,7 +568,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this.menuSelectAll.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
 			this.menuSelectAll.Size = new System.Drawing.Size(222, 26);
 			this.menuSelectAll.Text = "Alle auswählen";
-			this.menuSelectAll.Click += new System.EventHandler(this.menuCategories_Click);
+			this.menuSelectAll.Click += new System.EventHandler(this.menuSelectAll_Click);
 			// 
 			// menuDeselectAll
 			// 
@@ -577,7 +577,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this.menuDeselectAll.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U)));
 			this.menuDeselectAll.Size = new System.Drawing.Size(222, 26);
 			this.menuDeselectAll.Text = "Alle abwählen";
-			this.menuDeselectAll.Click += new System.EventHandler(this.menuCategoriesNot_Click);
+			this.menuDeselectAll.Click += new System.EventHandler(this.menuDeselectAll_Click);
 			// 
 			// menuCategoriesSelectAll
 			// 
@@ -586,7 +586,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this.menuCategoriesSelectAll.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
 			this.menuCategoriesSelectAll.Size = new System.Drawing.Size(218, 22);
 			this.menuCategoriesSelectAll.Text = "Alle auswählen";
-			this.menuCategoriesSelectAll.Click += new System.EventHandler(this.menuCategories_Click);
+			this.menuCategoriesSelectAll.Click += new System.EventHandler(this.menuSelectAll_Click);
 			// 
 			// menuCategoriesDeselectAll
 			// 
@@ -595,7 +595,7 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 			this.menuCategoriesDeselectAll.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U)));
 			this.menuCategoriesDeselectAll.Size = new System.Drawing.Size(218, 22);
 			this.menuCategoriesDeselectAll.Text = "Alle abwählen";
-			this.menuCategoriesDeselectAll.Click += new System.EventHandler(this.menuCategoriesNot_Click);
+			this.menuCategoriesDeselectAll.Click += new System.EventHandler(this.menuDeselectAll_Click);
 			// 
 			// menuCategories
 			// 
