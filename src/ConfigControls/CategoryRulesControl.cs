@@ -380,20 +380,20 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 		/// <returns>CategoryRulesConfig</returns>
 		public sealed override object GetValues()
 		{
-			CategoryRulesConfig attributeRulesConfig = new CategoryRulesConfig();
+			CategoryRulesConfig categoryRulesConfig = new CategoryRulesConfig();
 
 			try
 			{
 				// Only ticked rules are written, so the saved config never holds unticked entries.
 				// If this fails, an empty config with a null list is returned.
-				attributeRulesConfig.CategoryRules = list_categoryRules.Where(x => x.Checked).ToList();
+				categoryRulesConfig.CategoryRules = list_categoryRules.Where(x => x.Checked).ToList();
 			}
 			catch (Exception ex)
 			{
 				LogError(ex.Message, System.Reflection.MethodInfo.GetCurrentMethod());
 			}
 
-			return attributeRulesConfig;
+			return categoryRulesConfig;
 		}
 
 		#region Komponenten-Designer
