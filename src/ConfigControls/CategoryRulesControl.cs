@@ -112,9 +112,9 @@ namespace Ixsato.EVVETIA.Common4VLT.ConfigControls
 				comboBoxClassFilter.Items.Add(Loc.CategoryRulesControl.AllCategories);
 				// One entry per class that occurs among the categories. The text is the enum name,
 				// which ParseClassId turns back into the filter value when the selection changes.
-				foreach (string classes in list_categoryRules.Select(x => x.EntityClassId.ToString()).Distinct())
+				foreach (string className in list_categoryRules.Select(x => x.EntityClassId.ToString()).Distinct())
 				{
-					comboBoxClassFilter.Items.Add(classes);
+					comboBoxClassFilter.Items.Add(className);
 				}
 				// Index 0 is the "all categories" entry. Setting it raises SelectedIndexChanged
 				// and fills the grid.
