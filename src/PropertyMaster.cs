@@ -575,10 +575,10 @@ public class PropertyMaster
             {
                 //systémová property
                 ContentSourceProvider contentSourceProvider = file.VaultConnection.ConfigurationManager.GetContentSourceProvider(contentSourceId);
-                IEnumerable<ContentSourcePropertyMapping> contenSourceMappings = propDefToMap.Mappings.GetContentSourcePropertyMappings(SystemPropertyDefinitionIds.MapFileNumbering, contentSourceProvider.SystemName);
-                if (contenSourceMappings != null)
+                IEnumerable<ContentSourcePropertyMapping> contentSourceMappings = propDefToMap.Mappings.GetContentSourcePropertyMappings(SystemPropertyDefinitionIds.MapFileNumbering, contentSourceProvider.SystemName);
+                if (contentSourceMappings != null)
                 {
-                    if (contenSourceMappings.Any(e => e.MappingDirection == MappingDirection.Read))
+                    if (contentSourceMappings.Any(e => e.MappingDirection == MappingDirection.Read))
                     {
                         List<BOMProp> propsBOM = new();
                         BOM bom = file.VaultConnection.WebServiceManager.DocumentService.GetBOMByFileId(file.EntityIterationId);
@@ -595,13 +595,13 @@ public class PropertyMaster
 
                         // Read mappings are tried in ascending ReadPriority order, and the first
                         // non-blank value wins.
-                        foreach (var contentSource in contenSourceMappings.Where(e => e.MappingDirection == MappingDirection.Read).OrderBy(e => e.ReadPriority))
+                        foreach (var contentSource in contentSourceMappings.Where(e => e.MappingDirection == MappingDirection.Read).OrderBy(e => e.ReadPriority))
                         {
-                            string contenSourceMonike = contentSource.ContentPropertyDefinition.Moniker;
+                            string contentSourceMoniker = contentSource.ContentPropertyDefinition.Moniker;
                             // The BOM moniker is compared case-insensitively under the current
                             // culture. The component-property lookup below compares
                             // case-sensitively.
-                            BOMProp bomProp = propsBOM.FirstOrDefault(e => e.Moniker.Equals(contenSourceMonike, StringComparison.CurrentCultureIgnoreCase));
+                            BOMProp bomProp = propsBOM.FirstOrDefault(e => e.Moniker.Equals(contentSourceMoniker, StringComparison.CurrentCultureIgnoreCase));
                             if (bomProp is not null)
                             {
                                 // The BOM property only names the attribute. The value is taken
@@ -616,7 +616,7 @@ public class PropertyMaster
 
                             // When the BOM gives no value for this mapping, the component
                             // properties are checked before moving to the next mapping.
-                            CompProp compProp = collCompProps.FirstOrDefault(e => e.Moniker.Equals(contenSourceMonike));
+                            CompProp compProp = collCompProps.FirstOrDefault(e => e.Moniker.Equals(contentSourceMoniker));
                             if (compProp != null && compProp.Val != null && !string.IsNullOrWhiteSpace(compProp.Val.ToString()))
                             {
                                 result = compProp.Val.ToString();
