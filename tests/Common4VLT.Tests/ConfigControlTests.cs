@@ -55,13 +55,13 @@ namespace Common4VLT.Tests
             var saved = new ConditionRulesConfig { AtLeastOne = true, ConditionRules = { ConditionTests.Rule(ClassIds.FLDR, text, "Contains", "b") } };
             var control = new ConditionRulesControl(new Dictionary<ClassIds, List<PropertyDefinition>> { [ClassIds.FLDR] = new List<PropertyDefinition> { text, flag, due, weight, grade }, [ClassIds.FILE] = new List<PropertyDefinition> { text } }, saved);
             using var form = Show(control);
-            var grid = F<DataGridView>(control, "grid_OpcReadWrite");
+            var grid = F<DataGridView>(control, "grid_ConditionRules");
             Assert.Equal("b", grid.Rows[0].Cells[5].Value);
 
             void Add(PropertyDefinition def, string function, Action<Control> setValue)
             {
                 F<ComboBox>(control, "comboBoxEntityClassId").SelectedItem = ClassIds.FLDR;
-                F<ComboBox>(control, "comboBoxCondition").SelectedItem = def;
+                F<ComboBox>(control, "comboBoxProperty").SelectedItem = def;
                 F<ComboBox>(control, "comboBoxFunction").SelectedItem = function;
                 setValue(F<Control>(control, "_control"));
                 F<Button>(control, "button_AddRow").PerformClick();
@@ -83,7 +83,7 @@ namespace Common4VLT.Tests
             Select(grid, 0);
             F<Button>(control, "button_DeleteRow").PerformClick();
             Select(grid, 0);
-            Call(control, "Grid_OpcReadWrite_CellContentClick", grid, new DataGridViewCellEventArgs(0, 0));
+            Call(control, "Grid_ConditionRules_CellContentClick", grid, new DataGridViewCellEventArgs(0, 0));
             config = (ConditionRulesConfig)control.GetValues();
             Assert.Equal(new[] { "Flag", "Due", "Weight", "Text", "Grade" }, config.ConditionRules.Select(r => r.DisplayName));
             Assert.Equal("IsNotEqual", config.ConditionRules[3].Condition);
@@ -112,7 +112,7 @@ namespace Common4VLT.Tests
             Func<long[]> checkedIds = () => ((CategoryRulesConfig)control.GetValues()).CategoryRules.Select(r => r.CategoryId).ToArray();
             Assert.Equal(new[] { cats[1].ID }, checkedIds());
 
-            var filter = F<ComboBox>(control, "comboBoxWorkflow");
+            var filter = F<ComboBox>(control, "comboBoxClassFilter");
             Assert.Equal(new object[] { "(All categories)", "FILE", "ITEM" }, filter.Items.Cast<object>());
             filter.SelectedItem = "ITEM";
             Assert.Equal("Purchased", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
